@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CarAttribute : MonoBehaviour {
+	public CarAttribute(){
+
+	}
+	void Start(){
+
+	}
+}

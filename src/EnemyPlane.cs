@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class EnemyPlane : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OnClick : MonoBehaviour {
+
+	void Start () {
+	}
+	void Update () {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class sp : MonoBehaviour {
+
+	void Start () {
+	}
+	void Update () {
+	}
+}
