@@ -27,7 +27,7 @@ public class BossHpUIControl : MonoBehaviour
 		BossName = transform.FindChild ("HPFrame/name").GetComponent<UILabel>();
 		// Adventure mode names the boss from the battle data; other modes use the map table's
 		// bossName, and a missing map throws here.
-		if(CInstance<BattleFieldManager>.GetInstance().GetGameMode()==GAME_MODE.ADVENTURE)
+		if(CInstance<BattleFieldManager>.GetInstance().GetGameMode()==GameMode.ENDLESS_MODE)
 		{
 			BossName.text = CInstance<BattleFieldManager>.GetInstance().GetBossData().Name;
 		}

@@ -63,7 +63,7 @@ public class CarBoss : CarBase {
     /// </summary>
     public float GetBossMaxHp()
     {
-        if(CInstance<BattleFieldManager>.GetInstance().GetGameMode()==DefineEnum.GameMode.Normal)
+        if(CInstance<BattleFieldManager>.GetInstance().GetGameMode()==GameMode.ENDLESS_MODE)
         {
             if (CInstance<BattleFieldManager>.GetInstance().BossLoopCount() != 0)
             {
@@ -234,7 +234,7 @@ public class CarBoss : CarBase {
         // Reparented back to the world so it stops following the camera while it dies.
         transform.parent= PlayerCar.transform.parent;
 
-        if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == DefineEnum.GameMode.Normal)
+        if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == GameMode.ENDLESS_MODE)
         {
             // Normal mode continues to the next boss; every other mode ends the game as a win.
             GetPlayerCar().AddGold(CInstance<BattleFieldManager>.GetInstance().GetBossData().Point);
@@ -279,7 +279,7 @@ public class CarBoss : CarBase {
             config.BulletStorage = 0;
             config.Frequency = WeaponAttackList[i].FrequencyOnce;
             config.Attack = WeaponAttackList[i].Attack;
-            if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == DefineEnum.GameMode.Normal)
+            if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == GameMode.ENDLESS_MODE)
             {
                 if (CInstance<BattleFieldManager>.GetInstance().BossLoopCount() != 0)
                 {

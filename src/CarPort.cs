@@ -4,8 +4,6 @@ using System;
 using UnityEngine.SceneManagement;
 using LitJson;
 using DG.Tweening;
-using CC;
-using CLIENT;
 public class CarPort : UIBase
 {
 

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using CC;
 using LitJson;
 using DG.Tweening;
-using ThinkingAnalytics;
-using CLIENT;
 public class CarPortBotton : UIBase {
 	
 	/// <summary>

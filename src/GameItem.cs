@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
-using commonTools;
 
 /// <summary>
 /// Base unit: lifecycle calls go to virtual Do* hooks, and state changes are queued and applied one

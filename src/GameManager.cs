@@ -62,7 +62,7 @@ public class GameManager : CInstance<GameManager>
     public Stack<GameState> oldStateStack = new Stack<GameState>();
     private int currentShopId;
     public bool isUseNetwork = true;
-    private string secretUrl = "http://203.0.113.10/VersionControl.txt";
+    [SerializeField] private string secretUrl = "http://203.0.113.10/VersionControl.txt";
 
     private AsyncOperation async;
     // 通过商品id购买商品、需要传入商品的 ID ，以及成功和失败后的回调

@@ -228,7 +228,7 @@ public class UIBattleClearing : UIBase
 
         HistoryMaxScore.text = HistoryMaxScore_Num.ToString();
         // Only cloud mode shows the bonus percentage next to the number.
-        if (CInstance<DataManager>.GetInstance().mode == DataMode.CLOUD)
+        if (CInstance<DataManager>.GetInstance().mode == GameMode.ENDLESS_MODE)
         {
             Score.text = Score_Num + "(+" + t_mMapData.addScore + "%)";
         }
@@ -237,7 +237,7 @@ public class UIBattleClearing : UIBase
             Score.text = Score_Num.ToString();
         }
         Distance.text = Distance_Num.ToString() + " 米";
-        if (CInstance<DataManager>.GetInstance().mode == DataMode.CLOUD)
+        if (CInstance<DataManager>.GetInstance().mode == GameMode.ENDLESS_MODE)
         {
             RewardGold.text = RewardGold_Num.ToString() + "(+" + t_mMapData.AddDollar + "%)";
         }

@@ -1,0 +1,9 @@
+namespace DefineEnum
+{
+    public enum DriveType
+    {
+        FrontWheel,
+        RearWheel,
+        FourWheel,
+    }
+}

@@ -1,0 +1,95 @@
+using UnityEngine;
+
+/// <summary>
+/// Battle camera: follows the player car at an offset, leans ahead or behind on request, shakes,
+/// and stops following at the end of a run or while another script moves it.
+/// </summary>
+public class MainCameraControl : MonoBehaviour
+{
+    public Camera SelfCamera;
+    [HideInInspector]
+    public GameObject PlayerCarObj;
+    public Vector3 FollowOffset = new Vector3(6, 3, -20);
+    /// <summary>
+    /// Lean distance of ToOffsetX, reached at LeanSpeed units per second.
+    /// </summary>
+    public float LeanDistance = 4f;
+    public float LeanSpeed = 8f;
+
+    bool IsUpdateField = true;
+    bool IsStopOfEnd;
+    float LeanCurrent;
+    float LeanTarget;
+    float ShakeTime;
+    float ShakeStrength;
+    Vector3 BasePosition;
+
+    /// <summary>
+    /// Registers itself with the battle as soon as the scene creates it.
+    /// </summary>
+    void Awake()
+    {
+        if (SelfCamera == null)
+        {
+            SelfCamera = GetComponent<Camera>();
+        }
+        CInstance<BattleFieldManager>.GetInstance().MainCamera = this;
+        BasePosition = transform.position;
+    }
+
+    void LateUpdate()
+    {
+        if (!IsUpdateField)
+        {
+            return;
+        }
+        if (!IsStopOfEnd && PlayerCarObj != null)
+        {
+            LeanCurrent = Vector3.MoveTowards(new Vector3(LeanCurrent, 0, 0), new Vector3(LeanTarget, 0, 0), LeanSpeed * Time.deltaTime).x;
+            BasePosition = PlayerCarObj.transform.position + FollowOffset + new Vector3(LeanCurrent, 0, 0);
+        }
+        Vector3 shake = Vector3.zero;
+        if (ShakeTime > 0)
+        {
+            ShakeTime -= Time.deltaTime;
+            shake = new Vector3(Random.Range(-ShakeStrength, ShakeStrength), Random.Range(-ShakeStrength, ShakeStrength), 0);
+        }
+        transform.position = BasePosition + shake;
+    }
+
+    public Camera GetCamera()
+    {
+        return SelfCamera;
+    }
+
+    /// <summary>
+    /// The camera stays where it is from now on (shakes still play).
+    /// </summary>
+    public void SetStopOfEnd()
+    {
+        IsStopOfEnd = true;
+    }
+
+    /// <summary>
+    /// False hands the camera to another script (the death zoom); true resumes following.
+    /// </summary>
+    public void SetUpdateField(bool enable)
+    {
+        IsUpdateField = enable;
+        BasePosition = transform.position;
+    }
+
+    public void Shake(float duration = 0.3f, float strength = 0.3f)
+    {
+        ShakeTime = duration;
+        ShakeStrength = strength;
+    }
+
+    /// <summary>
+    /// -1 leans the view behind the car, 1 ahead of it, 0 recentres.
+    /// </summary>
+    public void ToOffsetX(int direction)
+    {
+        LeanTarget = direction * LeanDistance;
+    }
+}

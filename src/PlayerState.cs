@@ -1,0 +1,11 @@
+namespace DefineEnum
+{
+    public enum PlayerState
+    {
+        StandBy,
+        Move,
+        Roll,
+        Fall,
+        Die,
+    }
+}

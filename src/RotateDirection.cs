@@ -1,0 +1,12 @@
+namespace DefineEnum
+{
+    /// <summary>
+    /// Roll input of the player car.
+    /// </summary>
+    public enum RotateDirection
+    {
+        Stop,
+        Front,
+        Back,
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless callback for dialogs, purchases and shop items.
+/// </summary>
+public delegate void VoidDelegate();

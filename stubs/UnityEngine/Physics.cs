@@ -1,0 +1,152 @@
+// Stand-in for UnityEngine.Physics, Ray and RaycastHit (Unity is not here; see README), and the
+// engine's PhysicsWorld that EngineLoop steps: plain moves, overlap messages, ray casts on bounds.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        public Vector3 origin { get; set; }
+        public Vector3 direction { get; set; }
+
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+
+        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
+    }
+
+    public struct RaycastHit
+    {
+        Collider hit;
+
+        public Vector3 point { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get { return hit; } internal set { hit = value; } }
+        public Rigidbody rigidbody { get { return hit != null ? hit.attachedRigidbody : null; } }
+        // The hit body's transform when the collider belongs to a Rigidbody, as in Unity.
+        public Transform transform
+        {
+            get { Rigidbody rb = rigidbody; return rb != null ? rb.transform : hit != null ? hit.transform : null; }
+        }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+        }
+
+        // The nearest enabled collider on the mask's layers whose bounds the ray enters within
+        // maxDistance; colliders the ray starts inside are not hit, as in Unity.
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            hitInfo = new RaycastHit();
+            Vector3 d = direction.normalized;
+            float best = maxDistance;
+            bool found = false;
+            foreach (Collider c in EngineLoop.ActiveComponents<Collider>())
+            {
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float t;
+                if (Enter(origin, d, c.bounds, out t) && t <= best)
+                {
+                    best = t;
+                    found = true;
+                    hitInfo = new RaycastHit { point = origin + d * t, distance = t, collider = c };
+                }
+            }
+            return found;
+        }
+
+        static bool Enter(Vector3 o, Vector3 d, Bounds b, out float t)
+        {
+            Vector3 lo = b.min, hi = b.max;
+            float tmin = 0f, tmax = float.PositiveInfinity;
+            t = 0f;
+            if (b.Contains(o)) return false;
+            for (int i = 0; i < 3; i++)
+            {
+                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
+                float l = i == 0 ? lo.x : i == 1 ? lo.y : lo.z, h = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
+                if (System.Math.Abs(di) < 1e-8f) { if (oi < l || oi > h) return false; continue; }
+                float t1 = (l - oi) / di, t2 = (h - oi) / di;
+                if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
+                if (t1 > tmin) tmin = t1;
+                if (t2 < tmax) tmax = t2;
+                if (tmin > tmax) return false;
+            }
+            t = tmin;
+            return true;
+        }
+    }
+
+    internal static class PhysicsWorld
+    {
+        // A pair of colliders in either order.
+        struct Pair : System.IEquatable<Pair>
+        {
+            public Collider a, b;
+            public bool Equals(Pair o) { return (ReferenceEquals(a, o.a) && ReferenceEquals(b, o.b)) || (ReferenceEquals(a, o.b) && ReferenceEquals(b, o.a)); }
+            public override bool Equals(object o) { return o is Pair p && Equals(p); }
+            public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(a) ^ System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(b); }
+        }
+
+        // The pairs that overlapped at the last step, with whether they are a trigger pair.
+        static Dictionary<Pair, bool> touching = new Dictionary<Pair, bool>();
+
+        internal static void Reset() { touching.Clear(); }
+
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody rb in EngineLoop.ActiveComponents<Rigidbody>().ToList()) rb.Step(dt);
+
+            List<Collider> cols = EngineLoop.ActiveComponents<Collider>().Where(c => c.enabled).ToList();
+            var bodies = cols.Select(c => c.attachedRigidbody).ToList();
+            var boxes = cols.Select(c => c.bounds).ToList();
+            var now = new Dictionary<Pair, bool>();
+            for (int i = 0; i < cols.Count; i++)
+                for (int j = i + 1; j < cols.Count; j++)
+                {
+                    Rigidbody ri = bodies[i], rj = bodies[j];
+                    if ((ri == null && rj == null) || (ri != null && ri == rj) || !boxes[i].Intersects(boxes[j])) continue;
+                    bool trigger = cols[i].isTrigger || cols[j].isTrigger;
+                    // Contacts need a moving body; wheels touch the ground without collision messages, as in Unity.
+                    if (!trigger && ((ri == null || ri.isKinematic) && (rj == null || rj.isKinematic)
+                        || cols[i] is WheelCollider || cols[j] is WheelCollider)) continue;
+                    now[new Pair { a = cols[i], b = cols[j] }] = trigger;
+                }
+
+            var events = new List<(Pair, bool, string)>();
+            foreach (var kv in now)
+                events.Add((kv.Key, kv.Value, touching.ContainsKey(kv.Key) ? "Stay" : "Enter"));
+            // A pair ends with Exit only while both colliders are still there; one that is destroyed,
+            // deactivated or disabled drops out quietly.
+            foreach (var kv in touching)
+                if (!now.ContainsKey(kv.Key) && Live(kv.Key.a) && Live(kv.Key.b)) events.Add((kv.Key, kv.Value, "Exit"));
+            touching = now;
+
+            foreach (var (p, trigger, phase) in events)
+            {
+                Notify(p.a, p.b, trigger, phase);
+                Notify(p.b, p.a, trigger, phase);
+            }
+        }
+
+        static bool Live(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
+
+        static void Notify(Collider self, Collider other, bool trigger, string phase)
+        {
+            if (!Live(self)) return;
+            string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+            object arg = trigger ? (object)other : new Collision(other);
+            GameObject go = self.gameObject;
+            Rigidbody rb = self.attachedRigidbody;
+            EngineLoop.Send(go, message, arg);
+            if (rb != null && rb.gameObject != go && rb.gameObject.activeInHierarchy) EngineLoop.Send(rb.gameObject, message, arg);
+        }
+    }
+}
