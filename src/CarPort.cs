@@ -145,6 +145,7 @@ public class CarPort : UIBase
     private void closeLock_Btn(GameObject go )
     {
         transform.Find("UnLockFrame").gameObject.SetActive(false);
+        SetEnable(true);
     }
     private void confirm_Btn(GameObject go )
     {

@@ -210,7 +210,7 @@ public class CarPortBotton : UIBase {
                     }, null);
                 }
 				// The tab toggles stay locked until the purchase finishes or the unlock frame is
-				// closed; receiveUnlock unlocks them, but closeLock_Btn does not.
+				// closed (receiveUnlock or closeLock_Btn unlocks them).
 				carPort.SetEnable (false);
 				CarSeverData carSever = CInstance<DataManager>.GetInstance().read.CarDataDict[int.Parse(tog.GetUserData() as string) ];
 				carPort.UnLockFrame(carSever.buyType,callBackCopmlete,carSever.buyText);

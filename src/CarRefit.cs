@@ -119,7 +119,7 @@ public class CarRefit : UIBase {
 		UISlider slide = currentTog.transform.Find("Slid_Star").GetComponent<UISlider>();
 		slide.value = seMouting.lv/5f;
 		SetFrameInfo(currentTog);
-		menu.showCarValue(null,seleteCar.CarId);
+		menu.showCarValue(seleteCar);
 		
 		// carDict entries are indexed by car index minus one, so index must start at 1; the part
 		// is keyed by its name.
@@ -137,14 +137,14 @@ public class CarRefit : UIBase {
 		if (carPort.portFrameName != this.name) {
 			return;
 		}
-		// Only cost IDs 10001 and 10003 are charged; a true result from setAddMoney stops the
-		// upgrade with no level change.
+		// Only cost IDs 10001 (money) and 10003 (gold) are charged; a true result from setAddMoney
+		// or setAddGold stops the upgrade with no level change.
 		if (costItemID == 10001) {
 			if(menu.setAddMoney(-costItemCount,"改装："+CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).naem+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name)){
 				return ;
 			}
 		} else if (costItemID == 10003) {
-			if (menu.setAddMoney(-costItemCount,"改装："+CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).naem+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name)) {
+			if (menu.setAddGold(-costItemCount,"改装："+CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).naem+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name)) {
 				return;
 			}
 		}
@@ -167,7 +167,7 @@ public class CarRefit : UIBase {
 		UISlider slide = currentTog.transform.Find("Slid_Star").GetComponent<UISlider>();
 		slide.value = seMouting.lv/5f;
 		SetFrameInfo(currentTog);
-		menu.showCarValue(null,seleteCar.CarId);
+		menu.showCarValue(seleteCar);
 
 		CInstance<DataManager>.GetInstance().carData["carDict"][seleteCar.index -1][seMouting.name]["lv"] = seMouting.lv;
 

@@ -27,7 +27,7 @@ public class CarScrawl : UIBase {
 		menu.bodyHue =  bodySlide.value * 360;
 		SeleteSlider = bodySlide;
 
-		CarData carData = CInstance<DataManager>.GetInstance().GetCarByIndex(SelectCarIndex);
+		CarData carData = CInstance<DataManager>.GetInstance().GetCarIdByState();
 
 		// Writes and saves only when the hue differs from the stored colour, so a value of 0.5
 		// saves 180.

@@ -235,6 +235,8 @@ public class CarWeapon : UIBase {
         print("fdf");
         currentTog.transform.Find("Pic_Btn_UnLock").gameObject.SetActive(false);
         currentTog.transform.Find("Pic_Btn_UnEquip").gameObject.SetActive(true);
+        // The slider still shows the table's star value; the new weapon's level decides its cost.
+        currentTog.transform.Find("Slid_Star").GetComponent<UISlider>().value = DataManager.GetInstance().GetWeaponByID(selectMountigID).lv / 5.0f;
         SetFrameInfo(currentTog);
         // After unlocking, the weapon is equipped straight away.
         Equip_Button(null);

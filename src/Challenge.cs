@@ -42,7 +42,7 @@ public class Challenge : UIBase
     void Start()
     {
         Mount = transform.Find("TOP/Lab_amount").GetComponent<UILabel>();
-        menu = CInstance<GameManager>.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>();
+        menu = CInstance<GameManager>.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>(true);
         MapList = CInstance<DataManager>.GetInstance().mapList;
         LocalMapList = CInstance<DataManager>.GetInstance().read.MapDict;
         loopScroll = transform.FindChild("map/Scroll").GetComponent<LoopScroll>();
@@ -121,17 +121,9 @@ public class Challenge : UIBase
     void SetItems(int level)
     {
         // level arrives 1-based from GetLevel. OnIndex is the level one slot to the left. For
-        // example, level 4 gives level 3 and OnIndex 2. Both are clamped to 0 at the first level.
-        level -= 1;
-        OnIndex = level - 1;
-        if (level < 0)
-        {
-            level = 0;
-        }
-        if (OnIndex < 0)
-        {
-            OnIndex = 0;
-        }
+        // example, level 4 gives level 3 and OnIndex 2. Both are clamped to the tier's ends.
+        level = Mathf.Clamp(level - 1, 0, loopScroll.Count - 1);
+        OnIndex = Mathf.Clamp(level - 1, 0, loopScroll.Count - 3);
         loopScroll.SetByOnIndex(level);
         int focus = loopScroll.First;
 
@@ -159,10 +151,9 @@ public class Challenge : UIBase
 
     MapData[] GetDatas(int level)
     {
-        // The window starts one level to the left of the focused one, except at 0. GetLocalDatas
-        // must apply the same shift so both arrays stay aligned.
-        if (level > 0)
-            level -= 1;
+        // The window starts one level to the left of the focused one, except at either end.
+        // GetLocalDatas must apply the same shift so both arrays stay aligned.
+        level = Mathf.Clamp(level - 1, 0, loopScroll.Count - 3);
         MapData[] datas = new MapData[3];
         int cacheIndex = GetCacheIndex();
         for (int i = 0; i < 3; i++)
@@ -174,8 +165,7 @@ public class Challenge : UIBase
     MapData[] GetLocalDatas(int level)
     {
         print(level);
-        if (level > 0)
-            level -= 1;
+        level = Mathf.Clamp(level - 1, 0, loopScroll.Count - 3);
         MapData[] datas = new MapData[3];
         int localIndex = GetLocalIndex();
         for (int i = 0; i < 3; i++)

@@ -24,7 +24,7 @@ public class Levels : UIBase {
 
     void Start () 
     {
-        menu = GameManager.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>();
+        menu = GameManager.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>(true);
 
         UIButton startGameBtn = transform.Find ("Btn_Race").GetComponent<UIButton> ();
         UIEventListener.Get (startGameBtn.gameObject).onClick = SendLevelData;

@@ -34,6 +34,7 @@ public class LoopScroll : MonoBehaviour
         {
             UIEventListener.Get(transform.GetChild(i).gameObject).onClick = _OnClickItem;
             UIEventListener.Get(transform.GetChild(i).gameObject).onDrag = _OnDragItem;
+            UIEventListener.Get(transform.GetChild(i).gameObject).onPress = _OnPressItem;
         }
     }
 
@@ -94,6 +95,12 @@ public class LoopScroll : MonoBehaviour
         {
             Prev();
         }
+    }
+
+    // A new touch starts a new drag.
+    void _OnPressItem(GameObject go, bool pressed)
+    {
+        DragSum = 0;
     }
 
     void _OnDragItem(GameObject go, Vector2 delta)

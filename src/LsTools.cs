@@ -34,9 +34,15 @@ public static class LsTools
         File.WriteAllText(path, content);
     }
 
+    /// <summary>
+    /// Writes the whole tree afresh: ToJson() keeps the text of its first call, so a later change
+    /// inside a nested value (carDict[i]["state"]) would not be saved.
+    /// </summary>
     public static void WriteFile(string fileName, JsonData data)
     {
-        WriteFile(fileName, data.ToJson());
+        StringWriter sw = new StringWriter();
+        data.ToJson(new JsonWriter(sw));
+        WriteFile(fileName, sw.ToString());
     }
 
     /// <summary>

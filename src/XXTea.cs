@@ -91,7 +91,7 @@ public static class XXTea
     static uint[] _ToUInts(byte[] data, bool includeLength)
     {
         int n = (data.Length + 3) / 4;
-        uint[] result = new uint[includeLength ? n + 1 : Math.Max(n, 4)];
+        uint[] result = new uint[includeLength ? n + 1 : n];
         for (int i = 0; i < data.Length; i++)
         {
             result[i >> 2] |= (uint)data[i] << ((i & 3) << 3);

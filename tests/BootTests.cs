@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+// The build and the start: boot, login, loading screen, main menu (issues 2 and 3).
 public class BootTests
 {
     public static string NewSaveFolder()
@@ -15,13 +17,67 @@ public class BootTests
         return dir;
     }
 
+    // A new folder holding the default save, changed by the given fields (e.g. guidance -1: past the tutorial).
+    public static string SaveFolder(params (string key, int value)[] fields)
+    {
+        string dir = NewSaveFolder();
+        string data = Path.Combine(EngineLoop.BaseDirectory, "Resources", "Data");
+        foreach (string f in new[] { "carDict", "weaponDict", "level" })
+            File.Copy(Path.Combine(data, f + ".json"), Path.Combine(dir, f + ".json"));
+        JsonData user = JsonMapper.ToObject(File.ReadAllText(Path.Combine(data, "userData.json")));
+        foreach (var f in fields) user[f.key] = f.value;
+        File.WriteAllText(Path.Combine(dir, "userData.json"), user.ToJson());
+        return dir;
+    }
+
+    public static string Run(params string[] lines)
+    {
+        string shown = "";
+        foreach (string line in lines) shown += ConsolePlayer.Execute(line);
+        return shown;
+    }
+
+    static DataManager Data { get { return CInstance<DataManager>.GetInstance(); } }
+
     [Fact]
-    public void BootSceneStartsGameManagerAndShowsTheUiRoot()
+    public void BootShowsTheSplashThenTheLoginScreenAndCreatesTheSave()
+    {
+        string dir = NewSaveFolder();
+        ConsolePlayer.Boot();
+        Assert.Contains("UI-counsel(Clone)", Run("wait 2", "show"));
+        string shown = Run("wait 4", "show");
+        Assert.DoesNotContain("UI-counsel(Clone)", shown);
+        Assert.Contains("UILogin(Clone)", shown);
+        Assert.Equal(GameState.EGameStateLogin, CInstance<GameManager>.GetInstance()._curGameState);
+        foreach (string f in new[] { "userData", "carDict", "weaponDict", "level" })
+            Assert.True(File.Exists(Path.Combine(dir, f + ".json")), f);
+        Assert.True(GameObject.Find("UILogin(Clone)").GetComponent<UILogin>().effectAudio.isPlaying);
+    }
+
+    [Fact]
+    public void EnterUpdatesTheDayCountersAndLoadsTheMainMenu()
+    {
+        string dir = SaveFolder(("guidance", -1), ("dayOfMonth", 0), ("dayCount", 3), ("FreeRafNum", 0));
+        ConsolePlayer.Boot();
+        string shown = Run("wait 6", "tap Enter", "wait 1", "show");
+        Assert.Contains("UILoading(Clone)", shown);
+        shown = Run("wait 5", "show");
+        Assert.Contains("UI-Main(Clone)", shown);
+        Assert.DoesNotContain("UILoading(Clone)", shown);
+        Assert.Contains("\"" + Data.playerData.money + "\"", shown);
+        JsonData user = JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, "userData.json")));
+        Assert.Equal("4", user["dayCount"].ToString());
+        Assert.Equal(DateTime.Now.Day.ToString(), user["dayOfMonth"].ToString());
+        Assert.Equal("1", user["FreeRafNum"].ToString());
+    }
+
+    [Fact]
+    public void ANewPlayersEnterIsRoutedToTheTutorialBattle()
     {
         NewSaveFolder();
         ConsolePlayer.Boot();
-        Assert.NotNull(GameObject.Find("UI_Root"));
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(GameManager)));
-        Assert.Contains("Panel_Main", ConsolePlayer.Execute("show"));
+        Run("wait 6", "tap Enter", "wait 1");
+        Assert.Equal(101, Data.SceneID);
+        Assert.Equal(GameState.EGameStateBattle, CInstance<GameManager>.GetInstance()._curGameState);
     }
 }

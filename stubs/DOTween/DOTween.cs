@@ -130,7 +130,7 @@ namespace DG.Tweening
                 catch (Exception e)
                 {
                     t.killed = true;
-                    Debug.LogError("DOTween callback error: " + e);
+                    Debug.LogException(e);
                 }
             }
             tweens.RemoveAll(t => t.killed);

@@ -25,11 +25,11 @@ namespace UnityEngine
             }
         }
 
-        public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
+        public static void OpenURL(string url) { Console.WriteLine("[Application.OpenURL] " + url); }
 
         public static void Quit()
         {
-            Console.WriteLine("[Quit]");
+            Console.WriteLine("[Application.Quit]");
             if (EngineLoop.QuitRequested) return;
             EngineLoop.QuitRequested = true;
             foreach (MonoBehaviour mb in EngineLoop.ActiveComponents<MonoBehaviour>()) EngineLoop.Call(mb, "OnApplicationQuit");

@@ -62,11 +62,9 @@ namespace UnityEngine
         public float brakeTorque { get; set; }
 
         internal override Vector3 LocalCenter { get { return center; } }
-        internal override Vector3 LocalExtents(Vector3 scale)
-        {
-            float r = radius * System.Math.Max(System.Math.Abs(scale.x), System.Math.Max(System.Math.Abs(scale.y), System.Math.Abs(scale.z)));
-            return new Vector3(r, r, r);
-        }
+        internal override Vector3 LocalExtents(Vector3 scale) { float r = WorldRadius(scale); return new Vector3(r, r, r); }
+
+        float WorldRadius(Vector3 s) { return radius * System.Math.Max(System.Math.Abs(s.x), System.Math.Max(System.Math.Abs(s.y), System.Math.Abs(s.z))); }
 
         // Turns a minute of a wheel rolling without slip at the body's speed along the wheel's forward.
         public float rpm
@@ -74,7 +72,7 @@ namespace UnityEngine
             get
             {
                 Rigidbody rb = attachedRigidbody;
-                float r = bounds.extents.x;
+                float r = WorldRadius(LossyScale());
                 if (rb == null || r <= 0f) return 0f;
                 return Vector3.Dot(rb.velocity, transform.rotation * Vector3.forward) / (2f * Mathf.PI * r) * 60f;
             }

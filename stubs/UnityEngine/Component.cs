@@ -11,11 +11,9 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string tag) { return go.tag == tag; }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
@@ -35,7 +33,5 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) EngineLoop.EnabledChanged(mb);
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledFlag && !destroyed && go.activeInHierarchy; } }
     }
 }

@@ -83,10 +83,13 @@ namespace UnityEngine
 
         // The active object whose path (or name) ends with name; the UI is searched first. Of several,
         // those that take the kind of event asked are preferred, then the one on the deepest-drawn
-        // panel, then the last in hierarchy order; which one was taken is printed.
+        // panel, then the last in hierarchy order; which one was taken is printed. NAME#N takes the Nth match
+        // in hierarchy order (rows of one prefab share a name).
         static GameObject Find(string name, Func<GameObject, bool> takes)
         {
             name = name.Trim('/');
+            int nth = 0, hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
             List<GameObject> ui = new List<GameObject>(), other = new List<GameObject>();
             List<string> uiPaths = new List<string>(), otherPaths = new List<string>();
             foreach (GameObject root in new List<GameObject>(EngineLoop.Roots))
@@ -98,6 +101,7 @@ namespace UnityEngine
             List<GameObject> found = ui.Count > 0 ? ui : other;
             List<string> paths = ui.Count > 0 ? uiPaths : otherPaths;
             if (found.Count == 0) { Console.WriteLine("no such object: " + name); return null; }
+            if (nth > 0) { if (nth <= found.Count) return found[nth - 1]; Console.WriteLine("no match #" + nth + ": " + name); return null; }
             bool anyTakes = found.Exists(g => takes(g));
             int best = -1, bestDepth = int.MinValue;
             for (int i = 0; i < found.Count; i++)

@@ -70,6 +70,9 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.ResetCallbacks();
+            Random.Reset();
+            PhysicsWorld.Reset();
+            DG.Tweening.DOTween.Clear();
             QuitRequested = false;
         }
 
@@ -98,6 +101,7 @@ namespace UnityEngine
                 finally { Time.inFixedStep = false; }
             }
             Broadcast("Update");
+            DG.Tweening.DOTween.Tick(Time.deltaTime, Time.unscaledDeltaTime);
             RunInvokes();
             RunCoroutines(false);
             Broadcast("LateUpdate");
@@ -377,7 +381,6 @@ namespace UnityEngine
                 {
                     if (Time.frames < co.resumeFrame || Time.scaledTime + Eps < co.resumeTime) continue;
                     if (co.waitFor is AsyncOperation op && !op.isDone) continue;
-                    if (co.waitFor is Coroutine other && !other.done) continue;
                 }
                 co.endOfFrame = false;
                 Advance(co);
@@ -408,7 +411,7 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 if (y is WaitForSeconds w) co.resumeTime = Time.scaledTime + w.seconds;
                 else if (y is WaitForEndOfFrame) co.endOfFrame = true;
-                else if (y is AsyncOperation || y is Coroutine) co.waitFor = y;
+                else if (y is AsyncOperation) co.waitFor = y;
                 return;
             }
         }
@@ -479,7 +482,7 @@ namespace UnityEngine
             if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && Copyable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Copyable(t.GetGenericArguments()[0]);
-            return t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly == typeof(EngineLoop).Assembly;
+            return t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
         }
 
         static object CopyValue(object v, Dictionary<object, object> map)

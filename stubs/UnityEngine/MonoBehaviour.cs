@@ -23,7 +23,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.routine == routine); }
-        public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 

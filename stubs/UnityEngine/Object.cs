@@ -73,8 +73,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
@@ -86,7 +84,5 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
     }
 }

@@ -109,10 +109,10 @@ namespace UnityEngine
             var boxes = cols.Select(c => c.bounds).ToList();
             var now = new Dictionary<Pair, bool>();
             for (int i = 0; i < cols.Count; i++)
-                for (int j = i + 1; j < cols.Count; j++)
+                for (int j = 0; bodies[i] != null && j < cols.Count; j++)
                 {
                     Rigidbody ri = bodies[i], rj = bodies[j];
-                    if ((ri == null && rj == null) || (ri != null && ri == rj) || !boxes[i].Intersects(boxes[j])) continue;
+                    if (j == i || (rj != null && (j < i || ri == rj)) || !boxes[i].Intersects(boxes[j])) continue;
                     bool trigger = cols[i].isTrigger || cols[j].isTrigger;
                     // Contacts need a moving body; wheels touch the ground without collision messages, as in Unity.
                     if (!trigger && ((ri == null || ri.isKinematic) && (rj == null || rj.isKinematic)

@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             Task.Run(async () =>
             {
                 try
@@ -29,7 +28,6 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return done; } }
         public string text { get { return done ? body : ""; } }
         public string error { get { return done ? failure : null; } }
