@@ -70,6 +70,8 @@ public class CarData:Data {
         Weapon.ID = int.Parse(jData["weapon"]["id"].ToString());
         Weapon.lv = int.Parse(jData["weapon"]["lv"].ToString());
 
+        setCareerJson(jData);
+
     }
     /// <summary>
     /// Linear search over the five parts in load order; the first matching ID wins.

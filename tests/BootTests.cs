@@ -24,10 +24,18 @@ public class BootTests
         string data = Path.Combine(EngineLoop.BaseDirectory, "Resources", "Data");
         foreach (string f in new[] { "carDict", "weaponDict", "level" })
             File.Copy(Path.Combine(data, f + ".json"), Path.Combine(dir, f + ".json"));
-        JsonData user = JsonMapper.ToObject(File.ReadAllText(Path.Combine(data, "userData.json")));
-        foreach (var f in fields) user[f.key] = f.value;
-        File.WriteAllText(Path.Combine(dir, "userData.json"), user.ToJson());
+        File.Copy(Path.Combine(data, "userData.json"), Path.Combine(dir, "userData.json"));
+        SaveUser(dir, fields);
         return dir;
+    }
+
+    // Changes fields of the save folder's userData.json.
+    public static void SaveUser(string dir, params (string key, int value)[] fields)
+    {
+        string file = Path.Combine(dir, "userData.json");
+        JsonData user = JsonMapper.ToObject(File.ReadAllText(file));
+        foreach (var f in fields) user[f.key] = f.value;
+        File.WriteAllText(file, user.ToJson());
     }
 
     public static string Run(params string[] lines)
