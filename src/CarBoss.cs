@@ -77,6 +77,8 @@ public class CarBoss : CarBase {
     void Awake()
     {
         // Weapons get their config before any firing so Attack already includes the loop scaling.
+        // The boss is marked first, or the weapons' setup would show its ammo on the player's HUD.
+        SetBoss();
         _InitWeapon();
         //换颜色
         MeshRenderer[] renders = transform.GetComponentsInChildren<MeshRenderer>();

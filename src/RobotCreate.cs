@@ -119,12 +119,14 @@ public class RobotCreate : MonoBehaviour
         CarCache.transform.localRotation = Quaternion.Euler(Vector3.zero);
 
         CarBase Robot = CarCache.GetComponentInChildren<CarBase>();
-        Robot.GetWeaponControl().AddWeapon(int.Parse(robotconfig.WeaponId), true);
-        _InitZorder(Robot);
         CarConfig config = new CarConfig();
         config.HpMax = robotconfig.Hp;
         config.ScoreAddition = robotconfig.ScoreAddition;
         Robot.Init(config, DefineEnum.CarControlType.Participant);
+        // The weapon comes after Init: before it the car counts as the player, and the weapon's setup
+        // would show the robot's ammo on the HUD.
+        Robot.GetWeaponControl().AddWeapon(int.Parse(robotconfig.WeaponId), true);
+        _InitZorder(Robot);
         Robot.GetMoveControl().Accelerator();
         CInstance<BattleFieldManager>.GetInstance().AddRobot(Robot);
 

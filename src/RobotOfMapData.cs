@@ -4,11 +4,13 @@ using UnityEngine;
 
 /// <summary>
 /// RobotOfMap table (Resources/Data/RobotOfMap.json): scene id -> Range [[start, end], ...],
-/// Interval [d, ...] and RobotList [[[chance, robotId], ...], ...], one entry per range.
+/// Interval [d, ...] and RobotList [[[chance, robotId], ...], ...], one entry per range. The
+/// "default" row stands for every map of the Map table that has no row of its own.
 /// </summary>
 public class RobotOfMapData
 {
     public Dictionary<int, RobotOfMapConfig> MapDic = new Dictionary<int, RobotOfMapConfig>();
+    RobotOfMapConfig Default;
 
     public RobotOfMapData()
     {
@@ -35,7 +37,23 @@ public class RobotOfMapData
                 }
                 config.RobotList.Add(robots);
             }
-            MapDic.Add(int.Parse(key), config);
+            if (key == "default")
+            {
+                Default = config;
+            }
+            else
+            {
+                MapDic.Add(int.Parse(key), config);
+            }
+        }
+        JsonData maps = LsTools.GetJsonByPath("Data/Map");
+        if (Default == null || maps == null) return;
+        foreach (string key in maps.Keys)
+        {
+            if (!MapDic.ContainsKey(int.Parse(key)))
+            {
+                MapDic.Add(int.Parse(key), Default);
+            }
         }
     }
 
