@@ -2,7 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Battle camera: follows the player car at an offset, leans ahead or behind on request, shakes,
-/// and stops following at the end of a run or while another script moves it.
+/// and stops following at the end of a run or while another script moves it. Stopped at the finish
+/// (LevelEnd), it takes the controls from the player, lets the car drive out of view and ends the
+/// run as finished FinishDelay seconds later.
 /// </summary>
 public class MainCameraControl : MonoBehaviour
 {
@@ -15,6 +17,7 @@ public class MainCameraControl : MonoBehaviour
     /// </summary>
     public float LeanDistance = 4f;
     public float LeanSpeed = 8f;
+    public float FinishDelay = 2f;
 
     bool IsUpdateField = true;
     bool IsStopOfEnd;
@@ -63,11 +66,17 @@ public class MainCameraControl : MonoBehaviour
     }
 
     /// <summary>
-    /// The camera stays where it is from now on (shakes still play).
+    /// The camera stays where it is from now on (shakes still play); at the finish the run ends.
     /// </summary>
     public void SetStopOfEnd()
     {
         IsStopOfEnd = true;
+        BattleFieldManager battle = CInstance<BattleFieldManager>.GetInstance();
+        if (battle.LevelEnd)
+        {
+            battle.MainUI.CloseOperation();
+            battle.GameOver(DeathReason.WIN, FinishDelay, true);
+        }
     }
 
     /// <summary>

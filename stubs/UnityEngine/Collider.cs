@@ -91,6 +91,19 @@ namespace UnityEngine
             }
         }
 
+        // One fixed step of a grounded wheel of a moving body: the motor torque pushes the body along the
+        // wheel's forward (force = torque / radius), the brake torque slows that speed down to zero.
+        internal void Drive(float dt)
+        {
+            Rigidbody rb = attachedRigidbody;
+            float r = WorldRadius(LossyScale());
+            if (!enabled || rb == null || rb.isKinematic || r <= 0f || !isGrounded) return;
+            Vector3 f = transform.rotation * Vector3.forward;
+            rb.velocity += f * (motorTorque / r / rb.mass * dt);
+            float v = Vector3.Dot(rb.velocity, f), dv = brakeTorque / r / rb.mass * dt;
+            rb.velocity -= f * (System.Math.Abs(v) <= dv ? v : System.Math.Sign(v) * dv);
+        }
+
         public void GetWorldPose(out Vector3 pos, out Quaternion quat)
         {
             pos = bounds.center;

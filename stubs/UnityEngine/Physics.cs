@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics, Ray and RaycastHit (Unity is not here; see README), and the
-// engine's PhysicsWorld that EngineLoop steps: plain moves, overlap messages, ray casts on bounds.
+// engine's PhysicsWorld that EngineLoop steps: plain moves, wheel drive, overlap messages, ray casts on bounds.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -102,6 +102,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
+            foreach (WheelCollider w in EngineLoop.ActiveComponents<WheelCollider>().ToList()) w.Drive(dt);
             foreach (Rigidbody rb in EngineLoop.ActiveComponents<Rigidbody>().ToList()) rb.Step(dt);
 
             List<Collider> cols = EngineLoop.ActiveComponents<Collider>().Where(c => c.enabled).ToList();
