@@ -788,6 +788,8 @@ public class CarBase : MonoBehaviour {
         if (_CarControlType == DefineEnum.CarControlType.Player)
         {
             int i = CInstance<GameManager>.GetInstance().GetGameMode();
+            // Kept for either branch: a declined revive ends the run with this reason and its banner.
+            cachedReason = reason;
             // The revive offer is shown only in game mode 2 and when the player's guidance value
             // is -1. Otherwise the camera zooms in and the match ends.
             if(i == 2 && CInstance<DataManager>.GetInstance().playerData.guidance == -1)
@@ -799,8 +801,6 @@ public class CarBase : MonoBehaviour {
             else
             {
                 // 玩家死亡，游戏结束
-                cachedReason = reason;
-
                 SmoothFollowWithCameraBumper.Get(CInstance<BattleFieldManager>.GetInstance().PlayerCtr.gameObject).ZoomIn(()=>{ coGameOver(); });
                 CInstance<BattleFieldManager>.GetInstance().MainCamera.SetUpdateField(false); 
             }

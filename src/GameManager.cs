@@ -22,7 +22,7 @@ public class GameManager : CInstance<GameManager>
         {
             if (_menu == null)
             {
-                _menu = CInstance<GameManager>.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>();
+                _menu = CInstance<GameManager>.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>(true);
             }
             return _menu;
         }
@@ -77,12 +77,11 @@ public class GameManager : CInstance<GameManager>
 
     private void addPayCallback(int id, VoidDelegate successCallback, VoidDelegate failedCallback)
     {
-        if (!payCallback.ContainsKey(id))
         {
             SDKPayStruct sdk = new SDKPayStruct();
             sdk.successCallback = successCallback;
             sdk.failedCallback = failedCallback;
-            payCallback.Add(id, sdk);
+            payCallback[id] = sdk;
         }
         if (successCallback == null)
         {
@@ -810,7 +809,7 @@ public class GameManager : CInstance<GameManager>
                 dialog.Close();
             }
             dialog._btnLabel.text = "确 定";
-            dialog.OnClickOKFunc = () =>
+            dialog.OnClickColseFunc = () =>
             {
                 UnityEngine.Application.OpenURL(data["url"].ToString());
                 dialog.Close();

@@ -58,6 +58,12 @@ public class MainCameraControl : MonoBehaviour
             shake = new Vector3(Random.Range(-ShakeStrength, ShakeStrength), Random.Range(-ShakeStrength, ShakeStrength), 0);
         }
         transform.position = BasePosition + shake;
+        // The scene's CameraFollowLayer goes along, so what sits in it (the boss, the planes) keeps its place in view.
+        Transform followLayer = CInstance<BattleFieldManager>.GetInstance().GetFollowCameraLayer();
+        if (followLayer != null)
+        {
+            followLayer.position = new Vector3(BasePosition.x, BasePosition.y, followLayer.position.z);
+        }
     }
 
     public Camera GetCamera()

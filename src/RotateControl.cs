@@ -149,7 +149,8 @@ public class RotateControl : MonoBehaviour
             {
                 realPos = 70;
             }
-            else if (realPos >= -75 && realPos < 30)
+            // Only negative readings step up here; 0 to 15 counts as upright and is left as it is.
+            else if (realPos >= -75 && realPos < -15)
             {
                 realPos += 1;
             }

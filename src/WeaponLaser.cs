@@ -79,6 +79,11 @@ public class WeaponLaser : WeaponBase
         // push.
         TempFireObj.ResetData(Vector3.zero, Config.Attack, 0);
         OnlyLaser.transform.position =  LaunchTransform.position;
+        // The HUD's ammo count follows this weapon too (WeaponBase refreshes it in _ResetValue).
+        if (SelfCar)
+        {
+            SelfCar.ChangeBulletDisplay(BulletStorageCount, Config.BulletStorage, Config.Frequency);
+        }
 
 
     }

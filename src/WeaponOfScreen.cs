@@ -33,6 +33,11 @@ public class WeaponOfScreen : WeaponBase
         TempSpecBullet.Init(ReallyOffset.x, ReallyOffset.y);
 
         TempSpecBullet.Attack = Config.Attack;
+        // The HUD's ammo count follows this weapon too (WeaponBase refreshes it in _ResetValue).
+        if (SelfCar)
+        {
+            SelfCar.ChangeBulletDisplay(BulletStorageCount, Config.BulletStorage, Config.Frequency);
+        }
 
 
 

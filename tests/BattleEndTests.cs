@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using LitJson;
 using UnityEngine;
@@ -18,6 +19,16 @@ public class BattleEndTests
     static string Run(params string[] lines) { return BootTests.Run(lines); }
 
     static DataManager Data { get { return CInstance<DataManager>.GetInstance(); } }
+
+    static BattleFieldManager Battle { get { return CInstance<BattleFieldManager>.GetInstance(); } }
+
+    // From the menu, the mode (wz endless, tz challenge) and Race; the car can drive.
+    static string Race(string mode, params (string key, int value)[] fields)
+    {
+        string dir = BootToMenu(fields);
+        Run("tap Btn_Start", "tap " + mode, "wait 1", "tap Btn_Race", "wait 9");
+        return dir;
+    }
 
     // The end of a run as coGameOver leaves it, for the given map and mode.
     static void EndRun(int scene, GameMode mode, int score, int distance, GameState state)
@@ -60,15 +71,83 @@ public class BattleEndTests
     }
 
     [Fact]
-    public void FailShowsTheCarAndLeadsToTheGarageOrTheSameMapAgain()
+    public void ALostChallengeRunShowsTheFailScreenWhoseButtonsRaceAgainOrOpenTheGarage()
     {
-        BootToMenu();
-        EndRun(201, GameMode.CHALLENGE_MODE, 300, 100, GameState.EGameStateFinal);
-        Assert.Contains("CarImg [CarBody_1001]", Run("wait 1", "show"));
-        Assert.Contains("UI-Carport(Clone)", Run("tap IntensifyButton", "wait 6", "show"));
-        EndRun(201, GameMode.CHALLENGE_MODE, 300, 100, GameState.EGameStateFinal);
-        Run("wait 1", "tap AagainButton", "wait 6");
+        Race("tz");
+        Assert.Contains("CarImg [CarBody_1001]", Run("key 1", "wait 5", "show"));
+        Run("tap AagainButton", "wait 12");
         Assert.Equal(GameState.AgainLevel, CInstance<GameManager>.GetInstance()._curGameState);
-        Assert.Equal(201, CInstance<BattleFieldManager>.GetInstance().battleConfig.SceneId);
+        Assert.Equal(201, Battle.battleConfig.SceneId);
+        Assert.Equal(4f, Battle.PlayerCar.transform.position.x, 1);
+        Assert.Contains("UI-Carport(Clone)", Run("key 1", "wait 5", "tap IntensifyButton", "wait 6", "show"));
+    }
+
+    [Fact]
+    public void PauseStopsTheGameContinueResumesItAndExitEndsTheEndlessRunWithItsReward()
+    {
+        string dir = Race("wz");
+        Run("press Bnt_Run", "wait 2");
+        float x = Battle.PlayerCar.transform.position.x;
+        string shown = Run("press Bnt_Pause", "release Bnt_Pause", "wait 2", "show");
+        Assert.Contains("PauseUI", shown);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(x, Battle.PlayerCar.transform.position.x);
+        Assert.DoesNotContain("PauseUI", Run("press Btn_Continue", "release Btn_Continue", "wait 1", "show"));
+        Assert.True(Battle.PlayerCar.transform.position.x > x + 5);
+        shown = Run("press Bnt_Pause", "release Bnt_Pause", "press Btn_Exit", "release Btn_Exit", "wait 3", "show");
+        Assert.Contains("BattleFieldFinishUI(Clone)", shown);
+        int reward = Battle.GetClearingData().RewardGold;
+        Assert.True(reward > 0);
+        Assert.Equal(5000 + reward, (int)Save(dir, "userData.json")["money"]);
+    }
+
+    [Fact]
+    public void TheTimeLimitEndsAChallengeRunWithItsBannerThenTheFailScreen()
+    {
+        Race("tz", ("EasyOkIndex", 1));
+        Assert.Contains("Lab_name \"120秒内到达终点\"", Run("show"));
+        string shown = Run("wait 119", "show");
+        Assert.Contains("pic_time", shown);
+        Assert.DoesNotContain("UI-Fail(Clone)", shown);
+        Assert.Contains("UI-Fail(Clone)", Run("wait 3", "show"));
+    }
+
+    [Fact]
+    public void InBillingMode2ADeathOffersTheReviveFirstAndDecliningEndsTheRunWithItsBanner()
+    {
+        Race("tz");
+        string file = Path.Combine(Path.GetTempPath(), "battle-end-gamemode2.json");
+        File.WriteAllText(file, "{\"gamemode\": 2}");
+        Environment.SetEnvironmentVariable("DATAEYE_CONFIG_PARAMS", file);
+        try
+        {
+            string shown = Run("key 1", "wait 5", "tap yesBtn", "show");
+            Assert.Contains("pop_window(Clone)", shown);
+            Assert.Contains("    revive", shown);
+            Assert.Equal(0f, Time.timeScale);
+            shown = Run("tap noBtn", "wait 1", "show");
+            Assert.Contains("pic_destroy", shown);
+            Assert.DoesNotContain("pop_window(Clone)", shown);
+            Assert.DoesNotContain("UI-Fail(Clone)", shown);
+            Assert.Contains("UI-Fail(Clone)", Run("wait 3", "show"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("DATAEYE_CONFIG_PARAMS", null);
+        }
+    }
+
+    [Fact]
+    public void KeyAFillsHpAndNitrogenAndKeyKCallsTheEnemyPlane()
+    {
+        Race("wz");
+        Run("hold F", "wait 4", "free F");
+        Battle.PlayerCar.AddHp(-50);
+        Assert.DoesNotContain("HpBar (1)", Run("show"));
+        Assert.True(Battle.PlayerCar.GetNitrogenPercentage() < 1f);
+        Assert.Contains("HpBar (1)", Run("key A", "show"));
+        Assert.Equal(1f, Battle.PlayerCar.GetNitrogenPercentage());
+        Run("key K", "wait 1");
+        Assert.NotNull(GameObject.Find("GameScene/CameraFollowLayer/Item_PlaneByParticipant(Clone)"));
     }
 }

@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Issue 9: the fight: weapons, skills, items, obstacles, robots and the boss.
+public class BattleFightTests
+{
+    static BattleFieldManager Battle { get { return CInstance<BattleFieldManager>.GetInstance(); } }
+
+    static string Run(params string[] lines) { return BootTests.Run(lines); }
+
+    // A save past the tutorial races the first map of the mode (wz: endless 101, tz: challenge 201); the countdown is over.
+    static void Race(string mode)
+    {
+        BootTests.SaveFolder(("guidance", -1), ("DailyIsReward", 1), ("dayOfMonth", DateTime.Now.Day), ("month", DateTime.Now.Month));
+        ConsolePlayer.Boot();
+        Run("wait 6", "tap Enter", "wait 6", "tap Btn_Start", "tap " + mode, "wait 1", "tap Btn_Race", "wait 9");
+    }
+
+    // Billing mode 2 from now on (the DataEye parameter gamemode); null goes back to the default mode.
+    static void BillingMode2(bool on)
+    {
+        string file = Path.Combine(Path.GetTempPath(), "battle-fight-gamemode2.json");
+        File.WriteAllText(file, "{\"gamemode\": 2}");
+        Environment.SetEnvironmentVariable("DATAEYE_CONFIG_PARAMS", on ? file : null);
+    }
+
+    static int Ammo(string shown) { return int.Parse(Regex.Match(shown, "Lab_ZidanNum \"(-?\\d+)\"").Groups[1].Value); }
+
+    static T[] Live<T>(string path) where T : Component
+    {
+        return GameObject.Find(path).GetComponentsInChildren<T>().ToArray();
+    }
+
+    [Fact]
+    public void FireSpendsTheMagazineShownOnTheHudAndAnEmptyOneOffersBulletsInMode2()
+    {
+        Race("wz");
+        Assert.Contains("Lab_ZidanNum \"55\"", Run("hold J", "wait 1", "show"));
+        BulletBase[] shots = Live<BulletBase>("GameScene/EffectLayer");
+        Assert.Equal(5, shots.Length);
+        Assert.All(shots, b => Assert.Equal(LayerMask.NameToLayer("PlayerBullet"), b.gameObject.layer));
+        Assert.All(shots, b => Assert.True(b.GetComponent<Rigidbody>().velocity.x > 25));
+        // The fire handle dragged left fires one shot backwards.
+        Assert.Contains("Lab_ZidanNum \"54\"", Run("free J", "wait 1", "drag FireHandle -40", "show"));
+        Assert.Contains(Live<BulletBase>("GameScene/EffectLayer"), b => b.GetComponent<Rigidbody>().velocity.x < -25);
+        try
+        {
+            BillingMode2(true);
+            string shown = Run("hold J", "wait 12", "show");
+            Assert.Contains("Lab_ZidanNum \"0\"", shown);
+            // The offer of product 300007 pauses the battle until it is answered; No resumes it.
+            Assert.Contains("pop_window(Clone)", shown);
+            Assert.Contains("      bullet", shown);
+            Assert.Equal(0f, Time.timeScale);
+            Run("tap noBtn");
+            Assert.Equal(1f, Time.timeScale);
+        }
+        finally
+        {
+            BillingMode2(false);
+        }
+    }
+
+    [Fact]
+    public void TheSkillOfASkillBoxIsUsedFromBntItemThenMode2OffersSupport()
+    {
+        Race("tz");
+        string shown = Run("press Bnt_Run", "wait 2.2", "show");
+        string icon = Regex.Match(shown, "Pic_Skill \\[(\\w+)\\]").Groups[1].Value;
+        Assert.Contains("Lab_ItemNumber \"1\"", shown);
+        try
+        {
+            BillingMode2(true);
+            shown = Run("tap Bnt_Item", "show");
+            Assert.DoesNotContain("Bnt_Item", shown);
+            Assert.Contains("Bnt_Support", shown);
+            CarBase car = Battle.PlayerCar;
+            if (icon == "Skill_Invincible")
+            {
+                Assert.NotNull(car.transform.Find("Buffs/Invincible"));
+                Assert.NotNull(car.transform.Find("effect_chaofuhe(Clone)"));
+                // The box at 30 breaks on the car but takes no HP.
+                Run("wait 1");
+                Assert.Equal(1f, car.GetHPPercent());
+                Assert.DoesNotContain(Live<ObstacleBox>("GameScene/TerrainLayer"), b => b.transform.position.x < 60);
+            }
+            else if (icon == "Skill_Plane")
+            {
+                Assert.NotNull(GameObject.Find("GameScene/CameraFollowLayer/Item_Plane(Clone)"));
+            }
+            else
+            {
+                Assert.Equal("Skill_FollowBullet", icon);
+                Assert.Contains(Live<BulletBase>("GameScene/EffectLayer"), b => b.name == "FollowBullet01(Clone)");
+            }
+            shown = Run("tap Bnt_Support", "show");
+            Assert.Contains("pop_window(Clone)", shown);
+            Assert.Contains("      support", shown);
+            Assert.Equal(0f, Time.timeScale);
+        }
+        finally
+        {
+            BillingMode2(false);
+        }
+    }
+
+    [Fact]
+    public void ItemsOnTheRoadGiveScoreNitrogenAmmoAndHpWithTheirReminders()
+    {
+        Race("tz");
+        Assert.Contains("ScoreNum \"100\"", Run("press Bnt_Run", "hold J", "wait 3", "show"));
+        Assert.DoesNotContain(Live<ItemGold>("GameScene/TerrainLayer"), i => i.transform.position.x < 30);
+        Assert.Contains("    N2O", Run("wait 1", "show"));
+        int before = Ammo(Run("wait 3", "show"));
+        string shown = Run("wait 2", "show");
+        Assert.Contains("ScoreNum \"200\"", shown);
+        Assert.True(Ammo(shown) > before + 15);
+        shown = Run("wait 2.5", "show");
+        Assert.Contains("    HP", shown);
+        Assert.DoesNotContain("    N2O", shown);
+    }
+
+    [Fact]
+    public void ABoxOnTheRoadBreaksOnTheCarAndTakesItsHp()
+    {
+        Race("tz");
+        Assert.Single(Live<ObstacleBox>("GameScene/TerrainLayer"), b => b.transform.position.x == 30);
+        string shown = Run("press Bnt_Run", "wait 3", "show");
+        Assert.Contains("HpBar (0.9)", shown);
+        Assert.Contains("Pic_WarningAround", Run("wait 0.2", "show"));
+        Assert.DoesNotContain(Live<ObstacleBox>("GameScene/TerrainLayer"), b => b.transform.position.x == 30);
+        Assert.Contains(Live<DestroyByTime>("GameScene/EffectLayer"), e => e.name == "Bomb01(Clone)");
+    }
+
+    [Fact]
+    public void RobotsComeAheadAndBehindShootTheCarAndALockedOneDiesForItsScore()
+    {
+        Race("wz");
+        string shown = Run("hold F", "wait 13", "free F", "press Bnt_Run", "wait 8", "show");
+        CarBase ahead = Battle.RobotList.Single(r => r.transform.position.x > Battle.PlayerCar.transform.position.x);
+        Assert.Equal("Robot01(Clone)", ahead.name);
+        Assert.Equal(LayerMask.NameToLayer("ParticipantLayer"), ahead.GetComponentInChildren<WeaponBase>().gameObject.layer);
+        // The robots' weapons left the player's magazine on the HUD alone.
+        Assert.Contains("Lab_ZidanNum \"60\"", shown);
+        // The car catches up: the gunsight ahead of it locks the robot.
+        Run("wait 14");
+        Assert.True(Battle.GunsightIsLock);
+        Assert.Same(ahead, Battle.GunsightTarget);
+        // The robot that came from behind at 25 s has been shooting.
+        Assert.True(Battle.PlayerCar.GetHPPercent() < 1);
+        int score = Battle.MainUI.GetScore();
+        Run("hold J", "wait 1");
+        Assert.Contains(GameObject.Find("GameScene/EffectLayer").GetComponentsInChildren<BulletBase>(true), b => b.name == "FollowBullet01(Clone)");
+        Assert.False(ahead.isAlive());
+        Assert.Equal(1, Battle.carDieCount);
+        Assert.Equal(200, Battle.MainUI.GetScore() - score);
+        // K calls the enemy plane, whose bombs fall on the player's side.
+        Run("key K", "wait 1");
+        Assert.NotNull(GameObject.Find("GameScene/CameraFollowLayer/Item_PlaneByParticipant(Clone)"));
+        Assert.Contains(Live<BulletBase>("GameScene/EffectLayer"), b => b.name == "PlaneBomb01(Clone)" && b.gameObject.layer == LayerMask.NameToLayer("ParticipantBullet"));
+    }
+
+    [Fact]
+    public void TheEndlessBossWarnsHoldsTheCarFightsAndItsDeathBringsTheNextBoss()
+    {
+        Race("wz");
+        Assert.Contains("WarningIcon", Run("hold F", "wait 13", "free F", "press Bnt_Run", "wait 33", "show"));
+        CarBoss boss = Battle.RobotList.OfType<CarBoss>().Single();
+        Assert.Equal("Boss01(Clone)", boss.name);
+        string shown = Run("wait 2", "show");
+        Assert.Contains("Slid_HPFrame (1)", shown);
+        Assert.Contains("name \"巨蝎战车\"", shown);
+        Assert.True(Battle.PlayerCtr.isUniforMotioin);
+        Assert.Equal("CameraFollowLayer", boss.transform.parent.name);
+        Assert.Equal(2, Battle.carDieCount);
+        int score = Battle.MainUI.GetScore();
+        float hp = Battle.PlayerCar.GetHPPercent();
+        shown = Run("hold J", "wait 16", "show");
+        Assert.True(Battle.PlayerCar.GetHPPercent() < hp);
+        Assert.NotEmpty(Battle.PlayerCar.transform.parent.GetComponentsInChildren<ItemBase>(true));
+        Assert.False(boss.isAlive());
+        Assert.False(Battle.PlayerCtr.isUniforMotioin);
+        Assert.InRange(Battle.MainUI.GetScore() - score, 500, 700);
+        Assert.DoesNotContain("BOSSHP", shown);
+        Assert.Contains("Lab_goal \"第2关\"", shown);
+        Assert.Equal(1, Battle.MapBossIndex);
+        Assert.False(Battle.MainUI.IsBossRuning());
+    }
+}
