@@ -20,7 +20,7 @@ public class BattleFightTests
         Run("wait 6", "tap Enter", "wait 6", "tap Btn_Start", "tap " + mode, "wait 1", "tap Btn_Race", "wait 9");
     }
 
-    // Billing mode 2 from now on (the DataEye parameter gamemode); null goes back to the default mode.
+    // Billing mode 2 from now on (the DataEye parameter gamemode), or back to the default mode.
     static void BillingMode2(bool on)
     {
         string file = Path.Combine(Path.GetTempPath(), "battle-fight-gamemode2.json");
@@ -87,6 +87,8 @@ public class BattleFightTests
                 Run("wait 1");
                 Assert.Equal(1f, car.GetHPPercent());
                 Assert.DoesNotContain(Live<ObstacleBox>("GameScene/TerrainLayer"), b => b.transform.position.x < 60);
+                Run("wait 4.5");
+                Assert.Null(car.transform.Find("Buffs/Invincible"));
             }
             else if (icon == "Skill_Plane")
             {

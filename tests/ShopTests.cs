@@ -12,6 +12,7 @@ using Xunit;
 public class ShopTests : IDisposable
 {
     readonly List<string> log = new List<string>();
+    static string paramsFile;
 
     public ShopTests() { Application.logMessageReceived += Collect; }
 
@@ -19,6 +20,7 @@ public class ShopTests : IDisposable
     {
         Application.logMessageReceived -= Collect;
         Environment.SetEnvironmentVariable("DATAEYE_CONFIG_PARAMS", null);
+        if (paramsFile != null) File.Delete(paramsFile); System.IO.File.AppendAllText("/tmp/h5shop/disp.txt", "dispose " + paramsFile + " " + File.Exists(paramsFile) + "\n");
     }
 
     void Collect(string text, string stack, LogType type) { log.Add(text); }
@@ -36,9 +38,9 @@ public class ShopTests : IDisposable
 
     static void Params(string json)
     {
-        string file = Path.Combine(Path.GetTempPath(), "dataeye-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(file, json);
-        Environment.SetEnvironmentVariable("DATAEYE_CONFIG_PARAMS", file);
+        paramsFile = Path.Combine(Path.GetTempPath(), "dataeye-" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(paramsFile, json);
+        Environment.SetEnvironmentVariable("DATAEYE_CONFIG_PARAMS", paramsFile);
     }
 
     static string Run(params string[] lines) { return BootTests.Run(lines); }
