@@ -7,15 +7,6 @@ using Xunit;
 // Issue 10: the end of a battle: clearing, fail screen, pause, death and revive, battle keys.
 public class BattleEndTests
 {
-    static string BootToMenu(params (string key, int value)[] fields)
-    {
-        string dir = BootTests.SaveFolder(("guidance", -1), ("DailyIsReward", 1), ("dayOfMonth", System.DateTime.Now.Day), ("month", System.DateTime.Now.Month));
-        BootTests.SaveUser(dir, fields);
-        ConsolePlayer.Boot();
-        Run("wait 6", "tap Enter", "wait 6");
-        return dir;
-    }
-
     static string Run(params string[] lines) { return BootTests.Run(lines); }
 
     static DataManager Data { get { return CInstance<DataManager>.GetInstance(); } }
@@ -23,12 +14,7 @@ public class BattleEndTests
     static BattleFieldManager Battle { get { return CInstance<BattleFieldManager>.GetInstance(); } }
 
     // From the menu, the mode (wz endless, tz challenge) and Race; the car can drive.
-    static string Race(string mode, params (string key, int value)[] fields)
-    {
-        string dir = BootToMenu(fields);
-        Run("tap Btn_Start", "tap " + mode, "wait 1", "tap Btn_Race", "wait 9");
-        return dir;
-    }
+    static string Race(string mode, params (string key, int value)[] fields) { return BootTests.Race(mode, 9, fields); }
 
     // The end of a run as coGameOver leaves it, for the given map and mode.
     static void EndRun(int scene, GameMode mode, int score, int distance, GameState state)
@@ -50,7 +36,7 @@ public class BattleEndTests
     [Fact]
     public void ClearingCountsUpAddsTheMapBonusAndSavesScoreMoneyLevelAndCar()
     {
-        string dir = BootToMenu(("EasyOkIndex", 9));
+        string dir = BootTests.BootToMenu(("EasyOkIndex", 9));
         EndRun(102, GameMode.ENDLESS_MODE, 30000, 1000, GameState.EGameStateBattleClearing);
         Assert.Contains("Lab_NumJiangli \"0(+10%)\"", Run("wait 1", "show"));
         string shown = Run("wait 2", "show");

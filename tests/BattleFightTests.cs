@@ -13,12 +13,7 @@ public class BattleFightTests
     static string Run(params string[] lines) { return BootTests.Run(lines); }
 
     // A save past the tutorial races the first map of the mode (wz: endless 101, tz: challenge 201); the countdown is over.
-    static void Race(string mode)
-    {
-        BootTests.SaveFolder(("guidance", -1), ("DailyIsReward", 1), ("dayOfMonth", DateTime.Now.Day), ("month", DateTime.Now.Month));
-        ConsolePlayer.Boot();
-        Run("wait 6", "tap Enter", "wait 6", "tap Btn_Start", "tap " + mode, "wait 1", "tap Btn_Race", "wait 9");
-    }
+    static void Race(string mode) { BootTests.Race(mode, 9); }
 
     // Billing mode 2 from now on (the DataEye parameter gamemode), or back to the default mode.
     static void BillingMode2(bool on)

@@ -8,12 +8,7 @@ public class BattleTests
     static BattleFieldManager Battle { get { return CInstance<BattleFieldManager>.GetInstance(); } }
 
     // A save past the tutorial, logged in, then the mode (wz endless, tz challenge) and Race; the countdown is running.
-    static void Race(string mode)
-    {
-        BootTests.SaveFolder(("guidance", -1), ("DailyIsReward", 1), ("dayOfMonth", System.DateTime.Now.Day), ("month", System.DateTime.Now.Month));
-        ConsolePlayer.Boot();
-        BootTests.Run("wait 6", "tap Enter", "wait 6", "tap Btn_Start", "tap " + mode, "wait 1", "tap Btn_Race", "wait 4");
-    }
+    static void Race(string mode) { BootTests.Race(mode, 4); }
 
     static float X { get { return Battle.PlayerCar.transform.position.x; } }
 

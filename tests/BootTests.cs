@@ -38,6 +38,24 @@ public class BootTests
         File.WriteAllText(file, user.ToJson());
     }
 
+    // A save past the tutorial (today's daily reward taken), changed by the fields, booted and logged in to the menu.
+    public static string BootToMenu(params (string key, int value)[] fields)
+    {
+        string dir = SaveFolder(("guidance", -1), ("DailyIsReward", 1), ("dayOfMonth", DateTime.Now.Day), ("month", DateTime.Now.Month));
+        SaveUser(dir, fields);
+        ConsolePlayer.Boot();
+        Run("wait 6", "tap Enter", "wait 6");
+        return dir;
+    }
+
+    // From the menu of such a save: the mode (wz endless, tz challenge), Race, then S seconds.
+    public static string Race(string mode, int seconds, params (string key, int value)[] fields)
+    {
+        string dir = BootToMenu(fields);
+        Run("tap Btn_Start", "tap " + mode, "wait 1", "tap Btn_Race", "wait " + seconds);
+        return dir;
+    }
+
     public static string Run(params string[] lines)
     {
         string shown = "";

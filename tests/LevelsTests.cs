@@ -6,16 +6,6 @@ using Xunit;
 // Issue 7: the mode chooser, the endless and challenge map screens, and loading into a battle.
 public class LevelsTests
 {
-    // A save past the tutorial (no talks, today's daily reward taken), booted and logged in to the menu.
-    static string BootToMenu(params (string key, int value)[] fields)
-    {
-        string dir = BootTests.SaveFolder(("guidance", -1), ("DailyIsReward", 1), ("dayOfMonth", System.DateTime.Now.Day), ("month", System.DateTime.Now.Month));
-        BootTests.SaveUser(dir, fields);
-        ConsolePlayer.Boot();
-        Run("wait 6", "tap Enter", "wait 6");
-        return dir;
-    }
-
     static string Run(params string[] lines) { return BootTests.Run(lines); }
 
     static DataManager Data { get { return CInstance<DataManager>.GetInstance(); } }
@@ -23,7 +13,7 @@ public class LevelsTests
     [Fact]
     public void StartOpensTheModeChooserAndEndlessOpensTheMapScreen()
     {
-        BootToMenu();
+        BootTests.BootToMenu();
         Assert.Contains("UI-mode", Run("tap Btn_Start", "show"));
         Assert.DoesNotContain("UI-mode", Run("tap button", "show"));
         string shown = Run("tap Btn_Start", "tap wz", "wait 1", "show");
@@ -35,7 +25,7 @@ public class LevelsTests
     [Fact]
     public void EndlessMapUnlocksByMoneyRefusesTooLittleGoldAndRaces()
     {
-        string dir = BootToMenu();
+        string dir = BootTests.BootToMenu();
         Run("tap Btn_Start", "tap wz", "wait 1");
         Assert.Contains("Lab_UnLockNeed \"3000\"", Run("tap \"Btn_Mini Map2\"", "show"));
         Run("tap Btn_Confirm", "wait 1");
@@ -52,7 +42,7 @@ public class LevelsTests
     [Fact]
     public void ChallengeTiersScrollLockAndRaceTheLastEasyMapInDistanceMode()
     {
-        BootToMenu(("EasyOkIndex", 49), ("HardOkIndex", 1), ("SuperHardOkIndex", 0));
+        BootTests.BootToMenu(("EasyOkIndex", 49), ("HardOkIndex", 1), ("SuperHardOkIndex", 0));
         string shown = Run("tap Btn_Start", "tap tz", "wait 1", "show");
         Assert.Equal(GameMode.CHALLENGE_MODE, Data.mode);
         Assert.Contains("Lab_amount \"50/50\"", shown);
@@ -70,7 +60,7 @@ public class LevelsTests
     [Fact]
     public void RaceLoadsTheBattleAndExitFightReturnsToTheMapScreen()
     {
-        BootToMenu();
+        BootTests.BootToMenu();
         Run("tap Btn_Start", "tap wz", "wait 1", "tap Btn_Race", "wait 3");
         BattleConfig config = CInstance<BattleFieldManager>.GetInstance().battleConfig;
         Assert.Equal(101, config.SceneId);
