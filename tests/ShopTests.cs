@@ -20,7 +20,7 @@ public class ShopTests : IDisposable
     {
         Application.logMessageReceived -= Collect;
         Environment.SetEnvironmentVariable("DATAEYE_CONFIG_PARAMS", null);
-        if (paramsFile != null) File.Delete(paramsFile); System.IO.File.AppendAllText("/tmp/h5shop/disp.txt", "dispose " + paramsFile + " " + File.Exists(paramsFile) + "\n");
+        if (paramsFile != null) File.Delete(paramsFile);
     }
 
     void Collect(string text, string stack, LogType type) { log.Add(text); }
