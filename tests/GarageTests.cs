@@ -12,16 +12,9 @@ public class GarageTests
     // A save past the tutorial with the given purse (and carDict text), then login -> menu -> Tool.
     static void OpenGarage(int money, int gold, string carDict = null)
     {
-        save = BootTests.NewSaveFolder();
-        string data = Path.Combine(AppContext.BaseDirectory, "Resources", "Data");
-        foreach (string f in new[] { "weaponDict", "level" })
-            File.Copy(Path.Combine(data, f + ".json"), Path.Combine(save, f + ".json"));
-        File.WriteAllText(Path.Combine(save, "carDict.json"), carDict ?? File.ReadAllText(Path.Combine(data, "carDict.json")));
-        JsonData user = JsonMapper.ToObject(File.ReadAllText(Path.Combine(data, "userData.json")));
-        user["guidance"] = -1; user["DailyIsReward"] = 1; user["isGuideCheShen"] = 1;
-        user["money"] = money; user["gold"] = gold;
-        user["month"] = DateTime.Now.Month; user["dayOfMonth"] = DateTime.Now.Day;
-        File.WriteAllText(Path.Combine(save, "userData.json"), user.ToJson());
+        save = BootTests.SaveFolder(("guidance", -1), ("DailyIsReward", 1), ("isGuideCheShen", 1), ("money", money), ("gold", gold),
+            ("month", DateTime.Now.Month), ("dayOfMonth", DateTime.Now.Day));
+        if (carDict != null) File.WriteAllText(Path.Combine(save, "carDict.json"), carDict);
         ConsolePlayer.Boot();
         Run("wait 8", "tap Enter", "wait 8", "tap Tool", "wait 2");
     }
