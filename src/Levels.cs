@@ -321,6 +321,7 @@ public class Levels : UIBase {
             lockFrame.SetActive(true);
 
             UILabel needNum = lockFrame.transform.Find("Lab_UnLock/Lab_UnLockNeed").GetComponent<UILabel> ();
+            needNum.text = mapData.unlock.ToString();
             UISprite sprite = lockFrame.transform.Find ("Lab_UnLock/Pic_UnLockNeed").GetComponent<UISprite> ();
             UILabel mapName = lockFrame.transform.Find("Lab_Remind/Lab_MapName").GetComponent<UILabel>();
             if(mapData.type == 2)

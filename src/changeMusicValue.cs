@@ -26,6 +26,7 @@ public class changeMusicValue : UIBase {
 	private void ChangeValue() {
         CInstance<GameManager>.GetInstance().changeValueMusic(musicSlider.value);
         CInstance<MusicManager>.GetInstance().ChangeVolume(musicSlider.value);
+        CInstance<DataManager>.GetInstance().playerData.musicValue = musicSlider.value;
         CInstance<DataManager>.GetInstance().SaveUser("musicValue", musicSlider.value); 
 	}
 

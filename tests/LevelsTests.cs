@@ -40,6 +40,16 @@ public class LevelsTests
     }
 
     [Fact]
+    public void RaceOnALockedMapShowsItsPrice()
+    {
+        BootTests.BootToMenu();
+        Run("tap Btn_Start", "tap wz", "wait 1", "drag \"Btn_Mini Map2\" -400");
+        Assert.Contains("Lab_UnLockNeed \"3000\"", Run("tap Btn_Race", "show"));
+        Run("tap Btn_Cancel", "drag \"Btn_Mini Map3\" -400");
+        Assert.Contains("Lab_UnLockNeed \"50\"", Run("tap Btn_Race", "show"));
+    }
+
+    [Fact]
     public void ChallengeTiersScrollLockAndRaceTheLastEasyMapInDistanceMode()
     {
         BootTests.BootToMenu(("EasyOkIndex", 49), ("HardOkIndex", 1), ("SuperHardOkIndex", 0));

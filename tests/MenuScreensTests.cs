@@ -101,6 +101,16 @@ public class MenuScreensTests
     }
 
     [Fact]
+    public void TheReopenedSettingsShowTheLastVolumeSet()
+    {
+        string dir = Menu(("guidance", -1));
+        BootTests.Run("tap Gear", "wait 0.1", "slide slide 0.3", "tap but_close", "wait 0.1");
+        BootTests.Run("tap Gear", "wait 0.1", "slide slide 0.5", "tap but_close", "wait 0.1");
+        Assert.Contains("slide (0.5)", BootTests.Run("tap Gear", "wait 0.1", "show"));
+        Assert.Equal(0.5f, float.Parse(User(dir, "musicValue")), 3);
+    }
+
+    [Fact]
     public void AboutOpensFromTheMenuAndFromSettingsAndCloses()
     {
         Menu(("guidance", -1));
