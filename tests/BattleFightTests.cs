@@ -137,24 +137,25 @@ public class BattleFightTests
     public void RobotsComeAheadAndBehindShootTheCarAndALockedOneDiesForItsScore()
     {
         Race("wz");
-        string shown = Run("hold F", "wait 13", "free F", "press Bnt_Run", "wait 8", "show");
+        string shown = Run("press Bnt_Run", "wait 34", "show");
         CarBase ahead = Battle.RobotList.Single(r => r.transform.position.x > Battle.PlayerCar.transform.position.x);
-        Assert.Equal("Robot01(Clone)", ahead.name);
+        Assert.Equal("Robot02(Clone)", ahead.name);
         Assert.Equal(LayerMask.NameToLayer("ParticipantLayer"), ahead.GetComponentInChildren<WeaponBase>().gameObject.layer);
         // The robots' weapons left the player's magazine on the HUD alone.
         Assert.Contains("Lab_ZidanNum \"60\"", shown);
         // The car catches up: the gunsight ahead of it locks the robot.
-        Run("wait 14");
+        Run("wait 13");
         Assert.True(Battle.GunsightIsLock);
         Assert.Same(ahead, Battle.GunsightTarget);
         // The robot that came from behind at 25 s has been shooting.
         Assert.True(Battle.PlayerCar.GetHPPercent() < 1);
-        int score = Battle.MainUI.GetScore();
-        Run("hold J", "wait 1");
+        Run("hold J", "wait 0.75");
         Assert.Contains(GameObject.Find("GameScene/EffectLayer").GetComponentsInChildren<BulletBase>(true), b => b.name == "FollowBullet01(Clone)");
+        int score = Battle.MainUI.GetScore();
+        Run("wait 0.75");
         Assert.False(ahead.isAlive());
         Assert.Equal(1, Battle.carDieCount);
-        Assert.Equal(200, Battle.MainUI.GetScore() - score);
+        Assert.Equal(400, Battle.MainUI.GetScore() - score);
         // K calls the enemy plane, whose bombs fall on the player's side.
         Run("key K", "wait 1");
         Assert.NotNull(GameObject.Find("GameScene/CameraFollowLayer/Item_PlaneByParticipant(Clone)"));
@@ -165,7 +166,7 @@ public class BattleFightTests
     public void TheEndlessBossWarnsHoldsTheCarFightsAndItsDeathBringsTheNextBoss()
     {
         Race("wz");
-        Assert.Contains("WarningIcon", Run("hold F", "wait 13", "free F", "press Bnt_Run", "wait 33", "show"));
+        Assert.Contains("WarningIcon", Run("press Bnt_Run", "wait 59", "show"));
         CarBoss boss = Battle.RobotList.OfType<CarBoss>().Single();
         Assert.Equal("Boss01(Clone)", boss.name);
         string shown = Run("wait 2", "show");
@@ -173,12 +174,14 @@ public class BattleFightTests
         Assert.Contains("name \"巨蝎战车\"", shown);
         Assert.True(Battle.PlayerCtr.isUniforMotioin);
         Assert.Equal("CameraFollowLayer", boss.transform.parent.name);
-        Assert.Equal(2, Battle.carDieCount);
+        Assert.Equal(3, Battle.carDieCount);
+        // A pickup dropped above the road falls to the car, which takes it (back in the pool).
+        Run("wait 13");
+        Assert.Contains(Battle.PlayerCar.transform.parent.GetComponentsInChildren<ItemBase>(true), i => i.name.EndsWith("Drop(Clone)") && !i.gameObject.activeSelf);
         int score = Battle.MainUI.GetScore();
         float hp = Battle.PlayerCar.GetHPPercent();
         shown = Run("hold J", "wait 16", "show");
         Assert.True(Battle.PlayerCar.GetHPPercent() < hp);
-        Assert.NotEmpty(Battle.PlayerCar.transform.parent.GetComponentsInChildren<ItemBase>(true));
         Assert.False(boss.isAlive());
         Assert.False(Battle.PlayerCtr.isUniforMotioin);
         Assert.InRange(Battle.MainUI.GetScore() - score, 500, 700);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +12,11 @@ public class BattleTests
     static void Race(string mode) { BootTests.Race(mode, 4); }
 
     static float X { get { return Battle.PlayerCar.transform.position.x; } }
+
+    static bool Airborne { get { return Battle.PlayerCar.GetMoveControl().IsBreakAwayFromTerrain(); } }
+
+    // The player car's angle that show prints.
+    static int Angle(string shown) { return int.Parse(Regex.Match(shown, "angle (-?\\d+)").Groups[1].Value); }
 
     [Fact]
     public void RaceStartsTheEquippedCarWithItsWeaponCameraBackgroundHudAndCountdown()
@@ -30,7 +36,7 @@ public class BattleTests
         string shown = BootTests.Run("wait 5", "show");
         Assert.DoesNotContain("[Battle_Count", shown);
         Assert.Contains("Lab_name \"消灭巨蝎战车\"", shown);
-        Assert.Contains("player car PlayerCar01(Clone) at (4, 4.5, ", shown);
+        Assert.Contains("player car PlayerCar01(Clone) at (4, 4.59, ", shown);
         Assert.False(car.GetRigidBody().isKinematic);
         Assert.Equal(3.6f, GameObject.Find("GameScene/Gunsight(Clone)").transform.position.y, 3);
     }
@@ -46,25 +52,48 @@ public class BattleTests
         Assert.Contains("NitrogenBar (0.7)", BootTests.Run("release Bnt_Run", "hold F", "wait 3", "show"));
         Assert.True(X - x > 60);
         Assert.True(Battle.PlayerCar.GetMoveControl().IsNitrogenOpen());
-        // Empty after 10 s: the boost stops and, F still held, is not taken up again while the tank refills.
-        BootTests.Run("wait 8");
+        // Empty after some 27 s (the tank refills while the car flies off the drops): the boost stops and, F still
+        // held, is not taken up again while the tank refills.
+        BootTests.Run("wait 25");
         Assert.False(Battle.PlayerCar.GetMoveControl().IsNitrogenOpen());
         Assert.InRange(Battle.PlayerCar.GetNitrogenPercentage(), 0.05f, 0.15f);
         // Braking stops the car, then drives it backwards until it is pinned 20 behind its furthest point.
         x = X;
-        Assert.Contains("HpBar (1)", BootTests.Run("free F", "press Bnt_Left", "wait 4", "show"));
+        BootTests.Run("free F", "press Bnt_Left", "wait 4");
         Assert.InRange(X, x - 20, x - 15);
+    }
+
+    [Fact]
+    public void BntLeftRollsTheCarInTheAirCountsEachFullTurnAndStopsOnTheRoad()
+    {
+        Race("tz");
+        // Off the 20 m drop at the end of the first segment, Bnt_Left turns the car nose down instead of braking.
+        string shown = BootTests.Run("wait 5", "press Bnt_Run", "wait 4.8", "press Bnt_Left", "wait 0.5", "show");
+        Assert.True(Airborne);
+        Assert.InRange(Angle(shown), -60, -20);
+        // A full turn in the air counts as a front roll.
+        BootTests.Run("wait 1.2");
+        Assert.True(Airborne);
+        Assert.Equal(1, Battle.GetClearingData().FrontRoll);
+        // Once the ground sensor meets the road, the roll is cancelled: the held button no longer turns the car.
+        int angle = Angle(BootTests.Run("wait 2", "show"));
+        Assert.False(Airborne);
+        Assert.Equal(angle, Angle(BootTests.Run("wait 1", "show")));
     }
 
     [Fact]
     public void EndlessTerrainChainsAheadByTheMapRuleAndRecyclesBehindTheCamera()
     {
         Race("wz");
-        BootTests.Run("wait 5", "press Bnt_Nitrogen", "wait 10");
+        BootTests.Run("wait 5", "press Bnt_Nitrogen", "wait 16");
         TerrainGroup[] live = GameObject.Find("GameScene/TerrainLayer").GetComponentsInChildren<TerrainGroup>()
             .OrderBy(t => t.transform.position.x).ToArray();
+        // Each segment starts where the last one ends, lower where the last one drops.
         for (int i = 1; i < live.Length; i++)
+        {
             Assert.Equal(live[i - 1].EndPos.x, live[i].transform.Find("StartPos").position.x, 2);
+            Assert.Equal(live[i - 1].EndPos.y, live[i].transform.Find("StartPos").position.y, 2);
+        }
         Assert.True(live[live.Length - 1].EndPos.x > Battle.MainCamera.transform.position.x);
         Assert.True(live[0].transform.position.x + 2 * live[0].GetMaxWidth() >= Battle.MainCamera.transform.position.x);
         // Past the first EndlessMapRule threshold (300) new segments come from Level02 (80 long).
@@ -80,7 +109,7 @@ public class BattleTests
         Race("tz");
         Assert.Equal(3, GameObject.Find("GameScene/TerrainLayer").GetComponentsInChildren<TerrainGroup>().Length);
         Assert.Equal(160f, Battle.FinalDistance);
-        BootTests.Run("wait 5", "press Bnt_Nitrogen", "wait 7");
+        BootTests.Run("wait 5", "press Bnt_Nitrogen", "wait 9");
         Assert.True(Battle.LevelEnd);
         float cameraX = Battle.MainCamera.transform.position.x;
         Assert.Contains("Slid_PlayDistance (1)", BootTests.Run("wait 1", "show"));

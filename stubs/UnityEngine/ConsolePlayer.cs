@@ -231,7 +231,8 @@ namespace UnityEngine
         }
 
         // The active UI as a tree, two spaces a level, with label texts, sprite names, toggle,
-        // slider and input values; in a battle also the player car's position.
+        // slider and input values; in a battle also the player car's position and angle (degrees its nose
+        // points above the road's direction, negative below).
         static void Show()
         {
             StringBuilder sb = new StringBuilder();
@@ -246,8 +247,9 @@ namespace UnityEngine
             {
                 if (body.gameObject.layer != layer) continue;
                 Vector3 p = body.transform.position;
+                Vector3 f = body.transform.forward;
                 sb.Append("player car ").Append(body.name).Append(" at (").Append(F(p.x)).Append(", ")
-                  .Append(F(p.y)).Append(", ").Append(F(p.z)).Append(")\n");
+                  .Append(F(p.y)).Append(", ").Append(F(p.z)).Append(") angle ").Append(F((float)Math.Round(Math.Atan2(f.y, f.x) * Mathf.Rad2Deg))).Append('\n');
                 break;
             }
             Console.Write(sb.ToString());

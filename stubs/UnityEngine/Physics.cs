@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics, Ray and RaycastHit (Unity is not here; see README), and the
-// engine's PhysicsWorld that EngineLoop steps: plain moves, wheel drive, overlap messages, ray casts on bounds.
+// engine's PhysicsWorld that EngineLoop steps: plain moves under gravity, wheel drive, ground contact, overlap
+// messages, ray casts on bounds.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,6 +35,8 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -107,6 +110,7 @@ namespace UnityEngine
 
             List<Collider> cols = EngineLoop.ActiveComponents<Collider>().Where(c => c.enabled).ToList();
             var bodies = cols.Select(c => c.attachedRigidbody).ToList();
+            foreach (Rigidbody rb in EngineLoop.ActiveComponents<Rigidbody>().ToList()) Land(rb, cols, bodies);
             var boxes = cols.Select(c => c.bounds).ToList();
             var now = new Dictionary<Pair, bool>();
             for (int i = 0; i < cols.Count; i++)
@@ -135,6 +139,34 @@ namespace UnityEngine
                 Notify(p.a, p.b, trigger, phase);
                 Notify(p.b, p.a, trigger, phase);
             }
+        }
+
+        // Bodies within this depth of each other touch, as Unity's default contact offset.
+        const float ContactOffset = 0.01f;
+
+        // Ground contact, the only solving: a moving body's solid collider that overlaps from above a solid
+        // collider of an object with no Rigidbody or a kinematic one (shallower in y than in x) is pushed up by
+        // that overlap, less the contact offset it keeps touching by, and loses its downward speed.
+        static void Land(Rigidbody rb, List<Collider> cols, List<Rigidbody> bodies)
+        {
+            if (rb.isKinematic) return;
+            float push = 0f;
+            for (int i = 0; i < cols.Count; i++)
+            {
+                if (cols[i].isTrigger || bodies[i] != rb) continue;
+                Bounds a = cols[i].bounds;
+                for (int j = 0; j < cols.Count; j++)
+                {
+                    if (cols[j].isTrigger || (bodies[j] != null && !bodies[j].isKinematic)) continue;
+                    Bounds b = cols[j].bounds;
+                    if (!a.Intersects(b) || a.center.y <= b.center.y) continue;
+                    float dy = b.max.y - a.min.y, dx = System.Math.Min(a.max.x, b.max.x) - System.Math.Max(a.min.x, b.min.x);
+                    if (dy < dx && dy - ContactOffset > push) push = dy - ContactOffset;
+                }
+            }
+            if (push <= 0f) return;
+            rb.transform.position += Vector3.up * push;
+            if (rb.velocity.y < 0f) rb.velocity = new Vector3(rb.velocity.x, 0f, rb.velocity.z);
         }
 
         static bool Live(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Rigidbody, RigidbodyConstraints and ForceMode (Unity is not here; see
-// README): a body moves by its velocity each fixed step; forces change the velocity; no gravity.
+// README): a body moves by its velocity each fixed step; forces and gravity change the velocity.
 using System;
 
 namespace UnityEngine
@@ -21,6 +21,7 @@ namespace UnityEngine
         // Radians per second, as in Unity.
         public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
         public Vector3 centerOfMass { get; set; }
         public RigidbodyConstraints constraints { get; set; }
@@ -37,10 +38,11 @@ namespace UnityEngine
             }
         }
 
-        // One fixed step: move by the velocity and turn by the angular velocity, minus frozen axes.
+        // One fixed step: gain gravity's speed, move by the velocity and turn by the angular velocity, minus frozen axes.
         internal void Step(float dt)
         {
             if (isKinematic) return;
+            if (useGravity) velocity += Physics.gravity * dt;
             Vector3 v = velocity;
             if (Has(RigidbodyConstraints.FreezePositionX)) v.x = 0;
             if (Has(RigidbodyConstraints.FreezePositionY)) v.y = 0;
