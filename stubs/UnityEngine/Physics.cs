@@ -106,12 +106,13 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             foreach (WheelCollider w in EngineLoop.ActiveComponents<WheelCollider>().ToList()) w.Drive(dt);
-            foreach (Rigidbody rb in EngineLoop.ActiveComponents<Rigidbody>().ToList()) rb.Step(dt);
+            List<Rigidbody> rbs = EngineLoop.ActiveComponents<Rigidbody>().ToList();
+            foreach (Rigidbody rb in rbs) rb.Step(dt);
 
             List<Collider> cols = EngineLoop.ActiveComponents<Collider>().Where(c => c.enabled).ToList();
             var bodies = cols.Select(c => c.attachedRigidbody).ToList();
-            foreach (Rigidbody rb in EngineLoop.ActiveComponents<Rigidbody>().ToList()) Land(rb, cols, bodies);
             var boxes = cols.Select(c => c.bounds).ToList();
+            foreach (Rigidbody rb in rbs) Land(rb, cols, bodies, boxes);
             var now = new Dictionary<Pair, bool>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = 0; bodies[i] != null && j < cols.Count; j++)
@@ -147,18 +148,18 @@ namespace UnityEngine
         // Ground contact, the only solving: a moving body's solid collider that overlaps from above a solid
         // collider of an object with no Rigidbody or a kinematic one (shallower in y than in x) is pushed up by
         // that overlap, less the contact offset it keeps touching by, and loses its downward speed.
-        static void Land(Rigidbody rb, List<Collider> cols, List<Rigidbody> bodies)
+        static void Land(Rigidbody rb, List<Collider> cols, List<Rigidbody> bodies, List<Bounds> boxes)
         {
             if (rb.isKinematic) return;
             float push = 0f;
             for (int i = 0; i < cols.Count; i++)
             {
                 if (cols[i].isTrigger || bodies[i] != rb) continue;
-                Bounds a = cols[i].bounds;
+                Bounds a = boxes[i];
                 for (int j = 0; j < cols.Count; j++)
                 {
                     if (cols[j].isTrigger || (bodies[j] != null && !bodies[j].isKinematic)) continue;
-                    Bounds b = cols[j].bounds;
+                    Bounds b = boxes[j];
                     if (!a.Intersects(b) || a.center.y <= b.center.y) continue;
                     float dy = b.max.y - a.min.y, dx = System.Math.Min(a.max.x, b.max.x) - System.Math.Max(a.min.x, b.min.x);
                     if (dy < dx && dy - ContactOffset > push) push = dy - ContactOffset;
@@ -167,6 +168,9 @@ namespace UnityEngine
             if (push <= 0f) return;
             rb.transform.position += Vector3.up * push;
             if (rb.velocity.y < 0f) rb.velocity = new Vector3(rb.velocity.x, 0f, rb.velocity.z);
+            // The body's colliders moved with it: their boxes are taken again for the overlap messages.
+            for (int i = 0; i < cols.Count; i++)
+                if (bodies[i] == rb) boxes[i] = cols[i].bounds;
         }
 
         static bool Live(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
