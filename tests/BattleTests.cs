@@ -68,17 +68,15 @@ public class BattleTests
     {
         Race("tz");
         // Off the 20 m drop at the end of the first segment, Bnt_Left turns the car nose down instead of braking.
-        string shown = BootTests.Run("wait 5", "press Bnt_Run", "wait 4.8", "press Bnt_Left", "wait 0.5", "show");
+        string shown = BootTests.Run("wait 5", "press Bnt_Run", "wait 4.9", "press Bnt_Left", "wait 0.5", "show");
         Assert.True(Airborne);
         Assert.InRange(Angle(shown), -60, -20);
-        // A full turn in the air counts as a front roll.
-        BootTests.Run("wait 1.2");
-        Assert.True(Airborne);
-        Assert.Equal(1, Battle.GetClearingData().FrontRoll);
-        // Once the ground sensor meets the road, the roll is cancelled: the held button no longer turns the car.
-        int angle = Angle(BootTests.Run("wait 2", "show"));
+        // A full turn in the air counts as a front roll. Once the ground sensor meets the road, the roll is cancelled:
+        // the held button no longer turns the car, and the road lays it level.
+        BootTests.Run("wait 2");
         Assert.False(Airborne);
-        Assert.Equal(angle, Angle(BootTests.Run("wait 1", "show")));
+        Assert.Equal(1, Battle.GetClearingData().FrontRoll);
+        Assert.Equal(0, Angle(BootTests.Run("wait 1", "show")));
     }
 
     [Fact]

@@ -112,7 +112,7 @@ namespace UnityEngine
             List<Collider> cols = EngineLoop.ActiveComponents<Collider>().Where(c => c.enabled).ToList();
             var bodies = cols.Select(c => c.attachedRigidbody).ToList();
             var boxes = cols.Select(c => c.bounds).ToList();
-            foreach (Rigidbody rb in rbs) Land(rb, cols, bodies, boxes);
+            foreach (Rigidbody rb in rbs) Land(rb, cols, bodies, boxes, dt);
             var now = new Dictionary<Pair, bool>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = 0; bodies[i] != null && j < cols.Count; j++)
@@ -145,10 +145,14 @@ namespace UnityEngine
         // Bodies within this depth of each other touch, as Unity's default contact offset.
         const float ContactOffset = 0.01f;
 
+        // Degrees a second that a body held up by the ground turns toward lying flat on it.
+        const float SettleSpeed = 160f;
+
         // Ground contact, the only solving: a moving body's solid collider that overlaps from above a solid
         // collider of an object with no Rigidbody or a kinematic one (shallower in y than in x) is pushed up by
-        // that overlap, less the contact offset it keeps touching by, and loses its downward speed.
-        static void Land(Rigidbody rb, List<Collider> cols, List<Rigidbody> bodies, List<Bounds> boxes)
+        // that overlap, less the contact offset it keeps touching by, and loses its downward speed. While so held,
+        // a body whose X rotation is not frozen turns toward lying flat: upright within 90 degrees, else on its roof.
+        static void Land(Rigidbody rb, List<Collider> cols, List<Rigidbody> bodies, List<Bounds> boxes, float dt)
         {
             if (rb.isKinematic) return;
             float push = 0f;
@@ -168,9 +172,25 @@ namespace UnityEngine
             if (push <= 0f) return;
             rb.transform.position += Vector3.up * push;
             if (rb.velocity.y < 0f) rb.velocity = new Vector3(rb.velocity.x, 0f, rb.velocity.z);
+            Vector3 up = rb.transform.rotation * Vector3.up, flat = up.y >= 0f ? Vector3.up : -Vector3.up, axis = Vector3.Cross(up, flat);
+            if ((rb.constraints & RigidbodyConstraints.FreezeRotationX) == 0 && axis.sqrMagnitude > 1e-10f)
+            {
+                // It turns about its lowest point, which stays on the support.
+                float low = Bottom(rb, cols, bodies);
+                rb.transform.rotation = Quaternion.AngleAxis(Mathf.Min(Vector3.Angle(up, flat), SettleSpeed * dt), axis) * rb.transform.rotation;
+                rb.transform.position += Vector3.up * (low - Bottom(rb, cols, bodies));
+            }
             // The body's colliders moved with it: their boxes are taken again for the overlap messages.
             for (int i = 0; i < cols.Count; i++)
                 if (bodies[i] == rb) boxes[i] = cols[i].bounds;
+        }
+
+        static float Bottom(Rigidbody rb, List<Collider> cols, List<Rigidbody> bodies)
+        {
+            float low = float.MaxValue;
+            for (int i = 0; i < cols.Count; i++)
+                if (bodies[i] == rb && !cols[i].isTrigger) low = System.Math.Min(low, cols[i].bounds.min.y);
+            return low;
         }
 
         static bool Live(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
