@@ -128,11 +128,16 @@ public class MoveControl : MonoBehaviour {
 
     public void AddSpurtCache(int Times = 1)
     {
-
+        ForceSpeedCount += Times;
     }
 
     public void CheackIsChangeSpeed()
     {
+        if (ForceSpeedCount > 0)
+        {
+            Spurt(ForceSpeedCount);
+            ForceSpeedCount = 0;
+        }
     }
     void Spurt(float Level = 1)
     {

@@ -80,6 +80,25 @@ public class BattleTests
     }
 
     [Fact]
+    public void AFullRollInTheAirGivesASpurtOnLanding()
+    {
+        // Below the speed cap (Bnt_Run let go, a touch of the brake), off the 20 m drop, with and without a front roll.
+        float[] speed = new float[2];
+        for (int rolls = 0; rolls < 2; rolls++)
+        {
+            Race("tz");
+            BootTests.Run("wait 5", "press Bnt_Run", "wait 2.5", "release Bnt_Run", "press Bnt_Left", "wait 0.05", "release Bnt_Left", "wait 3.2");
+            BootTests.Run(rolls == 1 ? new[] { "press Bnt_Left", "wait 1.8", "release Bnt_Left" } : new[] { "wait 1.8" });
+            BootTests.Run("wait 1");
+            Assert.False(Airborne);
+            Assert.Equal(rolls, Battle.GetClearingData().FrontRoll);
+            speed[rolls] = Battle.PlayerCar.GetRigidBody().velocity.x;
+        }
+        // The turn's cached spurt is spent on landing: one impulse along the car's forward.
+        Assert.True(speed[1] > speed[0] + 0.3f);
+    }
+
+    [Fact]
     public void EndlessTerrainChainsAheadByTheMapRuleAndRecyclesBehindTheCamera()
     {
         Race("wz");
