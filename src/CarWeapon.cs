@@ -121,8 +121,10 @@ public class CarWeapon : UIBase {
     void Equip_Button(GameObject go) {
         CarData data = DataManager.GetInstance().GetCarIdByState();
         data.Weapon.ID = selectMountigID;
+        data.Weapon.lv = DataManager.GetInstance().GetWeaponByID(selectMountigID).lv;
         Debug.Log(DataManager.GetInstance().carData["carDict"][data.index - 1]["weapon"].ToJson());
         DataManager.GetInstance().carData["carDict"][data.index - 1]["weapon"]["id"] = selectMountigID;
+        DataManager.GetInstance().carData["carDict"][data.index - 1]["weapon"]["lv"] = data.Weapon.lv;
         DataManager.GetInstance().SaveCarDict();
         changeMountig(null);
     }
@@ -216,12 +218,13 @@ public class CarWeapon : UIBase {
         }
         UIGrid UIGrid_Weapon = transform.Find("BOTFrame/MainFrame/Scroll View_CarWeapon/Btn_Jiguanqiang").GetComponent<UIGrid>();
         for (int i = 0; i < UIGrid_Weapon.GetChildList().Count; i++) {
-            // An item currently showing as equipped is reset to unequipped; otherwise it is marked
+            // An item currently showing as equipped is reset to unequipped; then it is marked
             // equipped if it is the current car's weapon.
             if (UIGrid_Weapon.GetChild(i).transform.Find("Pic_Btn_Equip").gameObject.activeSelf) {
                 UIGrid_Weapon.GetChild(i).transform.Find("Pic_Btn_Equip").gameObject.SetActive(false);
                 UIGrid_Weapon.GetChild(i).transform.Find("Pic_Btn_UnEquip").gameObject.SetActive(true);
-            } else {
+            }
+            {
                 UIToggle itemTog = UIGrid_Weapon.GetChild(i).GetComponent<UIToggle>();
                 int itemid = int.Parse(itemTog.GetUserData());
                 if (itemid == DataManager.GetInstance().GetCarIdByState().Weapon.ID) {

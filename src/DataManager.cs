@@ -35,9 +35,9 @@ public class DataManager : CInstance<DataManager> {
             if (SceneID == playerData.EasyOkIndex + 201) {
                 playerData.EasyOkIndex++;
             }
-            // The first easy clear (EasyOkIndex reaching 1) also raises HardOkIndex once, opening
-            // the first hard level.
-            if (playerData.EasyOkIndex == 1) {
+            // The first easy clear (EasyOkIndex reaching 1) also raises HardOkIndex once, from -1,
+            // opening the first hard level.
+            if (playerData.EasyOkIndex == 1 && playerData.HardOkIndex == -1) {
                 playerData.HardOkIndex += 1;
             }
             SaveUser("EasyOkIndex", playerData.EasyOkIndex);
@@ -52,8 +52,8 @@ public class DataManager : CInstance<DataManager> {
             if (playerData.EasyOkIndex > playerData.HardOkIndex && SceneID == playerData.HardOkIndex + 301) {
                 playerData.HardOkIndex += 1;
             }
-            // The first hard clear (HardOkIndex reaching 1) opens the first super hard level.
-            if (playerData.HardOkIndex == 1) {
+            // The first hard clear (HardOkIndex reaching 1) opens the first super hard level once.
+            if (playerData.HardOkIndex == 1 && playerData.SuperHardOkIndex == -1) {
                 playerData.SuperHardOkIndex += 1;
             }
             SaveUser("HardOkIndex", playerData.HardOkIndex);
@@ -217,20 +217,19 @@ public class DataManager : CInstance<DataManager> {
         CarData carDate = new CarData();
         carDate.SetJsonData(json);
         carDataList.Add(carDate);
-        // Unlocks type 6 maps tied to this car. Their new state is changed in memory only, because
-        // SaveLevelDict is not called here.
+        // Unlocks type 6 maps tied to this car and saves the level file.
         foreach (var item in read.MapDict.Values) {
             if(item.type == 6 && item.unlock == id) {
                 int index = levelDataCount(item.id);
-                // The first map that is not found stops the whole loop, so any later matching maps
-                // stay locked.
+                // A map that is not found is skipped; later matching maps are still unlocked.
                 if(index == -1) {
-                    break;
+                    continue;
                 }
                 levelData["levelDict"][index]["state"] = 1;
                 mapList[index].state = 1;
             }
         }
+        SaveLevelDict();
         return carDate;
     }
     /// <summary>
@@ -353,6 +352,7 @@ public class DataManager : CInstance<DataManager> {
         MapData itemdata = new MapData();
         itemdata = mapList[index];
         itemdata.score = score;
+        itemdata.distance = distance;
         mapList[index] = itemdata;
 
         SaveLevelDict();
@@ -467,8 +467,9 @@ public class DataManager : CInstance<DataManager> {
                     carDate.SetJsonData(carData["carDict"][i]);
                     carDataList.Add(carDate);
                 }
-                // Unlike the car list, the weapon list and map list are not cleared first, so a
-                // repeated login adds duplicate entries.
+                // Like the car list, the weapon list and map list are cleared first, so a repeated
+                // login does not add duplicate entries.
+                weaponList.Clear();
                 for (int i = 0; i < weaponDate["weaponDict"].Count; i++) {
                     MoutingBase weaponDate2 = new MoutingBase();
                     weaponDate2.state = int.Parse(weaponDate["weaponDict"][i]["state"].ToString());
@@ -476,6 +477,7 @@ public class DataManager : CInstance<DataManager> {
                     weaponDate2.lv = int.Parse(weaponDate["weaponDict"][i]["lv"].ToString());
                     weaponList.Add(weaponDate2);
                 }
+                mapList.Clear();
                 for (int i = 0; i < levelData["levelDict"].Count; i++) {
                     MapData buindData = new MapData();
                     buindData.state = int.Parse(levelData["levelDict"][i]["state"].ToString());

@@ -532,7 +532,7 @@ public class GameManager : CInstance<GameManager>
             };
             ui.OnFinishCallBack = delegate
             {
-                AddGameState(GameState.EGameStateLevel);
+                AddGameState(GameState.EGameStateMenu);
                 if (data["name"].ToString() == "ENDLESS_MODE")
                 {
                     CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateLevel);
@@ -996,7 +996,7 @@ public class GameManager : CInstance<GameManager>
     {
         if (_uiBg)
         {
-            if (_uiBg.atlas != null && atlasName == _uiBg.atlas.name && spriteName == _uiBg.name)
+            if (_uiBg.atlas != null && atlasName == _uiBg.atlas.name && spriteName == _uiBg.spriteName)
             {
                 return;
             }

@@ -263,10 +263,10 @@ public class ReadCar{
 	//------随机前两个名词
 	public string GetName()
 	{
-		// Random.Range with ints excludes the upper bound, so ids drawn are 1 to Count-1; the row
-		// with id Count is never picked, and a missing id makes .name throw on null.
-		string name1 = GetNameByID (UnityEngine.Random.Range (1, nameDict.Count)).name;
-		string name2 = GetNameByID (UnityEngine.Random.Range (1, nameDict.Count)).img;
+		// Random.Range with ints excludes the upper bound, so ids drawn are 1 to Count; a missing
+		// id makes .name throw on null.
+		string name1 = GetNameByID (UnityEngine.Random.Range (1, nameDict.Count + 1)).name;
+		string name2 = GetNameByID (UnityEngine.Random.Range (1, nameDict.Count + 1)).img;
 		// A number from 1 to 9998, zero-padded to four digits, e.g. 7 becomes "0007".
 		string name3=string.Format("{0:D4}",UnityEngine.Random.Range(1,9999));
 		string name = name1 + name2 + name3;

@@ -108,14 +108,14 @@ public class UIBattleClearing : UIBase
 
 
         // The vehicle unlock check runs on every click, even one that only finished the count-up.
-        // Each click unlocks at most the first qualifying vehicle in dictionary order.
+        // Each click unlocks at most the first qualifying vehicle not yet owned, in dictionary order.
         if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == GameMode.ENDLESS_MODE)
         {
             foreach (CarSeverData sever_data in CInstance<DataManager>.GetInstance().read.CarDataDict.Values)
             {
                 if (sever_data.buyType == (int)BUYTYPE.ZUIGAODEFEN)
                 {
-                    if (sever_data.buy <= MyData.Score)
+                    if (sever_data.buy <= MyData.Score && CInstance<DataManager>.GetInstance().GetCarByID(sever_data.carID) == null)
                     {
                         CInstance<DataManager>.GetInstance().AddCarDataByCarID(sever_data.carID);
                         break;
@@ -129,7 +129,7 @@ public class UIBattleClearing : UIBase
             {
                 if (sever_data.buyType == (int)BUYTYPE.ZHANYIYEMIAN)
                 {
-                    if (sever_data.buy <= CInstance<DataManager>.GetInstance().SceneID)
+                    if (sever_data.buy <= CInstance<DataManager>.GetInstance().SceneID && CInstance<DataManager>.GetInstance().GetCarByID(sever_data.carID) == null)
                     {
                         CInstance<DataManager>.GetInstance().AddCarDataByCarID(sever_data.carID);
                         break;
@@ -156,14 +156,15 @@ public class UIBattleClearing : UIBase
     void _RefreshTop()
     {
         Tweener tempTweener = DG.Tweening.DOTween.To(() => HistoryMaxScore_Num, x => HistoryMaxScore_Num = x, MyData.HistoryMaxScore, 1.0f);
-        // SetUpdate(true) ignores time scale so the count-up runs during a paused battle.
-        tempTweener.SetUpdate(true);
+        // SetUpdate(true) ignores time scale so the count-up runs during a paused battle; the id
+        // lets _ToComplete kill it.
+        tempTweener.SetUpdate(true).SetId(this);
 
         tempTweener = DG.Tweening.DOTween.To(() => Score_Num, x => Score_Num = x, MyData.Score, 1.0f);
-        tempTweener.SetUpdate(true);
+        tempTweener.SetUpdate(true).SetId(this);
 
         tempTweener = DG.Tweening.DOTween.To(() => Distance_Num, x => Distance_Num = x, MyData.Distance, 1.0f);
-        tempTweener.SetUpdate(true);
+        tempTweener.SetUpdate(true).SetId(this);
     }
 
     void _RefreshMid()
@@ -174,7 +175,7 @@ public class UIBattleClearing : UIBase
     void _RefreshBot()
     {
         Tweener tempTweener = DG.Tweening.DOTween.To(() => RewardGold_Num, x => RewardGold_Num = x, MyData.RewardGold, 1.0f);
-        tempTweener.SetUpdate(true);
+        tempTweener.SetUpdate(true).SetId(this);
     }
 
     /// <summary>
@@ -194,8 +195,9 @@ public class UIBattleClearing : UIBase
 
             CancelInvoke();
             RefreshComplete = true;
-            // Jumps the displayed values straight to their targets, which now include the bonus;
-            // tweens still running keep writing until they end.
+            // Stops the count-up tweens still running and jumps the displayed values straight to
+            // their targets, which now include the bonus.
+            DOTween.Kill(this);
             HistoryMaxScore_Num = MyData.HistoryMaxScore;
             Score_Num = MyData.Score;
             Distance_Num = MyData.Distance;

@@ -37,7 +37,8 @@ public class UILogin : UIBase {
     private void requestLoginData()
     {
         DCEvent.onEvent("clickLogin");
-        if (System.DateTime.Now.Day != CInstance<DataManager>.GetInstance().playerData.dayOfMonth)
+        bool isNewDayOfMonth = System.DateTime.Now.Day != CInstance<DataManager>.GetInstance().playerData.dayOfMonth;
+        if (isNewDayOfMonth)
         {
 	    CInstance<DataManager>.GetInstance().playerData.dayCount++;
             CInstance<DataManager>.GetInstance().SaveUser("dayCount",CInstance<DataManager>.GetInstance().playerData.dayCount);
@@ -56,7 +57,8 @@ public class UILogin : UIBase {
         };
         if (System.DateTime.Now.Month != CInstance<DataManager>.GetInstance().playerData.month)
         {
-            if (CInstance<DataManager>.GetInstance().playerData.month != -1)
+            // A new month counts the login day here only when the day number did not change.
+            if (CInstance<DataManager>.GetInstance().playerData.month != -1 && !isNewDayOfMonth)
             {
                 CInstance<DataManager>.GetInstance().playerData.dayCount++;
                 CInstance<DataManager>.GetInstance().SaveUser("dayCount", CInstance<DataManager>.GetInstance().playerData.dayCount);

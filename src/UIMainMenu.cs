@@ -259,9 +259,6 @@ public class UIMainMenu : UIBase
 		}
 		void ExitButton(GameObject go){
 
-            // Deletes the saved user data file before quitting.
-            FileUtils.getInstance().DeleteFile("userData.json");
-
 			Application.Quit();
 		}
 

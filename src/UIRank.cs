@@ -108,7 +108,7 @@ public class UIRank : MonoBehaviour {
 		if(day > RankDayTable.Count)
 			day = RankDayTable.Count;
 		int v = GetRandom (min, max);
-		float v1 = float.Parse (RankDayTable [day.ToString ()] ["modify"]);
+		float v1 = float.Parse (RankDayTable [day.ToString ()] ["modify"], System.Globalization.CultureInfo.InvariantCulture);
 		print ("修改系数： " + v1);
 		// For example, a roll of 200 with modify 1.5 gives 300, truncated toward zero.
 		return (int)(v1 * v);

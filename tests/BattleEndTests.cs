@@ -57,6 +57,32 @@ public class BattleEndTests
     }
 
     [Fact]
+    public void ATapDuringTheCountUpShowsTheBonusScoreThatIsSaved()
+    {
+        string dir = BootTests.BootToMenu();
+        EndRun(102, GameMode.ENDLESS_MODE, 30000, 1000, GameState.EGameStateBattleClearing);
+        Assert.Contains("Lab_NumThisScore \"33000(+10%)\"", Run("wait 0.5", "tap Btn_Back", "wait 2", "show"));
+        Assert.Equal(33000, (int)Save(dir, "level.json")["levelDict"][1]["score"]);
+    }
+
+    [Fact]
+    public void ReplayingTheFirstEasyOrHardLevelOpensNothingMore()
+    {
+        string dir = BootTests.BootToMenu(("EasyOkIndex", 1), ("HardOkIndex", 0));
+        foreach (var run in new[] { (201, LevelState.easy), (301, LevelState.hard), (301, LevelState.hard) })
+        {
+            Data.OnState = run.Item2;
+            EndRun(run.Item1, GameMode.CHALLENGE_MODE, 500, 200, GameState.EGameStateBattleClearing);
+            Run("wait 1", "tap Btn_Next", "tap Btn_Next", "wait 6");
+        }
+        // The first hard clear opened the first super hard level; the replays opened nothing.
+        JsonData user = Save(dir, "userData.json");
+        Assert.Equal(1, (int)user["EasyOkIndex"]);
+        Assert.Equal(1, (int)user["HardOkIndex"]);
+        Assert.Equal(0, (int)user["SuperHardOkIndex"]);
+    }
+
+    [Fact]
     public void ALostChallengeRunShowsTheFailScreenWhoseButtonsRaceAgainOrOpenTheGarage()
     {
         Race("tz");

@@ -83,7 +83,8 @@ public class BootTests
     [Fact]
     public void EnterUpdatesTheDayCountersAndLoadsTheMainMenu()
     {
-        string dir = SaveFolder(("guidance", -1), ("dayOfMonth", 0), ("dayCount", 3), ("FreeRafNum", 0));
+        // The last login was on another day of another month: the day counts once.
+        string dir = SaveFolder(("guidance", -1), ("dayOfMonth", 0), ("month", DateTime.Now.Month % 12 + 1), ("dayCount", 3), ("FreeRafNum", 0));
         ConsolePlayer.Boot();
         string shown = Run("wait 6", "tap Enter", "wait 1", "show");
         Assert.Contains("UILoading(Clone)", shown);
@@ -94,6 +95,7 @@ public class BootTests
         JsonData user = JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, "userData.json")));
         Assert.Equal("4", user["dayCount"].ToString());
         Assert.Equal(DateTime.Now.Day.ToString(), user["dayOfMonth"].ToString());
+        Assert.Equal(DateTime.Now.Month.ToString(), user["month"].ToString());
         Assert.Equal("1", user["FreeRafNum"].ToString());
     }
 

@@ -97,11 +97,15 @@ public class GarageTests
     [Fact]
     public void PaintSavesTheHueAndTintsTheMenuCar()
     {
-        OpenGarage(0, 0);
+        OpenGarage(0, 0, TwoCars());
         Run("tap CarScrawl", "wait 2", "slide Slid_Color_Cheshenyanse 0.5", "wait 1");
         Assert.Equal(180.0, (double)Car(0)["color"], 3);
         UI2DSprite body = GameObject.Find("UI_Root").transform.Find("Panel_Main/UI-Main(Clone)/OtherUI/Scroll View/UIWrap Content/FarLayer/2/1/Item_Car/3").GetComponent<UI2DSprite>();
         Assert.Equal(180f, body.material.GetFloat("_Hue"), 3);
+        // Another car chosen after the paint screen was made gets the next colour.
+        Run("tap Carport", "wait 2", "tap Item_Carport(Clone)#2", "wait 3", "tap CarScrawl", "wait 2", "slide Slid_Color_Cheshenyanse 0.25", "wait 1");
+        Assert.Equal(90.0, (double)Car(1)["color"], 3);
+        Assert.Equal(180.0, (double)Car(0)["color"], 3);
     }
 
     [Fact]
@@ -118,5 +122,6 @@ public class GarageTests
         Assert.Equal(2, Saved("weaponDict")["weaponDict"].Count);
         Assert.Equal(10, Purse("gold"));
         Assert.Equal(30001, (int)Car(0)["weapon"]["id"]);
+        Assert.Equal(0, (int)Car(0)["weapon"]["lv"]);
     }
 }

@@ -82,5 +82,13 @@ public class LevelsTests
         string shown = Run("wait 6", "show");
         Assert.Contains("UI-Main(Clone)", shown);
         Assert.Contains("UI-Copy(Clone)", shown);
+        // Exit to the level choice: the menu, then the challenge map screen alone.
+        Run("tap Btn_Race", "wait 3");
+        exit["name"] = "CHALLENGE_MODE";
+        CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateExitToChooseLevel, exit);
+        shown = Run("wait 6", "show");
+        Assert.Contains("UI-Main(Clone)", shown);
+        Assert.Contains("UI-map(Clone)", shown);
+        Assert.DoesNotContain("UI-Copy(Clone)", shown);
     }
 }

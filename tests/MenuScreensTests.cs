@@ -154,9 +154,16 @@ public class MenuScreensTests
     [Fact]
     public void TheRankListsTheRivalsAndThePlayersBestScore()
     {
+        // On a device whose numbers use a decimal comma, the day's modifier (at most 2.2) still reads as written.
         string dir = Menu(("guidance", -1), ("MaxEndlessScore", 9000));
-        string shown = BootTests.Run("tap RankingPoints/Btn", "wait 1", "show");
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        string shown;
+        try { shown = BootTests.Run("tap RankingPoints/Btn", "wait 1", "show"); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         string[] rivals = User(dir, "RankData").Split(':');
+        foreach (var row in LocalData.GetTable("rank").Values)
+            Assert.Contains(rivals, r => r.StartsWith(row["name"] + ";") && int.Parse(r.Split(';')[1]) <= int.Parse(row["maxPoint"]) * 2.2f);
         Assert.Equal(LocalData.GetTable("rank").Count, rivals.Length);
         int place = 1;
         foreach (string r in rivals) if (int.Parse(r.Split(';')[1]) > 9000) place++;
@@ -190,7 +197,7 @@ public class MenuScreensTests
     }
 
     [Fact]
-    public void EscapeOpensTheExitDialogAndTheBackButtonDeletesTheSave()
+    public void EscapeOpensTheExitDialogAndTheBackButtonQuitsKeepingTheSave()
     {
         string dir = Menu(("guidance", -1));
         Assert.Contains("UI-exit(Clone)", BootTests.Run("key Escape", "wait 0.1", "show"));
@@ -202,6 +209,6 @@ public class MenuScreensTests
         Enter(dir);
         BootTests.Run("tap \"Control - Colored Button\"");
         Assert.True(EngineLoop.QuitRequested);
-        Assert.False(File.Exists(Path.Combine(dir, "userData.json")));
+        Assert.Equal("tester", User(dir, "name"));
     }
 }

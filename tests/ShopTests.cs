@@ -101,6 +101,7 @@ public class ShopTests : IDisposable
         Pay();
         Assert.Contains("黑蝠战车", Run("wait 1", "show"));
         Assert.Contains("1006", File.ReadAllText(Path.Combine(dir, "carDict.json")));
+        Assert.Contains("{\"id\":105,\"state\":1", File.ReadAllText(Path.Combine(dir, "level.json")));
     }
 
     [Fact]

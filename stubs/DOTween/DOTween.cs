@@ -46,6 +46,7 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal UnityEngine.Object target;
+        internal object id;
         internal float duration, delay, elapsed;
         internal bool isIndependentUpdate, started, isComplete, killed;
         internal Ease ease = Ease.OutQuad;
@@ -134,6 +135,19 @@ namespace DG.Tweening
                 }
             }
             tweens.RemoveAll(t => t.killed);
+        }
+
+        // Kills the live tweens whose id or target is the given object; returns how many.
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            int killed = 0;
+            foreach (Tween t in tweens.ToArray())
+            {
+                if (t.killed || (!Equals(t.id, targetOrId) && !Equals(t.target, targetOrId))) continue;
+                t.Kill(complete);
+                killed++;
+            }
+            return killed;
         }
 
         // Drops every tween at once (the engine's Reset).
