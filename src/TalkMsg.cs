@@ -117,7 +117,7 @@ public class TalkMsg : UIBase {
 			npcAni.transform.parent = playNpcGo.transform;
             if (talk.npcAni == "0")
             {
-
+                npcAni.gameObject.SetActive(false);
             }
             else
             {
@@ -270,13 +270,19 @@ public class TalkMsg : UIBase {
 				}
                 if (StateGo.name == "BattleFieldMainUI(Clone)")
                 {
-                    UIButton[] btnArr = StateGo.GetComponentsInChildren<UIButton>();
+                    UIButton[] btnArr = tempGo.GetComponentsInChildren<UIButton>();
                     for (int j = 0; j < btnArr.Length; j++)
                     {
                         btnArr[j].GetComponent<BoxCollider>().enabled = true;
                     }
                 }
                 tempGo.gameObject.SetActive(isActivite);
+				if(tempGo.GetComponent<UIButton>()) {
+					EventDelegate.Remove(tempGo.GetComponent<UIButton>().onClick, CompleteButton);
+				}
+				else if(tempGo.GetComponent<UIEventListener>()) {
+					UIEventListener.Get(tempGo).onClick -= UItoggleChange;
+				}
 			}
 
 			isTalkEnd = false;

@@ -44,7 +44,10 @@ public class GuidanceTests
         Run("wait 10", "tap Enter", "wait 8", "tap Tool", "wait 8");
         Assert.Equal("9", Guidance(dir));
         Assert.Contains("这里是车库", Run("show"));
-        Run("tap Pic_Shade", "wait 6", "tap CarRefit", "wait 6", "tap CarWeapon", "wait 6", "tap CarScrawl", "wait 4");
+        Run("tap Pic_Shade", "wait 6", "tap CarRefit", "wait 6", "tap CarRefit", "wait 1");
+        // The refit tab, back in its menu once its step is done, no longer completes the next one.
+        Assert.Equal("11", Guidance(dir));
+        Run("tap CarWeapon", "wait 6", "tap CarScrawl", "wait 4");
         Assert.Equal("13", Guidance(dir));
         Run("tap Btn_Start", "wait 4", "tap tz", "wait 12");
         Assert.Equal("15", Guidance(dir));
