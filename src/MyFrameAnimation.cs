@@ -88,7 +88,7 @@ public class MyFrameAnimation : MonoBehaviour
         if (ChangeAlpha)
         {
             CurrentColor = Color.white;
-            CurrentColor.a = 255;
+            CurrentColor.a = 1;
 
             // The fade ends 0.05 s before the next frame so it completes before the values are
             // reset.
@@ -104,22 +104,21 @@ public class MyFrameAnimation : MonoBehaviour
 
     public void Stop()
     {
+        this.isPlaying = false;
+        this.gameObject.SetActive(false);
+
         if (OnCompleteFunc != null)
         {
             OnCompleteFunc();
         }
-
-        this.isPlaying = false;
-        this.gameObject.SetActive(false);
     }
 
     private void _Init()
     {
         this.isPlaying = false;
         // The divisor is the span, not the frame count: frames 1 to 5 give 5 frames but a divisor
-        // of 4, so 2 s over 1..5 sets each frame to 0.5 s. Equal start and end frames divide by
-        // zero.
-        this.AFrameDuration = Duration / Mathf.Abs(StartAndEndFrame.y - StartAndEndFrame.x);
+        // of 4, so 2 s over 1..5 sets each frame to 0.5 s. A single frame takes the whole Duration.
+        this.AFrameDuration = Duration / Mathf.Max(1, Mathf.Abs(StartAndEndFrame.y - StartAndEndFrame.x));
         this.CurrentFrame = 0;
 
         if (_Sprite == null)

@@ -51,6 +51,7 @@ public class MySpriteAnimation : MonoBehaviour {
        
         // Any earlier callback is replaced.
         OnCompleteFunc = Tempdelegate;
+        isPlaying = true;
 
         gameObject.SetActive(true);
 
@@ -94,15 +95,15 @@ public class MySpriteAnimation : MonoBehaviour {
     //停止
     public void Stop()
     {
-        if (OnCompleteFunc != null)
-        {
-            OnCompleteFunc();
-        }
-
         isPlaying = false;
 
         // Deactivating the object also stops pending Invoke calls, so Play reactivates it first.
         gameObject.SetActive( false );
+
+        if (OnCompleteFunc != null)
+        {
+            OnCompleteFunc();
+        }
 
     }
     
