@@ -21,6 +21,7 @@ public class AutoRoation : MonoBehaviour
         {
             return;
         }
+        isComplete = false;
 
         _Current = state;
 
@@ -75,8 +76,8 @@ public class AutoRoation : MonoBehaviour
     }
 
     /// <summary>
-    /// Snaps rotation back to zero and marks the flip done; calling Complete here can fire the
-    /// OnComplete callback again.
+    /// Snaps rotation back to zero and marks the flip done; the running tween is killed without
+    /// its callback.
     /// </summary>
     public void Stop()
     {
@@ -85,7 +86,7 @@ public class AutoRoation : MonoBehaviour
 
         if (SelfTweener != null)
         {
-            SelfTweener.Complete();
+            SelfTweener.Kill();
         }
     }
 

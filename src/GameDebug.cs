@@ -64,14 +64,17 @@ public class GameDebug : MonoBehaviour {
 		// enabled copies are destroyed.
 		if (instace != null) {
 			Destroy (gameObject);
+			return;
 		}
 		// Unity keeps one log callback; registering replaces any earlier one, and OnDisable clears
-		// it.
+		// it, save on a copy being destroyed.
 		Application.RegisterLogCallback(HandleLog);
 		DontDestroyOnLoad(gameObject);
 	}
 	void OnDisable(){
-		Application.RegisterLogCallback (null);
+		if (instace == null || instace == this) {
+			Application.RegisterLogCallback (null);
+		}
 	}
 	void HandleLog(string logString, string stackTrace, LogType type)
 	{
@@ -92,14 +95,14 @@ public class GameDebug : MonoBehaviour {
 		Color c = Color.Lerp(Color.red, Color.green, mLastFps / 30);
 		GUI.color = c;
 
-		if (!Showing && GUILayout.Button ("显示fps:"+mLastFps, GUILayout.Height(btnh), GUILayout.Height(btnw))) {
+		if (!Showing && GUILayout.Button ("显示fps:"+mLastFps, GUILayout.Height(btnh), GUILayout.Width(btnw))) {
 			// Expanded window is 40% by 90% of the screen, e.g. 768 by 972 on 1920 by 1080.
 			windowRect.height = Screen.height*0.9f;
 			windowRect.width = Screen.width*0.4f;
 
 			Showing = true;
 		}
-		if (Showing && GUILayout.Button ("隐藏fps:"+mLastFps, GUILayout.Height(btnh), GUILayout.Height(btnw))) {
+		if (Showing && GUILayout.Button ("隐藏fps:"+mLastFps, GUILayout.Height(btnh), GUILayout.Width(btnw))) {
 			windowRect.height = Screen.height*0.1f;
 			windowRect.width = Screen.width*0.05f;
 
@@ -115,19 +118,19 @@ public class GameDebug : MonoBehaviour {
 
 				// Clearing takes two clicks: this button arms or disarms, 清理 then drops every
 				// message.
-				if (GUILayout.Button ("Clear!!!", GUILayout.Height(btnh), GUILayout.Height(btnw))) {
+				if (GUILayout.Button ("Clear!!!", GUILayout.Height(btnh), GUILayout.Width(btnw))) {
 					ReadToClear = !ReadToClear;
 				}
 				if (ReadToClear) {
-					if (GUILayout.Button ("清理" , GUILayout.Height(btnh), GUILayout.Height(btnw))) {
+					if (GUILayout.Button ("清理" , GUILayout.Height(btnh), GUILayout.Width(btnw))) {
 						logdatas = new List<LogData> ();
 						ReadToClear = false;
 					}
 				}
-				if (GUILayout.Button ("显示详细:"+showstack , GUILayout.Height(btnh), GUILayout.Height(btnw))) {
+				if (GUILayout.Button ("显示详细:"+showstack , GUILayout.Height(btnh), GUILayout.Width(btnw))) {
 					showstack = !showstack;
 				}	
-				if (GUILayout.Button ("显示日记:"+ShowDebug , GUILayout.Height(btnh), GUILayout.Height(btnw))) {
+				if (GUILayout.Button ("显示日记:"+ShowDebug , GUILayout.Height(btnh), GUILayout.Width(btnw))) {
 					ShowDebug = !ShowDebug;
 				}	
 		

@@ -139,7 +139,7 @@ public class WarningUIControl : MonoBehaviour
     /// </summary>
     public void RepeatWarning()
     {
-        if (AroundWarningRuning || isRepeatWaring)
+        if (isRepeatWaring)
         {
             return;
         }

@@ -30,6 +30,7 @@ namespace UnityEngine
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
