@@ -8,8 +8,8 @@ public class LayerMaskControl : MonoBehaviour {
     public bool ChangeAllChildren = true;
 
     /// <summary>
-    /// Does nothing when LayerName is empty; otherwise puts this object and all its children on
-    /// that layer.
+    /// Does nothing when LayerName is empty; otherwise puts this object, and its children when
+    /// ChangeAllChildren is set, on that layer.
     /// </summary>
     public void _Reset()
     {
@@ -18,11 +18,10 @@ public class LayerMaskControl : MonoBehaviour {
             return;
         }
 
-        Transform[] AllObject = GetComponentsInChildren<Transform>();
+        Transform[] AllObject = ChangeAllChildren ? GetComponentsInChildren<Transform>() : new Transform[] { transform };
 
         for (int i = 0; i < AllObject.Length; i++)
         {
-            // ChangeAllChildren is not checked here, so children are always changed.
             AllObject[i].gameObject.layer = LayerMask.NameToLayer(LayerName);
         }
 

@@ -93,9 +93,7 @@ public class UIBattleBase : UIBase
 
         foreach (UIButton button in buttonList)
         {
-            // Matches when the requested name contains the button name, not on equality; if
-            // several buttons match, the last one in the list wins.
-            if (name.Contains(button.name))
+            if (name == button.name)
             {
                 result = button;
             }

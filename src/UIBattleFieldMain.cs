@@ -370,7 +370,7 @@ public class UIBattleFieldMain : UIBattleBase {
 
         UILabel tips1 = TopUI.transform.Find("BoxBackGround/tip1").GetComponent<UILabel>();
         tips1.gameObject.SetActive(true);
-        tips1.color = new Color(0f, 97f, 255f, 255f);
+        tips1.color = new Color(0f, 97f / 255f, 1f, 1f);
         tips1.text = grade;
         tips1.transform.DOLocalMoveX(-48, 0.5f).From().SetEase(Ease.OutCirc);
         tips1.material.DOFade(0f, 0.5f);
@@ -378,7 +378,7 @@ public class UIBattleFieldMain : UIBattleBase {
         UILabel tips2 = TopUI.transform.Find("BoxBackGround/tip2").GetComponent<UILabel>();
         tips2.gameObject.SetActive(true);
         tips2.text = killBoss;
-        tips2.color = new Color(0f, 97f, 255f, 255f);
+        tips2.color = new Color(0f, 97f / 255f, 1f, 1f);
         tips2.transform.DOLocalMoveX(1078, 0.4f).SetEase(Ease.OutCirc).From();
         tips2.material.DOFade(0f, 0.5f).SetDelay(3f).OnComplete(delegate () {
             tips1.gameObject.SetActive(false);
@@ -431,6 +431,8 @@ public class UIBattleFieldMain : UIBattleBase {
     }
 
     private void _KeyBoardCheack() {
+        if (!CanOperation)
+            return;
 
         // The F and D keys act like the two touch buttons. The flags keep the action repeating
         // each frame while the key is held, and the F flag is cleared when nitrogen runs out.
@@ -483,7 +485,8 @@ public class UIBattleFieldMain : UIBattleBase {
     }
     //关闭操作 游戏结束
     public void CloseOperation() {
-        // Once this is called, every touch handler returns at once because CanOperation is false.
+        // Once this is called, every touch and key handler returns at once because CanOperation is
+        // false.
         CanOperation = false;
         CInstance<BattleFieldManager>.GetInstance().PlayerCar.GetMoveControl().AddForceByFinal();
     }
@@ -552,7 +555,7 @@ public class UIBattleFieldMain : UIBattleBase {
         BossRuning = false;
         UILabel tips2 = TopUI.transform.Find("BoxBackGround/tip2").GetComponent<UILabel>();
         tips2.gameObject.SetActive(true);
-        tips2.color = new Color(0f, 97f, 255f, 255f);
+        tips2.color = new Color(0f, 97f / 255f, 1f, 1f);
         tips2.text = "任务完成";
         tips2.transform.DOLocalMoveX(1078, 0.4f).SetEase(Ease.OutCirc).From();
         tips2.material.DOFade(0f, 0.5f).SetDelay(2f).OnComplete(delegate () {
