@@ -223,7 +223,7 @@ public class CarBoss : CarBase {
         if (PlayerCar == null || !IsAlive) return;
         // Releases the player from the speed lock set in Update.
         CInstance<BattleFieldManager>.GetInstance().PlayerCtr.isUniforMotioin = false;
-        BossUI.CloseUI();
+        if (BossUI) BossUI.CloseUI();
         CancelInvoke();
         GetStateControl().PlayAnimation(DefineEnum.AnimatorStateType.Dead);
         if (BossBackGroundMusic != null)

@@ -163,6 +163,23 @@ public class BattleFightTests
     }
 
     [Fact]
+    public void ABossShotDownFromAfarDiesWithItsRewardAndBringsTheNextBoss()
+    {
+        // The car stops some 50 short of the boss, out of its reach, and fires until the boss dies.
+        Race("wz");
+        Run("press Bnt_Run", "wait 59.3", "release Bnt_Run", "press Bnt_Left", "wait 0.2", "release Bnt_Left", "wait 6");
+        CarBoss boss = Battle.RobotList.OfType<CarBoss>().Single();
+        float bossX = boss.transform.position.x;
+        int score = Battle.MainUI.GetScore();
+        string shown = Run("hold J", "wait 20", "show");
+        Assert.True(bossX - Battle.PlayerCar.transform.position.x > 40);
+        Assert.False(boss.isAlive());
+        Assert.Equal(500, Battle.MainUI.GetScore() - score);
+        Assert.Contains("Lab_goal \"第2关\"", shown);
+        Assert.Equal(1, Battle.MapBossIndex);
+    }
+
+    [Fact]
     public void TheEndlessBossWarnsHoldsTheCarFightsAndItsDeathBringsTheNextBoss()
     {
         Race("wz");
