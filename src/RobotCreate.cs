@@ -195,13 +195,12 @@ public class RobotCreate : MonoBehaviour
 
     /// <summary>
     /// Advances by the current range's interval. Passing the range's end moves to the next range,
-    /// starting one interval past the old end. It reads Range[RangeIndex+1], so the last range must
-    /// not be overrun.
+    /// starting one interval past the old end; past the last range's end its interval goes on.
     /// </summary>
     void NextDistancePoint()
     {
         CreatePoint += MapConfig.Interval[RangeIndex];
-        if (CreatePoint > MapConfig.Range[RangeIndex].y)
+        if (CreatePoint > MapConfig.Range[RangeIndex].y && RangeIndex < MapConfig.Range.Count - 1)
         {
             RangeIndex++;
             CreatePoint = MapConfig.Range[RangeIndex - 1].y + MapConfig.Interval[RangeIndex];

@@ -40,7 +40,7 @@ public class WeaponCreate : MonoBehaviour
         WeaponBase[] TempBase = this.gameObject.GetComponentsInChildren<WeaponBase>();
         for (int i = 0; i < TempBase.Length; i++)
         {
-            WeaponList.Add(TempBase[i]);
+            if (!WeaponList.Contains(TempBase[i])) WeaponList.Add(TempBase[i]);
         }
     }
 
@@ -95,6 +95,7 @@ public class WeaponCreate : MonoBehaviour
     {
         _GetAllWeaponSlot();
         WeaponList = new List<WeaponBase>();
+        IsExit = true;
     }
 
 
