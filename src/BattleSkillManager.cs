@@ -13,8 +13,6 @@ public class BattleSkillManager : CInstance<BattleSkillManager> {
     bool HasSkill = false;
     int NumberOfSkills = 0;
 
-    int CurrentTimesCount = 0;
-
     GameObject FollowBullet;
     GameObject PlaneEffect;
     GameObject PlaneByParticipantEffect;
@@ -63,10 +61,6 @@ public class BattleSkillManager : CInstance<BattleSkillManager> {
         }
 
         CarBase SelfCar = CInstance<BattleFieldManager>.GetInstance().PlayerCar;
-
-        // Resets the shared counter read by _FollowBulletStart; firing again while a volley runs
-        // restarts that count for the running coroutine too.
-        CurrentTimesCount = 0;
 
         if (CurrentSkill.Id == "Skill01") {
             _AddPlane(SelfCar);
@@ -152,10 +146,12 @@ public class BattleSkillManager : CInstance<BattleSkillManager> {
     }
 
     /// <summary>
-    /// Fires InfluenceTimes bullets, one every InfluenceFrequency seconds of realtime.
+    /// Fires InfluenceTimes bullets, one every InfluenceFrequency seconds of realtime, until the car
+    /// is destroyed.
     /// </summary>
     IEnumerator _FollowBulletStart(CarBase SelfCar) {
-        while (CurrentTimesCount < CurrentSkill.InfluenceTimes) {
+        int CurrentTimesCount = 0;
+        while (SelfCar != null && CurrentTimesCount < CurrentSkill.InfluenceTimes) {
             _CreateFollowBullet(SelfCar);
             yield return new WaitForSecondsRealtime(CurrentSkill.InfluenceFrequency);
             CurrentTimesCount++;

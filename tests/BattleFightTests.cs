@@ -106,6 +106,15 @@ public class BattleFightTests
     }
 
     [Fact]
+    public void TwoFollowBulletSkillsUsedOneAfterTheOtherFireTwoFullVolleys()
+    {
+        Race("tz");
+        CInstance<BattleSkillManager>.GetInstance().AddSkill("Skill03", 2);
+        Run("tap Bnt_Item", "tap Bnt_Item", "wait 1");
+        Assert.Equal(6, GameObject.Find("GameScene/EffectLayer").GetComponentsInChildren<BulletBase>(true).Count(b => b.name == "FollowBullet01(Clone)"));
+    }
+
+    [Fact]
     public void ItemsOnTheRoadGiveScoreNitrogenAmmoAndHpWithTheirReminders()
     {
         Race("tz");
