@@ -9,6 +9,8 @@ public class GameSceneStart : MonoBehaviour
     private Transform BackGroundLayer;
     private Transform MainCameraEffectLayer;
     private GameObject GunsightInstance;
+    private Sprite GunsightSelectSprite;
+    private Sprite GunsightNormalSprite;
 
     private void Awake()
     {
@@ -109,9 +111,10 @@ public class GameSceneStart : MonoBehaviour
             CInstance<BattleFieldManager>.GetInstance().GunsightIsLock = true;
             CarBase car = hit.transform.GetComponent<CarBase>();
             CInstance<BattleFieldManager>.GetInstance().GunsightTarget = car;
-            // A new sprite is built every step from the current sprite's rect, so the selected
-            // texture must be at least that size.
-            spr.sprite = Sprite.Create(CInstance<GameManager>.GetInstance().GetConfig().GunsightSelect, spr.sprite.textureRect, new Vector2(0.5f, 0.5f)); ;
+            // The sprite is built once from the current sprite's rect, so the selected texture must
+            // be at least that size.
+            if (GunsightSelectSprite == null) GunsightSelectSprite = Sprite.Create(CInstance<GameManager>.GetInstance().GetConfig().GunsightSelect, spr.sprite.textureRect, new Vector2(0.5f, 0.5f));
+            spr.sprite = GunsightSelectSprite;
 
         }
         else
@@ -149,7 +152,8 @@ public class GameSceneStart : MonoBehaviour
                 if (dis < CInstance<GameManager>.GetInstance().GetConfig().GunsightEnableDistance)
                 {
                     spr.enabled = true;
-                    spr.sprite = Sprite.Create(CInstance<GameManager>.GetInstance().GetConfig().GunsightNormal, spr.sprite.textureRect, new Vector2(0.5f, 0.5f)); ;
+                    if (GunsightNormalSprite == null) GunsightNormalSprite = Sprite.Create(CInstance<GameManager>.GetInstance().GetConfig().GunsightNormal, spr.sprite.textureRect, new Vector2(0.5f, 0.5f));
+                    spr.sprite = GunsightNormalSprite;
 
                     break;
                 }

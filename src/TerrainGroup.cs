@@ -40,9 +40,8 @@ public class TerrainGroup : MonoBehaviour {
         SpriteRenderer[] boundrenderers = boundgroup.GetComponentsInChildren<SpriteRenderer>();
         foreach (SpriteRenderer sprenderer in boundrenderers)
         {
-            // FillGroup sprites were already shifted once above, so they end up at 2*ZOrder - 1
-            // plus their order, not one below the rest.
-            sprenderer.sortingOrder = ZOrder - 1 + sprenderer.sortingOrder;
+            // FillGroup sprites were already shifted by ZOrder above; they go one below the rest.
+            sprenderer.sortingOrder = sprenderer.sortingOrder - 1;
         }
 
         EndPos = transform.position + new Vector3(EndLocalPos.x,EndLocalPos.y,0);

@@ -149,6 +149,8 @@ public class BattleFightTests
         string shown = Run("press Bnt_Run", "wait 34", "show");
         CarBase ahead = Battle.RobotList.Single(r => r.transform.position.x > Battle.PlayerCar.transform.position.x);
         Assert.Equal("Robot02(Clone)", ahead.name);
+        // On the level road the robot stands level.
+        Assert.Equal(0f, ahead.transform.localEulerAngles.x, 0);
         Assert.Equal(LayerMask.NameToLayer("ParticipantLayer"), ahead.GetComponentInChildren<WeaponBase>().gameObject.layer);
         // The robots' weapons left the player's magazine on the HUD alone.
         Assert.Contains("Lab_ZidanNum \"60\"", shown);
@@ -169,6 +171,25 @@ public class BattleFightTests
         Run("key K", "wait 1");
         Assert.NotNull(GameObject.Find("GameScene/CameraFollowLayer/Item_PlaneByParticipant(Clone)"));
         Assert.Contains(Live<BulletBase>("GameScene/EffectLayer"), b => b.name == "PlaneBomb01(Clone)" && b.gameObject.layer == LayerMask.NameToLayer("ParticipantBullet"));
+    }
+
+    [Fact]
+    public void TheGunsightKeepsOneSpriteForEachStateWhileItLasts()
+    {
+        Race("wz");
+        SpriteRenderer sight = GameObject.Find("GameScene/Gunsight(Clone)").GetComponentInChildren<SpriteRenderer>();
+        // A robot near the sight but not under it: the normal sprite, the same from step to step.
+        Run("press Bnt_Run", "wait 45.5");
+        Assert.True(sight.enabled && !Battle.GunsightIsLock);
+        Sprite normal = sight.sprite;
+        Run("wait 0.5");
+        Assert.Same(normal, sight.sprite);
+        // The robot under the sight: the locked sprite, the same from step to step.
+        Run("wait 1");
+        Assert.True(Battle.GunsightIsLock);
+        Sprite locked = sight.sprite;
+        Run("wait 0.2");
+        Assert.Same(locked, sight.sprite);
     }
 
     [Fact]

@@ -111,6 +111,8 @@ public class BattleTests
             Assert.Equal(live[i - 1].EndPos.x, live[i].transform.Find("StartPos").position.x, 2);
             Assert.Equal(live[i - 1].EndPos.y, live[i].transform.Find("StartPos").position.y, 2);
         }
+        // Each segment's fill draws one below the rest of the segment (ZOrder).
+        Assert.All(live, t => Assert.Equal(t.ZOrder - 1, t.transform.Find("FillGroup/Fill").GetComponent<SpriteRenderer>().sortingOrder));
         Assert.True(live[live.Length - 1].EndPos.x > Battle.MainCamera.transform.position.x);
         Assert.True(live[0].transform.position.x + 2 * live[0].GetMaxWidth() >= Battle.MainCamera.transform.position.x);
         // Past the first EndlessMapRule threshold (300) new segments come from Level02 (80 long).
