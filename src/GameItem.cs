@@ -69,6 +69,7 @@ public class GameItem : MonoBehaviour
 			_color = GetComponent<Renderer>().material.color;
 		}
 		_transform = transform;
+		DoAwake();
 	}
 
     // 初始化逻辑代码;

@@ -181,10 +181,10 @@ public class ItemBase : MonoBehaviour {
             GameObject targetEffect = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(TargetEffect.name);
             if (targetEffect == null) {
                 targetEffect = GameObject.Instantiate(TargetEffect) as GameObject;
-                targetEffect.transform.parent = car.GetEffectControl().transform;
-                targetEffect.transform.localPosition = Vector3.zero;
-                targetEffect.transform.localRotation = Quaternion.Euler(Vector3.zero);
             }
+            targetEffect.transform.parent = car.GetEffectControl().transform;
+            targetEffect.transform.localPosition = Vector3.zero;
+            targetEffect.transform.localRotation = Quaternion.Euler(Vector3.zero);
             DestroyByTime destoryByTime = targetEffect.GetComponent<DestroyByTime>();
             if (destoryByTime) {
                 targetEffect.GetComponent<DestroyByTime>().Play();

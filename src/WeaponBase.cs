@@ -157,9 +157,7 @@ public class WeaponBase : MonoBehaviour
     public void ChangeToDraw(bool state, int direction = 1)
     {
         _ChangeDirection(direction);
-        // Compares against IsFire, not enableDrawPath, so the preview is only toggled while the
-        // fire state differs.
-        if (IsFire == state) return;
+        if (enableDrawPath == state) return;
         CacheBulletCount = Config.OnceCount;
         CurrentForceAddition = ForcePercentLimit.y;
         enableDrawPath = state;
