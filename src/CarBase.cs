@@ -273,9 +273,9 @@ public class CarBase : MonoBehaviour {
         if (GetCarControlType() == DefineEnum.CarControlType.Player)
         {
             CInstance<BattleFieldManager>.GetInstance().MainUI.RefreshHp(GetHPPercent());
-            // The repeating low-health warning plays only when IsOver() is true and Hp is below
-            // 30%. Otherwise it is stopped.
-            if(CInstance<BattleFieldManager>.GetInstance().IsOver() && GetHPPercent() < 0.3f)
+            // The repeating low-health warning plays while the match goes on and Hp is below 30%.
+            // Otherwise it is stopped.
+            if(!CInstance<BattleFieldManager>.GetInstance().IsOver() && GetHPPercent() < 0.3f)
             {
                 CInstance<BattleFieldManager>.GetInstance().MainUI.GetWarningCtrl().RepeatWarning();
             }

@@ -161,10 +161,9 @@ public class GameItem : MonoBehaviour
 	
     ///被攻击时实现的方法;
 	public virtual void DoBeHit() {
-		// Passing a new iterator to StopCoroutine does not stop the running instance, so
-		// overlapping hits can restore the colour early.
-		StopCoroutine(coBeHitAction());
-		StartCoroutine(coBeHitAction());
+		// Stopped by name, so a flash still running does not restore the colour early.
+		StopCoroutine("coBeHitAction");
+		StartCoroutine("coBeHitAction");
 	}
 	
     ///物体死亡销毁方法;

@@ -151,10 +151,9 @@ public class ItemBase : MonoBehaviour {
         if (FloatingSpeed == 0) {
             return;
         }
-        // ChangePosTemp starts at zero, so the sprite's x and z are set to zero as soon as
-        // floating begins.
+        // ChangePosTemp starts at the sprite's stored position, and the bounds are taken from it.
         if (FloatDirection > 0) {
-            if (SelfSpr.localPosition.y < FloatingDistance.y) {
+            if (SelfSpr.localPosition.y < SprPosition.y + FloatingDistance.y) {
                 ChangePosTemp.y += FloatingSpeed * FloatDirection * Time.deltaTime;
                 SelfSpr.localPosition = ChangePosTemp;
             }
@@ -163,7 +162,7 @@ public class ItemBase : MonoBehaviour {
             }
         }
         else {
-            if (SelfSpr.localPosition.y > FloatingDistance.x) {
+            if (SelfSpr.localPosition.y > SprPosition.y + FloatingDistance.x) {
                 ChangePosTemp.y += FloatingSpeed * FloatDirection * Time.deltaTime;
                 SelfSpr.localPosition = ChangePosTemp;
             }
@@ -211,7 +210,7 @@ public class ItemBase : MonoBehaviour {
     public void ResetData() {
         SelfSpr.localPosition = SprPosition;
         FloatDirection = 1;
-        ChangePosTemp = Vector3.zero;
+        ChangePosTemp = SprPosition;
         HadUse = false;
         gameObject.SetActive(true);
     }

@@ -31,9 +31,8 @@ public class ItemBullet : ItemBase {
 
         bulletSpr.transform.DOLocalMove(new Vector2(-116f, -242.6f), 0.4f).OnComplete(
             delegate() {
-                // The sprite is destroyed at the end of the frame, so the scale tween that follows
-                // has no visible effect.
-                Destroy(bulletSpr.gameObject);
+                // The sprite is destroyed once the scale tween that follows has shrunk it.
+                Destroy(bulletSpr.gameObject, 0.35f);
                 bulletSpr.transform.DOScale(0, 0.35f);
                 List<WeaponBase> weaponList = car.GetWeapons();
                 // Each of the car's weapons gets the full Content amount.

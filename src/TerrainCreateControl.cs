@@ -157,7 +157,7 @@ public class TerrainCreateControl : MonoBehaviour {
 		foreach(TerrainGroup TG in TempAG)
 		{
 			TG.CreateCtrl = this;
-			TerrainObjList.Add(TG.gameObject);
+			if (!TerrainObjList.Contains(TG.gameObject)) TerrainObjList.Add(TG.gameObject);
 		}
 
 		// Throws if there are no child TerrainGroups, and depends on hierarchy order to pick the

@@ -510,9 +510,8 @@ public class WeaponBase : MonoBehaviour
            BulletStorageCount += (int)Num;
         }
 
-        // Capped at capacity. With endless ammo (storage 0) any positive count is clamped back to
-        // 0, which can raise the run-out callback.
-        if(BulletStorageCount > Config.BulletStorage)
+        // Capped at capacity; endless ammo (storage 0) has no cap.
+        if(Config.BulletStorage != 0 && BulletStorageCount > Config.BulletStorage)
         {
             BulletStorageCount = Config.BulletStorage;
         }

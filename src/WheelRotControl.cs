@@ -15,6 +15,7 @@ public class WheelRotControl : MonoBehaviour
     void Start()
     {
         _GetCar();
+        if (SlipEffect == null) return;
         SlipEffect.SetActive(false);
         slipPS = SlipEffect.GetComponent<ParticleSystem>();
     }
