@@ -150,6 +150,19 @@ public class BattleEndTests
     }
 
     [Fact]
+    public void UnderThirtyPercentHpTheBorderBlinksUntilKeyAFillsIt()
+    {
+        Race("wz");
+        // Hits in a row: the first starts the border's one-second blink, the one under 30% makes it repeat.
+        while (Battle.PlayerCar.GetHPPercent() >= 0.3f) Battle.PlayerCar.AddHp(-10);
+        Func<bool> blinks = () => { for (int i = 0; i < 6; i++) if (Run("wait 0.1", "show").Contains("Pic_WarningAround")) return true; return false; };
+        Run("wait 3");
+        Assert.True(blinks());
+        Run("key A", "wait 1");
+        Assert.False(blinks());
+    }
+
+    [Fact]
     public void KeyAFillsHpAndNitrogenAndKeyKCallsTheEnemyPlane()
     {
         Race("wz");
