@@ -135,7 +135,7 @@ public class Activity : UIBase
         CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateDiaglg3, jd, CompleteDialog);
     }
 
-    private void CompleteDialog(int x)
+    private void CompleteDialog(int state)
     {
         UIDialog uiDialog = CInstance<GameManager>.GetInstance().uiDialog.GetComponent<UIDialog>();
         uiDialog.SetBuyType(true, costRMB);
@@ -211,7 +211,7 @@ public class Activity : UIBase
 
 	}
 
-    private void monthCard_Dialog(int t)
+    private void monthCard_Dialog(int state)
     {
         UIDialog uiDialog = CInstance<GameManager>.GetInstance().uiDialog.GetComponent<UIDialog>();
         uiDialog.SetBuyType(true,costRMB);
@@ -251,7 +251,7 @@ public class Activity : UIBase
 			{
 				playerConfig.monthIsReward = 1;
 				playerConfig.monthRewardCount = playerConfig.monthRewardCount + 1;
-				MoutigUpCostValue costValue = CInstance<DataManager>.GetInstance().read.GetShopByID(300001).ShopItem[0];
+				MoutigUpCostValue costValue = CInstance<DataManager>.GetInstance().read.GetShopByID(monthgift).ShopItem[0];
 				UIMainMenu mainMenu = CInstance<GameManager>.GetInstance()._panelMain.GetComponentInChildren<UIMainMenu>();
 				if (costValue.costID == 10001)
 				{
@@ -295,7 +295,7 @@ public class Activity : UIBase
             playerConfig.monthIsReward = 1;
             playerConfig.monthRewardCount = playerConfig.monthRewardCount + 1;
 
-            MoutigUpCostValue costValue = CInstance<DataManager>.GetInstance().read.GetShopByID(300001).ShopItem[0];
+            MoutigUpCostValue costValue = CInstance<DataManager>.GetInstance().read.GetShopByID(monthgift).ShopItem[0];
             UIMainMenu mainMenu = CInstance<GameManager>.GetInstance()._panelMain.GetComponentInChildren<UIMainMenu>();
 			if (costValue.costID == 10001)
             {
@@ -323,14 +323,14 @@ public class Activity : UIBase
     {
         
         UILabel label   = go.transform.Find("Lab1").GetComponent<UILabel>();
-        GameObject last = transform.Find("pic_bg/pci_show/pic_month/pic_surplus").gameObject;
+        GameObject surplus = transform.Find("pic_bg/pci_show/pic_month/pic_surplus").gameObject;
         GameObject title = transform.Find("pic_bg/pci_show/pic_month/pic_title").gameObject;
         if (playerConfig.monthIsBuy == 0)
         {
             if (playerConfig.monthIsReward == 0)
             {
                 title.SetActive(true);
-                last.SetActive(false);
+                surplus.SetActive(false);
                 label.text = "购  买";
                 
             }
@@ -343,8 +343,8 @@ public class Activity : UIBase
         else
         {
             title.SetActive(false);
-            last.SetActive(true);
-            last.transform.Find("Lab_day").GetComponent<UILabel>().text =  (31-playerConfig.monthRewardCount)+"";
+            surplus.SetActive(true);
+            surplus.transform.Find("Lab_day").GetComponent<UILabel>().text =  (31-playerConfig.monthRewardCount)+"";
             if (playerConfig.monthIsReward == 1)
             {
                 label.text = "已领取";
@@ -372,8 +372,8 @@ public class Activity : UIBase
             }
             else
             {
-                GameObject win4 = Resources.Load("Prefabs/UI/gift1_window") as GameObject;
-                NGUITools.AddChild(CInstance<GameManager>._instance._panelSecond, win4);
+                GameObject giftWindow = Resources.Load("Prefabs/UI/gift1_window") as GameObject;
+                NGUITools.AddChild(CInstance<GameManager>._instance._panelSecond, giftWindow);
                 CInstance<DataManager>.GetInstance().playerData.isGuideYueKa = 1;
                 CInstance<DataManager>.GetInstance().	SaveUser("isGuideYueKa",CInstance<DataManager>.GetInstance().playerData.isGuideYueKa);
             }

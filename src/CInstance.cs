@@ -14,12 +14,12 @@ public class CInstance<T> :MonoBehaviour where T : Component
 
 			if (_instance == null)
 			{
-				var obj = "Instance";
-				var go = GameObject.Find (obj);
+				var instanceName = "Instance";
+				var go = GameObject.Find (instanceName);
 
 				if(!go){
 					go = new GameObject();
-					go.name = obj;
+					go.name = instanceName;
 				}
 
 				DontDestroyOnLoad(go);

@@ -135,10 +135,8 @@ public class MoutingBase
 
     public float GetValue()
     {
-        float value = 0.0f;
         // lv is used directly as the index, so it must lie within CoseValue's range.
-        value = CInstance<DataManager>.GetInstance().read.GetMoutigCoseByID(ID).CoseValue[lv].attValue;
-        return value;
+        return CInstance<DataManager>.GetInstance().read.GetMoutigCoseByID(ID).CoseValue[lv].attValue;
     }
 
     

@@ -34,14 +34,11 @@ public class CarPort : UIBase
     /// </summary>
     void Start()
     {
-        GameObject cp = transform.Find("Carport").gameObject;
-        PortList.Add(cp);
-        GameObject cr = transform.Find("CarRefit").gameObject;
-        PortList.Add(cr);
-        GameObject cs = transform.Find("CarScrawl").gameObject;
-        PortList.Add(cs);
-        GameObject cw = transform.Find("CarWeapon").gameObject;
-        PortList.Add(cw);
+        GameObject carportFrame = transform.Find("Carport").gameObject;
+        PortList.Add(carportFrame);
+        PortList.Add(transform.Find("CarRefit").gameObject);
+        PortList.Add(transform.Find("CarScrawl").gameObject);
+        PortList.Add(transform.Find("CarWeapon").gameObject);
         InfoFrame = transform.Find("InfoFrame").gameObject;
 
 
@@ -51,13 +48,13 @@ public class CarPort : UIBase
         {
             CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameTalk);
         }
-        UIButton btnccp = transform.Find("Carport/BOTFrame/RightFrame/Btn_Exit").GetComponent<UIButton>();
+        UIButton btncp = transform.Find("Carport/BOTFrame/RightFrame/Btn_Exit").GetComponent<UIButton>();
         UIButton btncr = transform.Find("CarRefit/BOTFrame/RightFrame/Btn_Exit").GetComponent<UIButton>();
         UIButton btncs = transform.Find("CarScrawl/BOTFrame/RightFrame/Btn_Exit").GetComponent<UIButton>();
         UIButton btncw = transform.Find("CarWeapon/BOTFrame/RightFrame/Btn_Exit").GetComponent<UIButton>();
 
         // All four tab frames have their own exit button, and each one closes the whole garage.
-        UIEventListener.Get(btnccp.gameObject).onClick = CloseUI;
+        UIEventListener.Get(btncp.gameObject).onClick = CloseUI;
         UIEventListener.Get(btncr.gameObject).onClick = CloseUI;
         UIEventListener.Get(btncs.gameObject).onClick = CloseUI;
         UIEventListener.Get(btncw.gameObject).onClick = CloseUI;
@@ -92,8 +89,8 @@ public class CarPort : UIBase
         {
             PortList[i].SetActive(false);
         }
-        cp.SetActive(true);
-        cp.transform.DOLocalMoveY(0, moveTime).SetEase(Ease.InOutElastic);
+        carportFrame.SetActive(true);
+        carportFrame.transform.DOLocalMoveY(0, moveTime).SetEase(Ease.InOutElastic);
     }
 
     void CloseUI( GameObject go )
@@ -196,14 +193,14 @@ public class CarPort : UIBase
                 UnLockDec.text = config;
                 Frame.transform.Find("Btn_Goumai").gameObject.SetActive(false);
                 break;
-            case 8:
+            case (int)BUYTYPE.ZUIGAODEFEN:
                 Pic.gameObject.SetActive(false);
                 UnLockNeed.gameObject.SetActive(false);
                 UnLockDec.gameObject.SetActive(true);
                 UnLockDec.text = config;
                 Frame.transform.Find("Btn_Goumai").gameObject.SetActive(false);
                 break;
-            case 9:
+            case (int)BUYTYPE.ZHANYIYEMIAN:
                 Pic.gameObject.SetActive(false);
                 UnLockNeed.gameObject.SetActive(false);
                 UnLockDec.gameObject.SetActive(true);

@@ -17,11 +17,11 @@ public class CarPortBotton : UIBase {
 	/// <summary>
 	/// 涂装
 	/// </summary>
-	public CarScrawl carScarwl;
+	public CarScrawl carScrawl;
 
 	public CarPort carPort;
 	private UIMainMenu menu;
-	private GameObject Parryg;
+	private GameObject parryGo;
 
 	private UIToggle currentTog;
 
@@ -33,7 +33,7 @@ public class CarPortBotton : UIBase {
 
 	public float secondTime = 0.5f;
 
-	bool isFrist = true;
+	bool isFirst = true;
 
 	
 
@@ -49,13 +49,13 @@ public class CarPortBotton : UIBase {
 		
 		changeCar  = transform.Find ("BOTFrame/MainFrame/Scroll View_Carport").GetComponent<UIScrollView> ();
 			
-		Parryg = changeCar.transform.Find ("Parry").gameObject;
-		Parryg.gameObject.SetActive (false);
+		parryGo = changeCar.transform.Find ("Parry").gameObject;
+		parryGo.gameObject.SetActive (false);
 		
 		menu  = CInstance<GameManager>.GetInstance ()._panelMain.GetComponentInChildren <UIMainMenu>();
 
 		carPort  = CInstance<GameManager>.GetInstance ()._panelSecond.GetComponentInChildren (typeof(CarPort)) as CarPort;
-		carScarwl = CInstance<GameManager>.GetInstance ().uiSecond.transform.Find ("CarScrawl").GetComponent<CarScrawl> ();
+		carScrawl = CInstance<GameManager>.GetInstance ().uiSecond.transform.Find ("CarScrawl").GetComponent<CarScrawl> ();
 		carGrid = changeCar.transform.Find ("UIGrid").GetComponent<UIGrid> ();
 
 		UnityEngine.Object item = Resources.Load ("Prefabs/UI/Item_Carport");//加载车库格子预设
@@ -85,7 +85,7 @@ public class CarPortBotton : UIBase {
 						selectCarIndex = CInstance<DataManager>.GetInstance().GetCarByID(car.Key).index;
 						cartogGame.transform.Find ("Pic_Btn_UnEquip").gameObject.SetActive(false);
 						cartogGame.transform.Find ("Pic_Btn_Equip").gameObject.SetActive(true);
-						// Setting the toggle fires OnToggleChange at once; the isFrist flag makes
+						// Setting the toggle fires OnToggleChange at once; the isFirst flag makes
 						// that first call return, so the opening selection neither plays the
 						// pedestal animation nor saves again.
 						togCar.Set(true);
@@ -102,7 +102,7 @@ public class CarPortBotton : UIBase {
 	/// selectCarID. A true result from setAddMoney or setAddGold stops the purchase before the car
 	/// is added. Buy types other than 2 and 3 add the car with no charge.
 	/// </summary>
-	private void callBackCopmlete( int id )
+	private void callBackComplete( int id )
 	{
 		CarSeverData carSever = CInstance<DataManager>.GetInstance().read.CarDataDict[selectCarID];
 		if( carSever.buyType == 2 )
@@ -141,14 +141,14 @@ public class CarPortBotton : UIBase {
 	/// </summary>
 	private void SelectCarCB(JsonData data)
 	{
-		// GetCarIdByState is read again after the save, so the in-memory state may already show
+		// GetCarByState is read again after the save, so the in-memory state may already show
 		// the new values.
-		CInstance<DataManager>.GetInstance().SaveCarData(CInstance<DataManager>.GetInstance().GetCarIdByState().index,"state",0);
+		CInstance<DataManager>.GetInstance().SaveCarData(CInstance<DataManager>.GetInstance().GetCarByState().index,"state",0);
 
 		CInstance<DataManager>.GetInstance ().SaveCarData (selectCarIndex, "state", 1);
 		CInstance<DataManager>.GetInstance().SaveCarDict ();
 		//选择后要修改车辆状态
-		CInstance<DataManager>.GetInstance().GetCarIdByState().state = 0  ;
+		CInstance<DataManager>.GetInstance().GetCarByState().state = 0  ;
 		CInstance<DataManager>.GetInstance().GetCarByIndex(selectCarIndex).state = 1 ;
 
 		for (int i = 0; i < carGrid.GetChildList().Count; i++) {
@@ -168,12 +168,12 @@ public class CarPortBotton : UIBase {
 		// As in CarPort, only the toggle that turns on is handled.
 		if(tog.value )
 		{
-			if(isFrist)
+			if(isFirst)
 			{
-				isFrist = false;
+				isFirst = false;
 				return;
 			}
-			Parryg.SetActive(true);
+			parryGo.SetActive(true);
 			// The pedestal dips and its "1" child drops after a delay of moveTime; once that ends,
 			// CompleteMove loads the chosen car and brings it back.
 			menu.Pedestal.transform.DOLocalMoveY(-45,moveTime).SetEase(Ease.OutBack);
@@ -186,7 +186,7 @@ public class CarPortBotton : UIBase {
 			// the tween is done, so it gets the latest tap.
 			currentTog = tog;
 
-			selectCarID = int.Parse( tog.GetUserData() as string );
+			selectCarID = int.Parse( tog.GetUserData() );
 			// A car counts as owned only by its cell's unlock badge being inactive; the badge
 			// state is the only ownership check made here.
 			if( ! tog.transform.Find("Pic_Btn_UnLock").gameObject.activeSelf )
@@ -212,8 +212,8 @@ public class CarPortBotton : UIBase {
 				// The tab toggles stay locked until the purchase finishes or the unlock frame is
 				// closed (receiveUnlock or closeLock_Btn unlocks them).
 				carPort.SetEnable (false);
-				CarSeverData carSever = CInstance<DataManager>.GetInstance().read.CarDataDict[int.Parse(tog.GetUserData() as string) ];
-				carPort.UnLockFrame(carSever.buyType,callBackCopmlete,carSever.buyText);
+				CarSeverData carSever = CInstance<DataManager>.GetInstance().read.CarDataDict[int.Parse(tog.GetUserData()) ];
+				carPort.UnLockFrame(carSever.buyType,callBackComplete,carSever.buyText);
 			}
 			
 		}
@@ -234,11 +234,11 @@ public class CarPortBotton : UIBase {
 			selectCarIndex = CInstance<DataManager>.GetInstance ().GetCarByID (selectCarID).index;
 		}
 		CarSeverData carSever = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(selectCarID);
-        // The pedestal comes back after a delay of secondTime, and Parryg covers the grid until
+        // The pedestal comes back after a delay of secondTime, and parryGo covers the grid until
         // then, so further taps wait for the animation to finish.
         menu.Pedestal.transform.DOLocalMoveY(0, moveTime).SetDelay(secondTime).OnComplete(() =>
         {
-            Parryg.SetActive(false);
+            parryGo.SetActive(false);
         });
 		menu.Pedestal.transform.Find ("1").DOLocalMoveY(-195, moveTime);
 		menu.SetMaterial( selectCarID );

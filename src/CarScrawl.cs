@@ -15,25 +15,25 @@ public class CarScrawl : UIBase {
 
 		EventDelegate.Add(bodySlide.onChange, OnBodyChange);
 		transform.Find("BOTFrame/RightFrame/Btn_Save").gameObject.SetActive(false);
-		CarData caidData = CInstance<DataManager>.GetInstance().GetCarIdByState();
-		SelectCarIndex = caidData.index;
+		CarData carData = CInstance<DataManager>.GetInstance().GetCarByState();
+		SelectCarIndex = carData.index;
 
 		// Setting value here can raise onChange, which would save the same colour again; the
 		// equality check in OnBodyChange skips that save.
-		bodySlide.value = caidData.CarColor/360f;
+		bodySlide.value = carData.CarColor/360f;
 	}
 
 	void OnBodyChange () {
 		menu.bodyHue =  bodySlide.value * 360;
 		SeleteSlider = bodySlide;
 
-		CarData carData = CInstance<DataManager>.GetInstance().GetCarIdByState();
+		CarData carData = CInstance<DataManager>.GetInstance().GetCarByState();
 
 		// Writes and saves only when the hue differs from the stored colour, so a value of 0.5
 		// saves 180.
 		if (carData.CarColor != menu.bodyHue) {
 			CInstance<DataManager>.GetInstance().carData["carDict"][carData.index-1]["color"] = (double)(SeleteSlider.value * 360);
-			CInstance<DataManager>.GetInstance().GetCarIdByState().CarColor = SeleteSlider.value * 360;
+			CInstance<DataManager>.GetInstance().GetCarByState().CarColor = SeleteSlider.value * 360;
 			CInstance<DataManager>.GetInstance().SaveCarDict();
 		}
 	}

@@ -27,7 +27,7 @@ public class CarWeapon : UIBase {
         EventDelegate.Add(StrengthenBtn.onClick, Strengthen_Button);
         UIButton StrengthenCloseBtn = carPort.transform.Find("CarStrengthen/Pic_StrengthenFrame/Btn_Fanhui").GetComponent<UIButton>();
         UIEventListener.Get(StrengthenCloseBtn.gameObject).onClick = Strengthen_Close;
-        CarData data = DataManager.GetInstance().GetCarIdByState();
+        CarData data = DataManager.GetInstance().GetCarByState();
         Object Prefab_Weapon = Resources.Load("Prefabs/UI/Item_Carport");
         foreach (var item in DataManager.GetInstance().read.MountingDict) {
             // Only mounting types 71, 72 and 73 with isShow set to 1 are listed here.
@@ -89,16 +89,16 @@ public class CarWeapon : UIBase {
         // until then parryGo covers the weapon list so another tap cannot change the selection
         // mid-upgrade.
         Invoke("StopEffect", 1.3f);
-        int delindex = 0;
+        int weaponIndex = 0;
         for (int i = 0; i < DataManager.GetInstance().weaponList.Count; i++) {
             if (DataManager.GetInstance().weaponList[i].ID == selectMountigID) {
-                delindex = i;
+                weaponIndex = i;
                 // The full-level purchase jumps straight to level 5, the value the star slider
                 // treats as full.
                 DataManager.GetInstance().weaponList[i].lv = 5;
                 UISlider SliderStar = currentTog.transform.Find("Slid_Star").GetComponent<UISlider>();
                 SliderStar.value = DataManager.GetInstance().weaponList[i].lv / 5.0f;
-                DataManager.GetInstance().weaponDate["weaponDict"][delindex]["lv"] = DataManager.GetInstance().weaponList[i].lv;
+                DataManager.GetInstance().weaponData["weaponDict"][weaponIndex]["lv"] = DataManager.GetInstance().weaponList[i].lv;
                 CarData data = DataManager.GetInstance().SeleteCar;
                 // The car also keeps its own copy of the equipped weapon's level; it is written
                 // only when the weapon being upgraded is the one on this car, otherwise
@@ -113,13 +113,13 @@ public class CarWeapon : UIBase {
             }
         }
         SetFrameInfo(currentTog);
-        LsTools.WriteFile("weaponDict.json", DataManager.GetInstance().weaponDate);
+        LsTools.WriteFile("weaponDict.json", DataManager.GetInstance().weaponData);
     }
     void Strengthen_Close(GameObject go) {
         carPort.transform.Find("CarStrengthen").gameObject.SetActive(false);
     }
     void Equip_Button(GameObject go) {
-        CarData data = DataManager.GetInstance().GetCarIdByState();
+        CarData data = DataManager.GetInstance().GetCarByState();
         data.Weapon.ID = selectMountigID;
         data.Weapon.lv = DataManager.GetInstance().GetWeaponByID(selectMountigID).lv;
         Debug.Log(DataManager.GetInstance().carData["carDict"][data.index - 1]["weapon"].ToJson());
@@ -168,18 +168,18 @@ public class CarWeapon : UIBase {
             EffectGo.GetComponentInChildren<AudioSource>().volume = DataManager.GetInstance().playerData.musicValue;
         }
         Invoke("StopEffect", 1.3f);
-        // delindex is taken from the weaponList position and used to index weaponDict in the saved
+        // weaponIndex is taken from the weaponList position and used to index weaponDict in the saved
         // JSON, so both lists must keep the same order and length.
-        int delindex = 0;
+        int weaponIndex = 0;
         for (int i = 0; i < DataManager.GetInstance().weaponList.Count; i++) {
             if (DataManager.GetInstance().weaponList[i].ID == selectMountigID) {
-                delindex = i;
+                weaponIndex = i;
                 // One step per click; the cap at 5 relies on SetFrameInfo hiding this button once
                 // the slider reaches 1.
                 DataManager.GetInstance().weaponList[i].lv += 1;
                 UISlider SliderStar = currentTog.transform.Find("Slid_Star").GetComponent<UISlider>();
                 SliderStar.value = DataManager.GetInstance().weaponList[i].lv / 5.0f;
-                DataManager.GetInstance().weaponDate["weaponDict"][delindex]["lv"] = DataManager.GetInstance().weaponList[i].lv;
+                DataManager.GetInstance().weaponData["weaponDict"][weaponIndex]["lv"] = DataManager.GetInstance().weaponList[i].lv;
                 CarData data = DataManager.GetInstance().SeleteCar;
                 if (selectMountigID == data.Weapon.ID) {
                     data.Weapon.lv = DataManager.GetInstance().weaponList[i].lv;
@@ -192,7 +192,7 @@ public class CarWeapon : UIBase {
         // SetFrameInfo runs after the level change so the star display and the next step's cost
         // reflect the new level.
         SetFrameInfo(currentTog);
-        LsTools.WriteFile("weaponDict.json", DataManager.GetInstance().weaponDate);
+        LsTools.WriteFile("weaponDict.json", DataManager.GetInstance().weaponData);
     }
 
     void StopEffect() {
@@ -203,9 +203,9 @@ public class CarWeapon : UIBase {
     }
     void ItemTogChange() {
         print("sdfdf");
-        UIToggle ischange = UIToggle.current;
-        if (ischange.value) {
-            currentTog = ischange;
+        UIToggle currTog = UIToggle.current;
+        if (currTog.value) {
+            currentTog = currTog;
             // The toggle's user data holds the mounting key as text, set in Start.
             selectMountigID = int.Parse(currentTog.GetUserData());
             SetFrameInfo(currentTog);
@@ -227,7 +227,7 @@ public class CarWeapon : UIBase {
             {
                 UIToggle itemTog = UIGrid_Weapon.GetChild(i).GetComponent<UIToggle>();
                 int itemid = int.Parse(itemTog.GetUserData());
-                if (itemid == DataManager.GetInstance().GetCarIdByState().Weapon.ID) {
+                if (itemid == DataManager.GetInstance().GetCarByState().Weapon.ID) {
                     UIGrid_Weapon.GetChild(i).transform.Find("Pic_Btn_Equip").gameObject.SetActive(true);
                     UIGrid_Weapon.GetChild(i).transform.Find("Pic_Btn_UnEquip").gameObject.SetActive(false);
                 }
@@ -273,7 +273,7 @@ public class CarWeapon : UIBase {
             if (mountig.name == "炼狱火炮" && gameMode == 2) {
                 carPort.InfoFrame.SetActive(false);
                 carPort.transform.Find("UnLockFrame").gameObject.SetActive(true);
-                carPort.UnLockFrame(mountig.buyType, callBackCopmlete, mountig.buyText);
+                carPort.UnLockFrame(mountig.buyType, callBackComplete, mountig.buyText);
 
                 GameManager.GetInstance().BuyByProductIdDialog(300009, delegate()
                 {
@@ -284,23 +284,23 @@ public class CarWeapon : UIBase {
             } else {
                 carPort.InfoFrame.SetActive(false);
                 carPort.transform.Find("UnLockFrame").gameObject.SetActive(true);
-                carPort.UnLockFrame(mountig.buyType, callBackCopmlete, mountig.buyText);
+                carPort.UnLockFrame(mountig.buyType, callBackComplete, mountig.buyText);
             }
         } else {
             carPort.InfoFrame.SetActive(true);
             carPort.transform.Find("UnLockFrame").gameObject.SetActive(false);
             // Selecting an owned weapon equips it at once and saves carDict.
             Equip_Button(null);
-            GameObject go = carPort.InfoFrame;
-            go.transform.Find("Lab_NameFrame/Lab_Name").GetComponent<UILabel>().text = mountig.name;
-            go.transform.Find("Lab_FeatureFrame").GetComponent<UILabel>().text = mountig.AttName;
+            GameObject infoFrame = carPort.InfoFrame;
+            infoFrame.transform.Find("Lab_NameFrame/Lab_Name").GetComponent<UILabel>().text = mountig.name;
+            infoFrame.transform.Find("Lab_FeatureFrame").GetComponent<UILabel>().text = mountig.AttName;
 
-            go.transform.Find("Lab_FeatureFrame/Slid_Feature/Lab_FeatureNum").GetComponent<UILabel>().text = mountig.AttValue.ToString();
+            infoFrame.transform.Find("Lab_FeatureFrame/Slid_Feature/Lab_FeatureNum").GetComponent<UILabel>().text = mountig.AttValue.ToString();
             float star = tog.transform.Find("Slid_Star").GetComponent<UISlider>().value;
-            go.transform.Find("icon").GetComponent<UISlider>().value = star;
-            go.transform.Find("icon").GetComponent<UISprite>().spriteName = mountig.img;
-            go.transform.Find("explain").GetComponent<UILabel>().text = mountig.describe;
-            go.transform.Find("name").GetComponent<UILabel>().text = mountig.name;
+            infoFrame.transform.Find("icon").GetComponent<UISlider>().value = star;
+            infoFrame.transform.Find("icon").GetComponent<UISprite>().spriteName = mountig.img;
+            infoFrame.transform.Find("explain").GetComponent<UILabel>().text = mountig.describe;
+            infoFrame.transform.Find("name").GetComponent<UILabel>().text = mountig.name;
             // A slider value of 1 means level 5, the top: upgrade and full-level buying are hidden
             // or blocked, so the cost lookup below only runs for levels 0 to 4.
             if (star >= 1) {
@@ -332,7 +332,7 @@ public class CarWeapon : UIBase {
             }
         }
     }
-    void callBackCopmlete(int id) {
+    void callBackComplete(int id) {
         Mountig mountig = DataManager.GetInstance().read.GetMountingById(selectMountigID);
         if (mountig.buyType == 2) {
             // buyType 2 is charged through setAddMoney and 3 through setAddGold; a true result

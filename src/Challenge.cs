@@ -26,7 +26,7 @@ public class Challenge : UIBase
     Transform[] Items;
     List<MapData> MapList;
 
-    Dictionary<int,MapData> LocalMapList;
+    Dictionary<int,MapData> LocalMapDict;
     LevelState OnState;
     int OnIndex;
 
@@ -35,16 +35,16 @@ public class Challenge : UIBase
     GameObject SuperHard;
     float UpY;
     float DownY;
-    UILabel Mount;
+    UILabel AmountLabel;
     GameObject ChooseButton;
 
 
     void Start()
     {
-        Mount = transform.Find("TOP/Lab_amount").GetComponent<UILabel>();
+        AmountLabel = transform.Find("TOP/Lab_amount").GetComponent<UILabel>();
         menu = CInstance<GameManager>.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>(true);
         MapList = CInstance<DataManager>.GetInstance().mapList;
-        LocalMapList = CInstance<DataManager>.GetInstance().read.MapDict;
+        LocalMapDict = CInstance<DataManager>.GetInstance().read.MapDict;
         loopScroll = transform.FindChild("map/Scroll").GetComponent<LoopScroll>();
         loopScroll.ChangeLeft = ChangeLeft;
         loopScroll.ChangeRight = ChangeRight;
@@ -87,7 +87,7 @@ public class Challenge : UIBase
     {
         print(index);
         // The counter always shows a total of 50, whatever the tier holds.
-        Mount.text = index+1 + "/" + 50;
+        AmountLabel.text = index+1 + "/" + 50;
     }
 
     private void BeginGuide()
@@ -104,9 +104,9 @@ public class Challenge : UIBase
         OnIndex++;
         int cacheIndex = GetCacheIndex();
         int localIndex = GetLocalIndex();
-        // Both lookups throw once the index runs past the end of MapList or LocalMapList, so
+        // Both lookups throw once the index runs past the end of MapList or LocalMapDict, so
         // scrolling must stop at the tier's last level.
-        SetItem(item, MapList[cacheIndex+OnIndex+2], LocalMapList[localIndex+ OnIndex+2]);
+        SetItem(item, MapList[cacheIndex+OnIndex+2], LocalMapDict[localIndex+ OnIndex+2]);
     }
     public void ChangeRight(Transform item)
     {
@@ -115,7 +115,7 @@ public class Challenge : UIBase
         OnIndex--;
         int cacheIndex = GetCacheIndex();
         int localIndex = GetLocalIndex();
-        SetItem(item, MapList[cacheIndex+OnIndex], LocalMapList[localIndex + OnIndex]);
+        SetItem(item, MapList[cacheIndex+OnIndex], LocalMapDict[localIndex + OnIndex]);
     }
     // for list
     void SetItems(int level)
@@ -170,7 +170,7 @@ public class Challenge : UIBase
         int localIndex = GetLocalIndex();
         for (int i = 0; i < 3; i++)
         {
-            datas[i] = LocalMapList[localIndex + level + i];
+            datas[i] = LocalMapDict[localIndex + level + i];
         }
         return datas;
     }
@@ -198,7 +198,7 @@ public class Challenge : UIBase
     }
 
     /// <summary>
-    /// Offset of the current tier's map ids in LocalMapList: 201, 301 or 401. IsLock and
+    /// Offset of the current tier's map ids in LocalMapDict: 201, 301 or 401. IsLock and
     /// EnterGame_Btn rely on the same bases.
     /// </summary>
     int GetLocalIndex()
@@ -228,13 +228,13 @@ public class Challenge : UIBase
         if (IsLock(data.id))
         {
             data.state = 0;
-            SetMsc(item, GetOpenLockString());
+            SetHint(item, GetOpenLockString());
             SetLock(item, true);
         }
         else
         {
             data.state = 1;
-            SetMsc(item, localData.hint);
+            SetHint(item, localData.hint);
             SetLock(item, false);
         }
 
@@ -296,9 +296,9 @@ public class Challenge : UIBase
 
     }
 
-    void SetMsc(Transform item, string msc)
+    void SetHint(Transform item, string hint)
     {
-        item.FindChild("BestFrame/Lab_prompt").GetComponent<UILabel>().text = msc;
+        item.FindChild("BestFrame/Lab_prompt").GetComponent<UILabel>().text = hint;
     }
 
     void SetWin(Transform item, string win)
@@ -461,12 +461,12 @@ public class Challenge : UIBase
     }
     void SetButtonState(GameObject oldButton,GameObject newButton)
     {
-        Vector3 pos0 = new Vector3(oldButton.transform.localPosition.x, DownY, oldButton.transform.localPosition.z);
+        Vector3 oldPos = new Vector3(oldButton.transform.localPosition.x, DownY, oldButton.transform.localPosition.z);
         // Direction 3 means the old button is finished once its y passes DownY. Direction 2 does
         // the same for the new button against UpY.
-        MoveToward(oldButton.transform, pos0, 3, 10);
-        Vector3 pos1 = new Vector3(newButton.transform.localPosition.x, UpY, newButton.transform.localPosition.z);
-        MoveToward(newButton.transform,pos1,2,10);
+        MoveToward(oldButton.transform, oldPos, 3, 10);
+        Vector3 newPos = new Vector3(newButton.transform.localPosition.x, UpY, newButton.transform.localPosition.z);
+        MoveToward(newButton.transform,newPos,2,10);
         // MoveToward keeps a single moveData and restarts the coroutine each time, so the second
         // call replaces the first. The old button is then only moved for a single frame.
         ChooseButton = newButton;
@@ -487,11 +487,11 @@ public class Challenge : UIBase
         /// <param name="myPos">移动终点位置（只能每轴移动）</param>
         /// <param name="nySpeed">移动速度</param>
         /// <param name="myDirection">只能一个方向移动方向：-1（无限制）、0（-x）、1（+x）、2（-y）、3（+y）、4（-z）、5（+z）</param>
-        public MoveOneDirection01(Transform myTransform, Vector3 myPos, float nySpeed, int myDirection,Finish myFinish)
+        public MoveOneDirection01(Transform myTransform, Vector3 myPos, float mySpeed, int myDirection,Finish myFinish)
         {
             target = myTransform;
             endPos = myPos;
-            speed = nySpeed;
+            speed = mySpeed;
             direction = myDirection;
             finish = myFinish;
         }
@@ -521,14 +521,14 @@ public class Challenge : UIBase
     {
         IsMoving = true;
 
-        int a = 0;
+        int frameCount = 0;
         while (true)
         {
-            a++;
+            frameCount++;
             float speedNew = moveData.speed * Time.deltaTime;
             moveData.target.localPosition = Vector3.MoveTowards(moveData.target.localPosition, moveData.endPos, speedNew);
             // 到达后跳出并设置位置
-            if (GetMoveOverState(moveData) || a>5)
+            if (GetMoveOverState(moveData) || frameCount>5)
             {
                 moveData.target.localPosition = moveData.endPos;
                 if(moveData.finish != null)

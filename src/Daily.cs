@@ -17,7 +17,7 @@ public class Daily : UIBase
             // the one that is granted.
             foreach (DayReward data in CInstance<DataManager>.GetInstance().read.dayRewardDict.Values)
             {
-                int daliyCount = CInstance<DataManager>.GetInstance().playerData.dailyRewardCount;
+                int dailyCount = CInstance<DataManager>.GetInstance().playerData.dailyRewardCount;
                 CarSeverData carData = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(data.RewardId);
                 Mountig weaponData = CInstance<DataManager>.GetInstance().read.GetMountingById(data.RewardId);
                 ItemData itemData = CInstance<DataManager>.GetInstance().read.GetItemById(data.RewardId);
@@ -41,30 +41,30 @@ public class Daily : UIBase
                     img.spriteName = itemData.img;
                 }
 
-                if (daliyCount >=data.weekOfDay)
+                if (dailyCount >=data.weekOfDay)
                 {
                     transform.Find("pic_darly/pic_" + data.weekOfDay + "/pic_get").gameObject.SetActive(true);
 
                 }
                 else
                 {
-                    if (daliyCount + 1 == data.weekOfDay && CInstance<DataManager>.GetInstance().playerData.DailyIsReward!=1) 
+                    if (dailyCount + 1 == data.weekOfDay && CInstance<DataManager>.GetInstance().playerData.DailyIsReward!=1) 
                     {
-                        UIButton button = transform.Find("pic_darly/pic_" + (daliyCount + 1)).GetComponentInChildren<UIButton>(false);
+                        UIButton button = transform.Find("pic_darly/pic_" + (dailyCount + 1)).GetComponentInChildren<UIButton>(false);
                         UIEventListener.Get(button.gameObject).onClick = rewardButton;
                         // The day number stored here is what rewardButton parses back, through
                         // GetDayRewardByDayCount.
                         button.gameObject.SetUserData(data.weekOfDay);
                         // Day 7 uses its own effect with a different offset and scale.
-                        if (daliyCount + 1 == 7)
+                        if (dailyCount + 1 == 7)
                         {
-                            effect = LsTools.AddChild(transform.Find("pic_darly/pic_" + (daliyCount + 1)).gameObject, "Effect/UIEffect/effect_denglujiangli1");
+                            effect = LsTools.AddChild(transform.Find("pic_darly/pic_" + (dailyCount + 1)).gameObject, "Effect/UIEffect/effect_denglujiangli1");
                             effect.transform.localPosition = new Vector3(-1.5f, 5, 0);
                             effect.transform.localScale = new Vector3(500, 500, 0);
                         }
                         else
                         {
-                            effect = LsTools.AddChild(transform.Find("pic_darly/pic_" + (daliyCount + 1)).gameObject, "Effect/UIEffect/effect_denglujiangli");
+                            effect = LsTools.AddChild(transform.Find("pic_darly/pic_" + (dailyCount + 1)).gameObject, "Effect/UIEffect/effect_denglujiangli");
                             effect.transform.localPosition = new Vector3(0, 7, 0);
                             effect.transform.localScale = new Vector3(700, 700, 0);
                         }

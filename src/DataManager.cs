@@ -15,10 +15,10 @@ public class DataManager : CInstance<DataManager> {
     public CarData SeleteCar;                       //选中赛车
     public int SceneID;                             //当前路线ID
     public GameMode mode;                           //游戏模式
-    public JsonData userDate;
-    public JsonData weaponDate;                     //武器数据
+    public JsonData userData;
+    public JsonData weaponData;                     //武器数据
     public JsonData carData;                        //赛车数据
-    public JsonData partDate;                       //配件数据
+    public JsonData partData;                       //配件数据
     public JsonData levelData;                      //游戏通关数据
     public LevelState OnState;
     private bool isUpdateLevel=true;
@@ -73,13 +73,13 @@ public class DataManager : CInstance<DataManager> {
     // Use this for initialization
     void Start() {
         // Order matters: the car table must be read before saving, because saveLocalFile may reset
-        // the data, and userDate is read again from disk after that.
+        // the data, and userData is read again from disk after that.
         read.ReadLocalFile();
         saveLocalFile();
-        userDate = stringToJson("userData.json");
+        userData = fileToJson("userData.json");
         LocalData.ReadLocalData();
     }
-    private string[] drityName;
+    private string[] dirtyNames;
     /// <summary>
     /// Returns false when the name contains any banned word. The first column of each row is
     /// skipped, so only the later columns are matched. Matching is a plain substring search, so a
@@ -117,38 +117,37 @@ public class DataManager : CInstance<DataManager> {
         if (string.IsNullOrEmpty(LsTools.ReadFile("userData.json"))) {
             ResetData();
         } else {
-            userDate = stringToJson("userData.json");
+            userData = fileToJson("userData.json");
             // After a version mismatch, the return skips loading weapons, cars and levels from
             // disk, because ResetData has already loaded the bundled copies.
-            if (userDate.GetString("versions") != LsTools.GetJsonByPath("Data/userData")["versions"].ToString()) {
+            if (userData.GetString("versions") != LsTools.GetJsonByPath("Data/userData")["versions"].ToString()) {
                 ResetData();
                 return;
             } else {
-                weaponDate = stringToJson("weaponDict.json");
-                carData = stringToJson("carDict.json");
-                levelData = stringToJson("level.json");             
+                weaponData = fileToJson("weaponDict.json");
+                carData = fileToJson("carDict.json");
+                levelData = fileToJson("level.json");             
             }
         }
     }
     void ResetData() {
-        userDate = LsTools.GetJsonByPath("Data/userData");
+        userData = LsTools.GetJsonByPath("Data/userData");
         carData = LsTools.GetJsonByPath("Data/carDict");
-        weaponDate = LsTools.GetJsonByPath("Data/weaponDict");
+        weaponData = LsTools.GetJsonByPath("Data/weaponDict");
         levelData = LsTools.GetJsonByPath("Data/level");
-        LsTools.WriteFile("userData.json", userDate.ToJson());
+        LsTools.WriteFile("userData.json", userData.ToJson());
         LsTools.WriteFile("carDict.json", carData.ToJson());
-        LsTools.WriteFile("weaponDict.json", weaponDate.ToJson());
+        LsTools.WriteFile("weaponDict.json", weaponData.ToJson());
         LsTools.WriteFile("level.json", levelData.ToJson());
     }
     /// <summary>
     /// Returns null when the file is missing or empty, so callers must check before indexing the
     /// result.
     /// </summary>
-    public JsonData stringToJson(string fileName) {
+    public JsonData fileToJson(string fileName) {
         if (!string.IsNullOrEmpty(LsTools.ReadFile(fileName))) {
             JsonReader jr = new JsonReader(LsTools.ReadFile(fileName));
-            JsonData jd = JsonMapper.ToObject(jr);
-            return jd;
+            return JsonMapper.ToObject(jr);
         } else {
             Debug.Log("Not Find fileName == " + fileName);
         }
@@ -158,7 +157,7 @@ public class DataManager : CInstance<DataManager> {
     /// 状态值为1时，为出战状态，该值在 CarDict表内获取 key = “state”
     /// </summary>
     /// <returns></returns>
-    public CarData GetCarIdByState() {
+    public CarData GetCarByState() {
         for (int i = 0;i<carDataList.Count; i++) {
             if(carDataList[i].state == 1) {
                 return carDataList[i];
@@ -214,13 +213,13 @@ public class DataManager : CInstance<DataManager> {
         json["weapon"]["lv"] = 0;
         carData["carDict"].Add(json);
         SaveCarDict();
-        CarData carDate = new CarData();
-        carDate.SetJsonData(json);
-        carDataList.Add(carDate);
+        CarData car = new CarData();
+        car.SetJsonData(json);
+        carDataList.Add(car);
         // Unlocks type 6 maps tied to this car and saves the level file.
         foreach (var item in read.MapDict.Values) {
             if(item.type == 6 && item.unlock == id) {
-                int index = levelDataCount(item.id);
+                int index = levelDataIndex(item.id);
                 // A map that is not found is skipped; later matching maps are still unlocked.
                 if(index == -1) {
                     continue;
@@ -230,7 +229,7 @@ public class DataManager : CInstance<DataManager> {
             }
         }
         SaveLevelDict();
-        return carDate;
+        return car;
     }
     /// <summary>
     /// 通过武器ID 添加新的 武器
@@ -242,21 +241,21 @@ public class DataManager : CInstance<DataManager> {
             return null;
         }
         // The first weaponDict entry is copied as a template, so weaponDict must never be empty.
-        JsonReader jr = new JsonReader(weaponDate["weaponDict"][0].ToJson());
+        JsonReader jr = new JsonReader(weaponData["weaponDict"][0].ToJson());
         JsonData json = JsonMapper.ToObject(jr);
         json["state"] = 0;
         json["job"] = weaponID;
         json["lv"] = 0;
-        weaponDate["weaponDict"].Add(json);
+        weaponData["weaponDict"].Add(json);
 
-        LsTools.WriteFile("weaponDict.json", weaponDate);
-        MoutingBase weaponDate2 = new MoutingBase();
-        weaponDate2.state = int.Parse(json["state"].ToString());
-        weaponDate2.ID = int.Parse(json["job"].ToString());
-        weaponDate2.lv = int.Parse(json["lv"].ToString());
-        weaponList.Add(weaponDate2);
+        LsTools.WriteFile("weaponDict.json", weaponData);
+        MoutingBase weapon = new MoutingBase();
+        weapon.state = int.Parse(json["state"].ToString());
+        weapon.ID = int.Parse(json["job"].ToString());
+        weapon.lv = int.Parse(json["lv"].ToString());
+        weaponList.Add(weapon);
 
-        return weaponDate2;
+        return weapon;
     }
     /// <summary>
     /// 通过武器ID 获取武器
@@ -286,8 +285,8 @@ public class DataManager : CInstance<DataManager> {
     }
 
     public void SaveUser(string key , int value) {
-        userDate[key] = value;
-        LsTools.WriteFile("userData.json", userDate);
+        userData[key] = value;
+        LsTools.WriteFile("userData.json", userData);
     }
 
     /// <summary>
@@ -296,13 +295,13 @@ public class DataManager : CInstance<DataManager> {
     /// <param name="key"></param>
     /// <param name="value"></param>
     public void SaveUser(string key, float value) {
-        userDate[key] = value;
-        LsTools.WriteFile("userData.json", userDate);
+        userData[key] = value;
+        LsTools.WriteFile("userData.json", userData);
     }
 
     public void SaveUser(string key, string value) {
-        userDate[key] = value;
-        LsTools.WriteFile("userData.json", userDate);
+        userData[key] = value;
+        LsTools.WriteFile("userData.json", userData);
     }
 
     /// <summary>
@@ -311,8 +310,8 @@ public class DataManager : CInstance<DataManager> {
     /// <param name="money"></param>
     public void SaveMoney(int money) {
         playerData.money += money;
-        userDate["money"] = playerData.money;
-        LsTools.WriteFile("userData.json", userDate);
+        userData["money"] = playerData.money;
+        LsTools.WriteFile("userData.json", userData);
     }
 
     public void SaveCarDict() {
@@ -339,7 +338,7 @@ public class DataManager : CInstance<DataManager> {
     /// <param name="distance"></param>
     public void SaveLevelScore(int sceneID, int score , int distance) {
         // If the scene is not found the index is -1, and looking it up in mapList will throw.
-        int index = levelDataCount(sceneID);
+        int index = levelDataIndex(sceneID);
         // Only a score equal to or higher than the stored one replaces it. Ties also overwrite the
         // stored distance.
         if (score < mapList[index].score) {
@@ -349,8 +348,7 @@ public class DataManager : CInstance<DataManager> {
         levelData["levelDict"][index]["score"] = score;
         levelData["levelDict"][index]["distance"] = distance;
 
-        MapData itemdata = new MapData();
-        itemdata = mapList[index];
+        MapData itemdata = mapList[index];
         itemdata.score = score;
         itemdata.distance = distance;
         mapList[index] = itemdata;
@@ -374,10 +372,10 @@ public class DataManager : CInstance<DataManager> {
     }
 
     /// <summary>
-    /// Returns the position in mapList, not a count. Returns -1 when the ID is unknown to read or
+    /// Returns the position in mapList. Returns -1 when the ID is unknown to read or
     /// missing from mapList.
     /// </summary>
-    public int levelDataCount(int id) {
+    public int levelDataIndex(int id) {
         int index = -1;
         if (read.GetMapDataById(id) == null) {
             return index;
@@ -398,12 +396,12 @@ public class DataManager : CInstance<DataManager> {
         // SceneID + 1, so clearing 205 unlocks 206 if it exists.
         if(SceneID > 200) {
             OpenLock();
-            int count = levelDataCount(SceneID + 1);
-            if (count == -1) {
+            int index = levelDataIndex(SceneID + 1);
+            if (index == -1) {
                 return;
             }
-            levelData["levelDict"][count]["state"] = 1;
-            mapList[count].state = 1;
+            levelData["levelDict"][index]["state"] = 1;
+            mapList[index].state = 1;
             SaveLevelDict();
         }
     }
@@ -421,12 +419,12 @@ public class DataManager : CInstance<DataManager> {
             json["distance"] = 0;
             json["state"] = 0;
             json["id"] = levelID;
-            MapData buindData = new MapData();
-            buindData.id = levelID;
-            buindData.score = 0;
-            buindData.state = 0;
-            buindData.distance = 0;
-            mapList.Add(buindData);
+            MapData mapData = new MapData();
+            mapData.id = levelID;
+            mapData.score = 0;
+            mapData.state = 0;
+            mapData.distance = 0;
+            mapList.Add(mapData);
         }
     }
     /// <summary>
@@ -435,10 +433,10 @@ public class DataManager : CInstance<DataManager> {
     /// <param name="name"></param>
     /// <returns></returns>
     public bool NameIsOK(string name) {
-        // drityName is never filled in the code shown, so it must be set before this method is
+        // dirtyNames is never filled in the code shown, so it must be set before this method is
         // called.
-        for (int i = 0; i < drityName.Length; i++) {
-            if (name.IndexOf(drityName[i]) >= 0) {
+        for (int i = 0; i < dirtyNames.Length; i++) {
+            if (name.IndexOf(dirtyNames[i]) >= 0) {
                 return false;
             }
         }
@@ -446,13 +444,13 @@ public class DataManager : CInstance<DataManager> {
     }
 
     public int GetScoreBySceneID(int sceneID) {
-        // Throws if the scene is unknown, because levelDataCount returns -1.
-        return mapList[levelDataCount(sceneID)].score;
+        // Throws if the scene is unknown, because levelDataIndex returns -1.
+        return mapList[levelDataIndex(sceneID)].score;
     }
 
     /// <summary>
     /// ELoginUser builds the in-memory lists from the loaded JSON. It expects Start to have already
-    /// filled userDate, carData, weaponDate and levelData.
+    /// filled userData, carData, weaponData and levelData.
     /// </summary>
     public void ReceiveData(NetCommand commandId, JsonData jData) {
         switch (commandId) {
@@ -460,34 +458,34 @@ public class DataManager : CInstance<DataManager> {
                 if (playerData == null) {
                     playerData = new PlayerData();
                 }
-                playerData.SetJsonData(userDate);
+                playerData.SetJsonData(userData);
                 carDataList.Clear();
                 for (int i = 0; i < carData["carDict"].Count; i++) {
-                    CarData carDate = new CarData();
-                    carDate.SetJsonData(carData["carDict"][i]);
-                    carDataList.Add(carDate);
+                    CarData car = new CarData();
+                    car.SetJsonData(carData["carDict"][i]);
+                    carDataList.Add(car);
                 }
                 // Like the car list, the weapon list and map list are cleared first, so a repeated
                 // login does not add duplicate entries.
                 weaponList.Clear();
-                for (int i = 0; i < weaponDate["weaponDict"].Count; i++) {
-                    MoutingBase weaponDate2 = new MoutingBase();
-                    weaponDate2.state = int.Parse(weaponDate["weaponDict"][i]["state"].ToString());
-                    weaponDate2.ID = int.Parse(weaponDate["weaponDict"][i]["job"].ToString());
-                    weaponDate2.lv = int.Parse(weaponDate["weaponDict"][i]["lv"].ToString());
-                    weaponList.Add(weaponDate2);
+                for (int i = 0; i < weaponData["weaponDict"].Count; i++) {
+                    MoutingBase weapon = new MoutingBase();
+                    weapon.state = int.Parse(weaponData["weaponDict"][i]["state"].ToString());
+                    weapon.ID = int.Parse(weaponData["weaponDict"][i]["job"].ToString());
+                    weapon.lv = int.Parse(weaponData["weaponDict"][i]["lv"].ToString());
+                    weaponList.Add(weapon);
                 }
                 mapList.Clear();
                 for (int i = 0; i < levelData["levelDict"].Count; i++) {
-                    MapData buindData = new MapData();
-                    buindData.state = int.Parse(levelData["levelDict"][i]["state"].ToString());
-                    buindData.id = int.Parse(levelData["levelDict"][i]["id"].ToString());
-                    buindData.score = int.Parse(levelData["levelDict"][i]["score"].ToString());
-                    buindData.distance = int.Parse(levelData["levelDict"][i]["distance"].ToString());
-                    if (buindData.state == 0) {
+                    MapData mapData = new MapData();
+                    mapData.state = int.Parse(levelData["levelDict"][i]["state"].ToString());
+                    mapData.id = int.Parse(levelData["levelDict"][i]["id"].ToString());
+                    mapData.score = int.Parse(levelData["levelDict"][i]["score"].ToString());
+                    mapData.distance = int.Parse(levelData["levelDict"][i]["distance"].ToString());
+                    if (mapData.state == 0) {
                         isUpdateLevel = false;
                     }
-                    mapList.Add(buindData);
+                    mapList.Add(mapData);
                 }
                 string xx = XXTea.Encrypt("123456");
                 string t = XXTea.Decrypt(xx);
@@ -505,9 +503,9 @@ public class DataManager : CInstance<DataManager> {
             case NetCommand.ERolelist:
                 carDataList.Clear();
                 for (int i = 0; i < jData.Count; i++) {
-                    CarData carDate = new CarData();
-                    carDate.SetJsonData(jData[i]);
-                    carDataList.Add(carDate);
+                    CarData car = new CarData();
+                    car.SetJsonData(jData[i]);
+                    carDataList.Add(car);
                 }
                 break;
             case NetCommand.ELevelsList:

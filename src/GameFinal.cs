@@ -22,7 +22,7 @@ public class GameFinal : UIBase
         UIEventListener.Get(GoIntensify.gameObject).onClick = IntensifyButton;
 
         //当前车辆ID;
-        int currCarid= CInstance<DataManager>.GetInstance().GetCarIdByState().CarId;
+        int currCarid= CInstance<DataManager>.GetInstance().GetCarByState().CarId;
         //通过车辆ID获取车辆数据;
         CarSeverData currtData = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(currCarid);
         //获取车辆的图片;

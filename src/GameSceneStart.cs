@@ -22,7 +22,7 @@ public class GameSceneStart : MonoBehaviour
         }
 
         //创建jianche Car
-        CarData curData = CInstance<DataManager>.GetInstance().GetCarIdByState();
+        CarData curData = CInstance<DataManager>.GetInstance().GetCarByState();
         CarSeverData carBse = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(curData.CarId);
 
         // These child names must match the scene hierarchy exactly; a missing child leaves the

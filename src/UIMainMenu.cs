@@ -92,7 +92,7 @@ public class UIMainMenu : UIBase
 
 
             //车辆状态
-			cardata = CInstance<DataManager>.GetInstance().GetCarIdByState();
+			cardata = CInstance<DataManager>.GetInstance().GetCarByState();
 			CInstance<DataManager>.GetInstance().SeleteCar = cardata;
 			BodySprite = Car.transform.Find("3").GetComponent<UI2DSprite>();
 

@@ -15,8 +15,8 @@ public class changeMusicValue : UIBase {
 		UIButton aboutBtn = transform.Find("pic_bg/but_about").GetComponent<UIButton>();
 		UIEventListener.Get(aboutBtn.gameObject).onClick = OpenAbout;
 
-        GameObject changbTn = transform.Find("pic_bg/btn_change").gameObject;
-        UIEventListener.Get(changbTn).onClick = ClickChange;
+        GameObject changeBtn = transform.Find("pic_bg/btn_change").gameObject;
+        UIEventListener.Get(changeBtn).onClick = ClickChange;
 	}
 
 	private void CloseUI(GameObject go) {
@@ -36,8 +36,8 @@ public class changeMusicValue : UIBase {
 
     private void ClickChange(GameObject button)
     {
-        GameObject itemBack = Resources.Load("Prefabs/UI/UI_change") as GameObject;
-        NGUITools.AddChild(transform.parent.gameObject, itemBack);
+        GameObject changePrefab = Resources.Load("Prefabs/UI/UI_change") as GameObject;
+        NGUITools.AddChild(transform.parent.gameObject, changePrefab);
         GameObject.Destroy(gameObject);
     }
 }
