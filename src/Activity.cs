@@ -70,7 +70,7 @@ public class Activity : UIBase
             CarData blackFu=CInstance<DataManager>.GetInstance().AddCarDataByCarID(1006);
 
            JsonData jd = new JsonData();
-           jd["Data"] = "恭喜你获得: \n\n[FFF700FF]" + CInstance<DataManager>.GetInstance().read.CarDataDict[blackFu.CarId].naem;
+           jd["Data"] = "恭喜你获得: \n\n[FFF700FF]" + CInstance<DataManager>.GetInstance().read.CarDataDict[blackFu.CarId].name;
            CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateDiaglg, jd);
   
         });

@@ -135,8 +135,8 @@ public class MoutingBase
 
     public float GetValue()
     {
-        // lv is used directly as the index, so it must lie within CoseValue's range.
-        return CInstance<DataManager>.GetInstance().read.GetMoutigCoseByID(ID).CoseValue[lv].attValue;
+        // lv is used directly as the index, so it must lie within CostValue's range.
+        return CInstance<DataManager>.GetInstance().read.GetMoutigCostByID(ID).CostValue[lv].attValue;
     }
 
     

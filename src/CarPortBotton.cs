@@ -73,7 +73,7 @@ public class CarPortBotton : UIBase {
 			carGrid.AddChild( cartogGame.transform );
 			cartogGame.transform.localScale = new Vector3 (1.0f,1.0f,1.0f);
 			cartogGame.transform.Find ("Slid_Star").gameObject.SetActive(false);
-			cartogGame.transform.Find ("Lab_Name").GetComponent<UILabel>().text = car.Value.naem;
+			cartogGame.transform.Find ("Lab_Name").GetComponent<UILabel>().text = car.Value.name;
 			for (int i = 0; i < CInstance<DataManager>.GetInstance().carDataList.Count; i++) {
 				if(CInstance<DataManager>.GetInstance().carDataList[i].CarId == car.Key )
 				{
@@ -107,19 +107,19 @@ public class CarPortBotton : UIBase {
 		CarSeverData carSever = CInstance<DataManager>.GetInstance().read.CarDataDict[selectCarID];
 		if( carSever.buyType == 2 )
 		{
-			if(menu.setAddMoney(-carSever.buy ,"购买："+carSever.naem) )
+			if(menu.setAddMoney(-carSever.buy ,"购买："+carSever.name) )
 				return;
 		}
 		else if( carSever.buyType == 3 )
 		{
-			if (menu.setAddGold (-carSever.buy, "购买："+carSever.naem))
+			if (menu.setAddGold (-carSever.buy, "购买："+carSever.name))
 				return;
 		}
 		CarData tempData =	CInstance<DataManager>.GetInstance().AddCarDataByCarID(selectCarID);
 		selectCarIndex = tempData.index;
 		CInstance<DataManager>.GetInstance().SeleteCar = tempData;
 
-		DCEvent.onEvent("buyCar", CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(tempData.CarId).naem);
+		DCEvent.onEvent("buyCar", CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(tempData.CarId).name);
 		receiveUnlock (null);
 	}
 
@@ -180,7 +180,7 @@ public class CarPortBotton : UIBase {
 			menu.Pedestal.transform.Find("1").DOLocalMoveY(-480,moveTime).SetDelay(moveTime).OnComplete(() =>
            {
 				CompleteMove(tog.transform);
-			    DCEvent.onEvent ("equipCar",CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID ( CInstance<DataManager>.GetInstance ().SeleteCar.CarId).naem);
+			    DCEvent.onEvent ("equipCar",CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID ( CInstance<DataManager>.GetInstance ().SeleteCar.CarId).name);
 	           });
 			// currentTog is set here, before the tween ends, and CompleteMove reads it only when
 			// the tween is done, so it gets the latest tap.
@@ -197,11 +197,11 @@ public class CarPortBotton : UIBase {
 				carPort.SetEnable (true);
 			}else
 			{
-				print( CInstance<DataManager>.GetInstance().read.CarDataDict[selectCarID].naem );
+				print( CInstance<DataManager>.GetInstance().read.CarDataDict[selectCarID].name );
 				carPort.transform.Find ("UnLockFrame").gameObject.SetActive (true);
                 // This car is matched by its display name and bought through an in-app product; on
                 // success car 1006 is added directly and no currency is charged.
-                if (CInstance<DataManager>.GetInstance().read.CarDataDict[selectCarID].naem == "黑蝠战车")
+                if (CInstance<DataManager>.GetInstance().read.CarDataDict[selectCarID].name == "黑蝠战车")
                 {
                     CInstance<GameManager>.GetInstance().BuyByProductIdDialog(300005, () => {
                         CInstance<DataManager>.GetInstance().AddCarDataByCarID(1006);

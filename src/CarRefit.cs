@@ -131,7 +131,7 @@ public class CarRefit : UIBase {
 	void Strengthen_Button(GameObject go){
 		print ("强化");
 
-		DCEvent.onEvent("refit",CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).naem+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name);
+		DCEvent.onEvent("refit",CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).name+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name);
 
 		// Upgrades run only when this screen is the port frame currently shown.
 		if (carPort.portFrameName != this.name) {
@@ -140,11 +140,11 @@ public class CarRefit : UIBase {
 		// Only cost IDs 10001 (money) and 10003 (gold) are charged; a true result from setAddMoney
 		// or setAddGold stops the upgrade with no level change.
 		if (costItemID == 10001) {
-			if(menu.setAddMoney(-costItemCount,"改装："+CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).naem+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name)){
+			if(menu.setAddMoney(-costItemCount,"改装："+CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).name+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name)){
 				return ;
 			}
 		} else if (costItemID == 10003) {
-			if (menu.setAddGold(-costItemCount,"改装："+CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).naem+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name)) {
+			if (menu.setAddGold(-costItemCount,"改装："+CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId).name+"  "+CInstance<DataManager>.GetInstance().read.GetMountingById(CInstance<DataManager>.GetInstance().SeleteCar.CarMoutingByID(selectMountigID).ID).name)) {
 				return;
 			}
 		}
@@ -230,11 +230,11 @@ public class CarRefit : UIBase {
 			UILabel labCost = carPort.InfoFrame.transform.Find("money/Lab_number").GetComponent<UILabel>();
 			UISprite spCost = carPort.InfoFrame.transform.Find("money").GetComponent<UISprite>();
 			
-			MoutigUpCost mountingUpData = CInstance<DataManager>.GetInstance().read.GetMoutigCoseByID(id);
+			MoutigUpCost mountingUpData = CInstance<DataManager>.GetInstance().read.GetMoutigCostByID(id);
 			// The cost table is indexed by current level, so level 2 (slider 0.4) reads
-			// CoseValue[2], the cost of going to level 3; the table needs an entry for each level
+			// CostValue[2], the cost of going to level 3; the table needs an entry for each level
 			// from 0 to 4.
-			MoutigUpCostValue costValue = mountingUpData.CoseValue[(int)(sliderValue*5)];
+			MoutigUpCostValue costValue = mountingUpData.CostValue[(int)(sliderValue*5)];
 			
 			labCost.text = costValue.costCount.ToString();
 			// costItemID and costItemCount are kept so Strengthen_Button can charge the amount

@@ -140,7 +140,7 @@ public class CarWeapon : UIBase {
             Debug.Log("active  false");
             return;
         }
-        DCEvent.onEvent("strengthen", DataManager.GetInstance().read.GetCarSeverDataByID(DataManager.GetInstance().SeleteCar.CarId).naem + " " + DataManager.GetInstance().read.GetMountingById(selectMountigID).name);
+        DCEvent.onEvent("strengthen", DataManager.GetInstance().read.GetCarSeverDataByID(DataManager.GetInstance().SeleteCar.CarId).name + " " + DataManager.GetInstance().read.GetMountingById(selectMountigID).name);
         // The strengthen button belongs to the shared carPort and also fires for other garage
         // panels; only the panel named in portFrameName carries on. The analytics event above is
         // sent before this check.
@@ -151,11 +151,11 @@ public class CarWeapon : UIBase {
         // result stops the upgrade before any level changes; a cost ID other than these two
         // charges nothing.
         if (costItemID == 10001) {
-            if (menu.setAddMoney(-costItemCount,"强化："+DataManager.GetInstance().read.GetCarSeverDataByID(DataManager.GetInstance().SeleteCar.CarId).naem+" "+DataManager.GetInstance().read.GetMountingById(selectMountigID).name)) {
+            if (menu.setAddMoney(-costItemCount,"强化："+DataManager.GetInstance().read.GetCarSeverDataByID(DataManager.GetInstance().SeleteCar.CarId).name+" "+DataManager.GetInstance().read.GetMountingById(selectMountigID).name)) {
                 return;
             }
         } else if (costItemID == 10003) {
-            if (menu.setAddGold(-costItemCount, "强化：" + DataManager.GetInstance().read.GetCarSeverDataByID(DataManager.GetInstance().SeleteCar.CarId).naem + " " + DataManager.GetInstance().read.GetMountingById(selectMountigID).name)) {
+            if (menu.setAddGold(-costItemCount, "强化：" + DataManager.GetInstance().read.GetCarSeverDataByID(DataManager.GetInstance().SeleteCar.CarId).name + " " + DataManager.GetInstance().read.GetMountingById(selectMountigID).name)) {
                 return;
             }
         }
@@ -316,11 +316,11 @@ public class CarWeapon : UIBase {
                 transform.parent.FindChild("InfoFrame/Btn_full").GetComponent<BoxCollider>().enabled = true;
                 UILabel costnumlabel = carPort.InfoFrame.transform.Find("money/Lab_number").GetComponent<UILabel>();
                 UISprite sprite_strengthen_costIcon = carPort.InfoFrame.transform.Find("money").GetComponent<UISprite>();
-                MoutigUpCost cose = DataManager.GetInstance().read.GetMoutigCoseByID(id);
+                MoutigUpCost cose = DataManager.GetInstance().read.GetMoutigCostByID(id);
                 // The star slider stores level / 5, so star * 5 turns it back into the current
                 // level and indexes the cost of the next step; a star of 0.6 (level 3) reads
-                // CoseValue[3].
-                MoutigUpCostValue costvalue = cose.CoseValue[(int)(star * 5)];
+                // CostValue[3].
+                MoutigUpCostValue costvalue = cose.CostValue[(int)(star * 5)];
                 costnumlabel.text = costvalue.costCount.ToString();
                 costItemID = costvalue.costID;
                 costItemCount = costvalue.costCount;

@@ -162,7 +162,7 @@ public struct MoutigUpCost
 	/// <summary>
 	/// A default struct has this list null, and copies of the struct share the same list.
 	/// </summary>
-	public List<MoutigUpCostValue> CoseValue;
+	public List<MoutigUpCostValue> CostValue;
 }
 
 public struct MoutigUpCostValue 

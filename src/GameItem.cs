@@ -173,7 +173,7 @@ public class GameItem : MonoBehaviour
 			Instantiate(_explosionFX, _transform.position,Quaternion.identity);
 		}
         //销毁游戏物体;
-		LsTools.SafeDestory (gameObject);
+		LsTools.SafeDestroy (gameObject);
 	}
 
 	///不进行碰撞检测的tag描述;

@@ -64,7 +64,7 @@ public class GameManager : CInstance<GameManager>
     public bool isUseNetwork = true;
     [SerializeField] private string secretUrl = "http://203.0.113.10/VersionControl.txt";
 
-    private AsyncOperation async;
+    private AsyncOperation battleSceneLoad;
     // 通过商品id购买商品、需要传入商品的 ID ，以及成功和失败后的回调
     public void BuyByProductId(int id, VoidDelegate successCallback = null, VoidDelegate failedCallback = null)
     {
@@ -110,7 +110,7 @@ public class GameManager : CInstance<GameManager>
         CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateBattleDialog, json, _BattleDialogCallbackFunc);
     }
 
-    private void _BattleDialogCallbackFunc(int num)
+    private void _BattleDialogCallbackFunc(int state)
     {
         BattleDialog comp = uiDialog.GetComponent<BattleDialog>();
         comp.OnClickYesFunc = () => { SDKPay(currentShopId); };
@@ -193,10 +193,8 @@ public class GameManager : CInstance<GameManager>
     // 获得当前的时间戳
     public static long GetCurrentTimeStamp()
     {
-        DateTime dtTemp = System.DateTime.Now;//获取当前本地时间
         DateTime dtStart = new DateTime(1970, 1, 1);
-        long lTime = (DateTime.UtcNow.Ticks - dtStart.Ticks) / 10000000;
-        return lTime;
+        return (DateTime.UtcNow.Ticks - dtStart.Ticks) / 10000000;
     }
 
     // 输入链接。解析 防沉迷 游戏在线 链接
@@ -301,34 +299,34 @@ public class GameManager : CInstance<GameManager>
         DCConfigParams.setUpdateCallBack(gameObject.name, "updateSuccess");
         DCConfigParams.update();
 
-        StartCoroutine(Wait());
+        StartCoroutine(ShowCounsel());
         StartCoroutine(ShowLog());
     }
     private IEnumerator ShowLog()
     {
         yield return new WaitForSeconds(5);
 
-        int param = DCConfigParams.getParameterInt("showLog", 10);
-        if (param == 1)
+        int showLog = DCConfigParams.getParameterInt("showLog", 10);
+        if (showLog == 1)
         {
 
-            GameDebug game = GameDebug.getInstace();
+            GameDebug.getInstace();
 
         }
     }
-    private IEnumerator Wait()
+    private IEnumerator ShowCounsel()
     {
-        GameObject msc = Resources.Load(@"Prefabs/UI/UI-counsel") as GameObject;
-        msc = NGUITools.AddChild(_panelMain, msc);
+        GameObject counsel = Resources.Load(@"Prefabs/UI/UI-counsel") as GameObject;
+        counsel = NGUITools.AddChild(_panelMain, counsel);
         yield return new WaitForSeconds(3);
-        StartCoroutine(changeAlph(msc));
+        StartCoroutine(changeAlph(counsel));
 
     }
 
-    IEnumerator changeAlph(GameObject msc)
+    IEnumerator changeAlph(GameObject counsel)
     {
 
-        UISprite mySprite = msc.GetComponent<UISprite>();
+        UISprite mySprite = counsel.GetComponent<UISprite>();
 
         while (true)
         {
@@ -822,7 +820,7 @@ public class GameManager : CInstance<GameManager>
     {
         if (ShowSecondUI("Prefabs/UI/UI-map"))
         {
-            Challenge challenge = uiSecond.AddComponent<Challenge>();
+            uiSecond.AddComponent<Challenge>();
         }
     }
 
@@ -852,8 +850,8 @@ public class GameManager : CInstance<GameManager>
             ui.AddAction(delegate
             {
                 Debug.Log("Load__");
-                async = SceneManager.LoadSceneAsync("BattleField");
-                async.allowSceneActivation = false;
+                battleSceneLoad = SceneManager.LoadSceneAsync("BattleField");
+                battleSceneLoad.allowSceneActivation = false;
             });
             ui.AddAction(delegate
             {
@@ -865,7 +863,7 @@ public class GameManager : CInstance<GameManager>
             ui.OnFinishCallBack = delegate
             {
                 Debug.Log("Load__");
-                async.allowSceneActivation = true;
+                battleSceneLoad.allowSceneActivation = true;
             };
         }
     }
@@ -885,8 +883,8 @@ public class GameManager : CInstance<GameManager>
             ui.AddAction(delegate { CInstance<BattleFieldManager>.GetInstance().LoadBattlePrefabsAndConfig(); });
             ui.AddAction(delegate
             {
-                async = SceneManager.LoadSceneAsync("BattleField");
-                async.allowSceneActivation = false;
+                battleSceneLoad = SceneManager.LoadSceneAsync("BattleField");
+                battleSceneLoad.allowSceneActivation = false;
             });
             ui.AddAction(delegate
             {
@@ -895,7 +893,7 @@ public class GameManager : CInstance<GameManager>
             ui.OnFinishCallBack = delegate
             {
 
-                async.allowSceneActivation = true;
+                battleSceneLoad.allowSceneActivation = true;
             };
 
         }
@@ -1171,7 +1169,7 @@ public class GameManager : CInstance<GameManager>
         }
         if (parent)
         {
-            LsTools.DestoreAllChildren(parent);
+            LsTools.DestroyAllChildren(parent);
         }
     }
 
@@ -1191,14 +1189,14 @@ public class GameManager : CInstance<GameManager>
             if (panel)
             {
 
-                int DEF_CHILD_OFFSET = panel.depth;
-                DEF_CHILD_OFFSET = DEF_CHILD_OFFSET % 100;
-                DEF_CHILD_OFFSET += baseDepth;
-                panel.depth = DEF_CHILD_OFFSET;
+                int depth = panel.depth;
+                depth = depth % 100;
+                depth += baseDepth;
+                panel.depth = depth;
 
-                int oDEF_CHILD_OFFSET = panel.sortingOrder;
-                oDEF_CHILD_OFFSET = oDEF_CHILD_OFFSET % 10;
-                panel.sortingOrder = oDEF_CHILD_OFFSET + baseOrder;
+                int sortingOrder = panel.sortingOrder;
+                sortingOrder = sortingOrder % 10;
+                panel.sortingOrder = sortingOrder + baseOrder;
 
 
             }

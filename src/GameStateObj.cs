@@ -9,8 +9,8 @@ public class GameStateObj {
 	public GameState state;
 	public JsonData data;
 
-	public GameStateObj(GameState s, JsonData d){
-		state=s;
-		data=d;
+	public GameStateObj(GameState state, JsonData data){
+		this.state=state;
+		this.data=data;
 	}
 }

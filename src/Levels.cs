@@ -10,7 +10,7 @@ public class Levels : UIBase {
     private UIMainMenu menu;
     private UILabel money;
     private UILabel gold;
-    private bool _isButtonOnClick = false;
+    private bool _isDragging = false;
 
     //ui组件的父级
     private UIScrollView mapView;
@@ -127,7 +127,7 @@ public class Levels : UIBase {
     /// <param name="go">Go.</param>
     void SendLock(GameObject go)
     {
-        scenelockID = int.Parse(go.GetUserData().ToString());
+        scenelockID = int.Parse(go.GetUserData());
         MapData mapData = DataManager.GetInstance ().read.GetMapDataById (scenelockID);
         if(go.transform.Find("Pic_Lock").gameObject.activeSelf)
         {
@@ -152,17 +152,17 @@ public class Levels : UIBase {
             }else if(mapData.type == 6)
             {
                 sprite.gameObject.SetActive(false);
-                needNum.text = "拥有" + DataManager.GetInstance().read.GetCarSeverDataByID(mapData.unlock).naem + "解锁";
+                needNum.text = "拥有" + DataManager.GetInstance().read.GetCarSeverDataByID(mapData.unlock).name + "解锁";
             }
         }else
 		{
-			reveiveRank(null);
+			receiveRank(null);
 
 
         }
     }
 
-	void reveiveRank(JsonData data)
+	void receiveRank(JsonData data)
 	{
     }
 
@@ -186,7 +186,7 @@ public class Levels : UIBase {
 
     void Update()
     {
-        if(_isButtonOnClick)
+        if(_isDragging)
         {
          onMomentumMoveView();
         }
@@ -197,13 +197,13 @@ public class Levels : UIBase {
 
     void SetDragTrue(GameObject go,Vector2 point)
     {
-        _isButtonOnClick = true;
+        _isDragging = true;
     }
     
     //地图移动停止时的回调
     void onMoveChildEnd()
     {
-        _isButtonOnClick = false;
+        _isDragging = false;
         onMomentumMoveView();
     }
 
@@ -215,16 +215,16 @@ public class Levels : UIBase {
         {
             GameObject child = mapGrid.GetChild(i).gameObject;
             //child到地图中心点的差
-            float num = Mathf.Abs(Screen.width /2 - GameManager.GetInstance()._uiCamera.WorldToScreenPoint(child.transform.position).x);
-            float y = -(moveMax-num)*0.05f;
+            float distToCenter = Mathf.Abs(Screen.width /2 - GameManager.GetInstance()._uiCamera.WorldToScreenPoint(child.transform.position).x);
+            float y = -(moveMax-distToCenter)*0.05f;
             child.transform.localPosition = new Vector3(child.transform.localPosition.x,y,0);
-            if(num < 5)
+            if(distToCenter < 5)
             {
-                scenelockID = int.Parse(child.GetUserData().ToString());
+                scenelockID = int.Parse(child.GetUserData());
             }
 
-            float k = 0.15f/((Screen.width/2));
-            float scale = Mathf.Abs(1 - num * k);
+            float scalePerPixel = 0.15f/((Screen.width/2));
+            float scale = Mathf.Abs(1 - distToCenter * scalePerPixel);
             if(scale > 1)
             {
                 scale = 0;
@@ -339,7 +339,7 @@ public class Levels : UIBase {
             }else if(mapData.type == 6)
             {
                 sprite.gameObject.SetActive(false);
-                needNum.text = "拥有" + DataManager.GetInstance().read.GetCarSeverDataByID(mapData.unlock).naem + "解锁";
+                needNum.text = "拥有" + DataManager.GetInstance().read.GetCarSeverDataByID(mapData.unlock).name + "解锁";
             }
             mapName.text = mapData.name;
         }

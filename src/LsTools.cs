@@ -91,7 +91,7 @@ public static class LsTools
         return NGUITools.AddChild(parent, prefab);
     }
 
-    public static void SafeDestory(GameObject go)
+    public static void SafeDestroy(GameObject go)
     {
         if (go != null)
         {
@@ -99,7 +99,7 @@ public static class LsTools
         }
     }
 
-    public static void DestoreAllChildren(GameObject parent)
+    public static void DestroyAllChildren(GameObject parent)
     {
         if (parent != null)
         {

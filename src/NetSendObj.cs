@@ -10,9 +10,9 @@ public class NetSendObj {
 	public NetCommand command;
 	public System.Action<JsonData>func;
 
-	public NetSendObj(byte[] m, NetCommand c, System.Action<JsonData> f){
-		msg=m;
-		command=c;
-		func=f;
+	public NetSendObj(byte[] msg, NetCommand command, System.Action<JsonData> func){
+		this.msg=msg;
+		this.command=command;
+		this.func=func;
 	}
 }

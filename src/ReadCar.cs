@@ -49,11 +49,11 @@ public class ReadCar{
 	public void ReadLocalFile()
 	{
 		//加载车辆
-		JsonData JCardb=LsTools.GetJsonByPath("Data/Car");
+		JsonData JCar=LsTools.GetJsonByPath("Data/Car");
 		// Dictionary.Add throws on a duplicate id, and int.Parse throws on a non-numeric key, so
 		// one bad row aborts the rest of the load.
-		foreach (string key in JCardb.Keys) {
-			CarDataDict.Add(int.Parse(key),GetData(JCardb[key],int.Parse(key)));
+		foreach (string key in JCar.Keys) {
+			CarDataDict.Add(int.Parse(key),GetCarByJson(JCar[key],int.Parse(key)));
 		}
 
 		//加载配件
@@ -65,7 +65,7 @@ public class ReadCar{
 		//加载配件升级配置
 		JsonData JMountingCostup=LsTools.GetJsonByPath("Data/MountingLvUpCost");
 		foreach (string MCkey in JMountingCostup.Keys) {
-			MountingCostDict.Add(int.Parse(MCkey),GetMoutigCose(JMountingCostup[MCkey]));
+			MountingCostDict.Add(int.Parse(MCkey),GetMoutigCost(JMountingCostup[MCkey]));
 		}
 
 		//加载物品
@@ -166,8 +166,8 @@ public class ReadCar{
 		string[] items=jdata["items"].ToString().Split(';');
 		for (int i = 0; i < items.Length; i++) {
 			MoutigUpCostValue data=new MoutigUpCostValue();
-			data.costID=int.Parse(items[i].ToString().Split(':')[0]);
-			data.costCount=int.Parse(items[i].ToString().Split(':')[1]);
+			data.costID=int.Parse(items[i].Split(':')[0]);
+			data.costCount=int.Parse(items[i].Split(':')[1]);
 			shop.ShopItem.Add(data);
 		}
 		shop.img=jdata["msg"].ToString();
@@ -334,7 +334,7 @@ public class ReadCar{
 
 
 	//=====获取配件升级开销=====
-	public MoutigUpCost GetMoutigCoseByID(int id)
+	public MoutigUpCost GetMoutigCostByID(int id)
 	{
 		if(MountingCostDict.ContainsKey(id))
 		{
@@ -346,23 +346,23 @@ public class ReadCar{
 	}
 
 	//=====配件升级开销Json转换=====
-	private MoutigUpCost GetMoutigCose(JsonData data)
+	private MoutigUpCost GetMoutigCost(JsonData data)
 	{
 		MoutigUpCost mountingCost;
 		mountingCost=new MoutigUpCost();
 		mountingCost.name=data["name"].ToString();
-		mountingCost.CoseValue=new List<MoutigUpCostValue>();
-		// Each row must have LV0 to LV5 and attrbute0 to attrbute5; CoseValue index i is level i.
+		mountingCost.CostValue=new List<MoutigUpCostValue>();
+		// Each row must have LV0 to LV5 and attrbute0 to attrbute5; CostValue index i is level i.
 		for (int i = 0; i < 6; i++) {
-			MoutigUpCostValue coseValue =new MoutigUpCostValue();
+			MoutigUpCostValue costValue =new MoutigUpCostValue();
 			// LVi is "itemId:count"; attrbutei is "name:floatValue", e.g. "atk:1.5".
 			string costStr=(data["LV"+i].ToString());
-			coseValue.costID=int.Parse(costStr.Split(':')[0]);
-			coseValue.costCount=int.Parse(costStr.Split(':')[1]);
+			costValue.costID=int.Parse(costStr.Split(':')[0]);
+			costValue.costCount=int.Parse(costStr.Split(':')[1]);
 			string attrStr=(data["attrbute"+i].ToString());
-			coseValue.attName=attrStr.Split(':')[0];
-			coseValue.attValue=float.Parse(attrStr.Split(':')[1]);
-			mountingCost.CoseValue.Add(coseValue);
+			costValue.attName=attrStr.Split(':')[0];
+			costValue.attValue=float.Parse(attrStr.Split(':')[1]);
+			mountingCost.CostValue.Add(costValue);
 		}
 		return mountingCost;
 	}
@@ -404,12 +404,12 @@ public class ReadCar{
 	}
 	
 	//=====Json转换成类=====
-	private CarSeverData GetData(JsonData json,int carid){
+	private CarSeverData GetCarByJson(JsonData json,int carid){
 		CarSeverData data=new CarSeverData();
 		data.carID=carid;
-		data.naem=json["name"].ToString();
+		data.name=json["name"].ToString();
 		data.type=json["type"].ToString();
-		data.driveTyep=json["driveType"].ToString();
+		data.driveType=json["driveType"].ToString();
 		data.buyText=json["buytext"].ToString();
 		data.buy=int.Parse(json["buy"].ToString());
 		data.buyType=int.Parse(json["buytype"].ToString());
@@ -419,9 +419,9 @@ public class ReadCar{
 		
 		data.initMounting=new List<int>();
 		// initMounting is a ':'-separated list of mounting ids, e.g. "1:4:7".
-		string[] intmounting=json["initMounting"].ToString().Split(':');
-		for (int i = 0; i <intmounting.Length; i++) {
-			data.initMounting.Add(int.Parse(intmounting[i]));
+		string[] mountingIds=json["initMounting"].ToString().Split(':');
+		for (int i = 0; i <mountingIds.Length; i++) {
+			data.initMounting.Add(int.Parse(mountingIds[i]));
 		}
 		
 		
@@ -461,13 +461,13 @@ public class CarSeverData{
 	//carid
 	public int carID;
 	//车辆名字
-	public string  naem;
+	public string  name;
 	
 	//类型
 	public string type;
 	
 	//运动类型
-	public string driveTyep;
+	public string driveType;
 	
 	//无用
 	public int buyType;

@@ -150,7 +150,7 @@ public class UIBase : MonoBehaviour
     /// </summary>
     public void RemoveAllChildren()
     {
-        LsTools.DestoreAllChildren(this.gameObject);
+        LsTools.DestroyAllChildren(this.gameObject);
     }
 
     /// <summary>
@@ -159,7 +159,7 @@ public class UIBase : MonoBehaviour
     /// <param name="go"></param>
     public void RemoveChild(GameObject go)
     {
-        LsTools.SafeDestory(go);
+        LsTools.SafeDestroy(go);
     }
 
     public void RemoveChildByName(string name) 

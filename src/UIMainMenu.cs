@@ -604,31 +604,31 @@ public class UIMainMenu : UIBase
                 // that stat at 0.
                 for (int i = 0; i < carData.moutingList.Count; i++)
                 {
-                    MoutigUpCost tData = CInstance<DataManager>.GetInstance().read.GetMoutigCoseByID(carData.moutingList[i].ID);
+                    MoutigUpCost tData = CInstance<DataManager>.GetInstance().read.GetMoutigCostByID(carData.moutingList[i].ID);
                     if (i == 0)
                     {
-                        // The mounting's current level indexes CoseValue directly, so the level
+                        // The mounting's current level indexes CostValue directly, so the level
                         // must be a valid index into that upgrade table.
-                        topSpeed = tData.CoseValue[carData.moutingList[i].lv].attValue;
+                        topSpeed = tData.CostValue[carData.moutingList[i].lv].attValue;
                     }
                     else if (i == 1)
                     {
-                        breake = tData.CoseValue[carData.moutingList[i].lv].attValue;
+                        breake = tData.CostValue[carData.moutingList[i].lv].attValue;
                     }
                     else if (i == 2)
                     {
-                        acceleration = tData.CoseValue[carData.moutingList[i].lv].attValue;
+                        acceleration = tData.CostValue[carData.moutingList[i].lv].attValue;
                     }
                     else if (i == 3)
                     {
-                        handing = tData.CoseValue[carData.moutingList[i].lv].attValue;
+                        handing = tData.CostValue[carData.moutingList[i].lv].attValue;
                     }
                     else if (i == 4)
                     {
-                        special = tData.CoseValue[carData.moutingList[i].lv].attValue;
+                        special = tData.CostValue[carData.moutingList[i].lv].attValue;
                     }
                 }
-                driveLabel.text = carSever.driveTyep.ToString();
+                driveLabel.text = carSever.driveType.ToString();
             }
             else
             {
@@ -637,29 +637,29 @@ public class UIMainMenu : UIBase
                 // upgraded values.
                 for (int i = 0; i < carSever.initMounting.Count; i++)
                 {
-                    MoutigUpCost tData = CInstance<DataManager>.GetInstance().read.GetMoutigCoseByID(carSever.initMounting[i]);
+                    MoutigUpCost tData = CInstance<DataManager>.GetInstance().read.GetMoutigCostByID(carSever.initMounting[i]);
                     if (i == 0)
                     {
-                        topSpeed = tData.CoseValue[0].attValue;
+                        topSpeed = tData.CostValue[0].attValue;
                     }
                     else if (i == 1)
                     {
-                        breake = tData.CoseValue[0].attValue;
+                        breake = tData.CostValue[0].attValue;
                     }
                     else if (i == 2)
                     {
-                        acceleration = tData.CoseValue[0].attValue;
+                        acceleration = tData.CostValue[0].attValue;
                     }
                     else if (i == 3)
                     {
-                        handing = tData.CoseValue[0].attValue;
+                        handing = tData.CostValue[0].attValue;
                     }
                     else if (i == 4)
                     {
-                        special = tData.CoseValue[0].attValue;
+                        special = tData.CostValue[0].attValue;
                     }
                 }
-                driveLabel.text = carSever.driveTyep.ToString();
+                driveLabel.text = carSever.driveType.ToString();
             }
 
 

@@ -306,7 +306,7 @@ public class UIRaf : MonoBehaviour
             if (CInstance<DataManager>.GetInstance().GetCarByID(goodId) == null)
             {
                 CarData newCarData = CInstance<DataManager>.GetInstance().AddCarDataByCarID(goodId);
-                diaData["Data"] = "恭喜你获得: " + "\n\n" + "[FFF700FF]" + CInstance<DataManager>.GetInstance().read.CarDataDict[newCarData.CarId].naem;
+                diaData["Data"] = "恭喜你获得: " + "\n\n" + "[FFF700FF]" + CInstance<DataManager>.GetInstance().read.CarDataDict[newCarData.CarId].name;
                 CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateDiaglg, diaData);
             }
             else
@@ -317,7 +317,7 @@ public class UIRaf : MonoBehaviour
                 UIMainMenu ui = CInstance<GameManager>.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>();
                 ui.setAddGold(equToyGold);
                 CarData equToyCarData = CInstance<DataManager>.GetInstance().GetCarByID(goodId);
-                diaData["Data"] = "已有[01FF0EFF]" + CInstance<DataManager>.GetInstance().read.CarDataDict[equToyCarData.CarId].naem + "[-]折算成: " + "\n\n" + "[FFF700FF]" + equToyGold+"金砖";
+                diaData["Data"] = "已有[01FF0EFF]" + CInstance<DataManager>.GetInstance().read.CarDataDict[equToyCarData.CarId].name + "[-]折算成: " + "\n\n" + "[FFF700FF]" + equToyGold+"金砖";
                 CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateDiaglg, diaData);
             }
         }
