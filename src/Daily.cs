@@ -24,20 +24,20 @@ public class Daily : UIBase
                 if (carData != null)
                 {
                     UISprite img = transform.Find("pic_darly/pic_" + data.weekOfDay + "/award").GetComponent<UISprite>();
-                    img.atlas = CarViewAltas;
+                    img.atlas = CarViewAtlas;
                     img.spriteName = carData.imgName;
                 }
 
                 else if (weaponData != null)
                 {
                     UISprite img = transform.Find("pic_darly/pic_" + data.weekOfDay + "/award").GetComponent<UISprite>();
-                    img.atlas = weaponAltas;
+                    img.atlas = weaponAtlas;
                     img.spriteName = weaponData.img;
                 }
                 else if (itemData != null)
                 {
                     UISprite img = transform.Find("pic_darly/pic_" + data.weekOfDay + "/award").GetComponent<UISprite>();
-                    img.atlas = itemAltas;
+                    img.atlas = itemAtlas;
                     img.spriteName = itemData.img;
                 }
 

@@ -37,18 +37,18 @@ public class ShopUI : UIBase {
     
     void Start()
     {
-        string name = _data ["name"].ToString ();
+        string openerName = _data ["name"].ToString ();
         UIButton backBtn = transform.FindChild("Btn_Exit").GetComponent<UIButton>();           //金币界面返回按钮
         UIEventListener.Get(backBtn.gameObject).onClick = CloseShopUI;
 
         goldGrid = transform.FindChild("Pic_ShopFrame/MainFrame/Scroll View/Btn_Gold").GetComponent<UIGrid>();
         dollarGrid = transform.FindChild("Pic_ShopFrame/MainFrame/Scroll View/Btn_Dollar").GetComponent<UIGrid>();
         
-        if(name == "money_Btn")
+        if(openerName == "money_Btn")
         {
             UIToggle dollarToggle = transform.FindChild("Pic_ShopFrame/LabFrame/Btn_Dollar").GetComponent<UIToggle>();        //商店界面美金显示
             dollarToggle.Set(true);
-        } else if (name == "dollar_Btn") {
+        } else if (openerName == "dollar_Btn") {
             UIToggle goldToggle = transform.FindChild("Pic_ShopFrame/LabFrame/Btn_Gold").GetComponent<UIToggle>();           //金币显示
             goldToggle.Set(true);
 
@@ -65,7 +65,7 @@ public class ShopUI : UIBase {
             UISprite propSprite = shopItem.transform.FindChild("Btn_ItemFrame/Pic_Item").GetComponent<UISprite>();
             UILabel propNum = shopItem.transform.FindChild("Btn_ItemFrame/Lab_ItemNum").GetComponent<UILabel>();
             UISprite propCost = shopItem.transform.FindChild("Btn_ItemFrame/Pic_Price").GetComponent<UISprite> ();
-            UILabel costCount = shopItem.transform.FindChild("Btn_ItemFrame/Lab_Price").GetComponent<UILabel> ();
+            UILabel priceLabel = shopItem.transform.FindChild("Btn_ItemFrame/Lab_Price").GetComponent<UILabel> ();
             UILabel propName = shopItem.transform.FindChild("Btn_ItemFrame/Lab_name").GetComponent<UILabel>();
             propNum.text = shopData.showmsg;
             propSprite.spriteName = shopData.img;
@@ -89,12 +89,12 @@ public class ShopUI : UIBase {
             //类型在商店表中有，就是说是金币和美金，只有1和2这两类
             if(shopData.shopType == 1)
             {
-                costCount.text = (shopData.costCount/ 100.0f)+ "";
+                priceLabel.text = (shopData.costCount/ 100.0f)+ "";
                 goldGrid.AddChild (shopItem.transform);
 
             }else if(shopData.shopType == 2)
             {
-                costCount.text = (shopData.costCount/100.0f) + "";
+                priceLabel.text = (shopData.costCount/100.0f) + "";
                 dollarGrid.AddChild (shopItem.transform);
 
             }
@@ -126,7 +126,7 @@ public class ShopUI : UIBase {
     /// </summary>
     /// <returns>The shop callback.</returns>
     /// <param name="id">Identifier.</param>
-    private VoidDelegate pushShopCallback(int id){
+    private VoidDelegate popShopCallback(int id){
         if (shopCallback.ContainsKey (id)) {
             Debug.Log("push  id  "+id);
             VoidDelegate callback = shopCallback[id];
@@ -181,7 +181,7 @@ public class ShopUI : UIBase {
 		DCVirtualCurrency.paymentSuccess(tranId,string.Empty,CostCount,"CNY","CMMSDK");
 	}
 
-    void CompleteDialog(int num)
+    void CompleteDialog(int state)
     {
         UIDialog dialog = GameManager.GetInstance().uiDialog.GetComponent<UIDialog>();
         bool isgold = false;
@@ -196,7 +196,7 @@ public class ShopUI : UIBase {
             isgold = true;
         }
         dialog.SetBuyType(isgold, CostCount);
-        dialog.OnClickOKFunc = pushShopCallback(shopID);
+        dialog.OnClickOKFunc = popShopCallback(shopID);
         dialog.OnClickOKFunc += showPayOK;
 		dialog.OnClickOKFunc += DataEyePayStatistics;
         

@@ -7,7 +7,7 @@ public class UIBase : MonoBehaviour
 {
     public delegate void MyVoidDelegate();
 
-    public UIAtlas CarViewAltas
+    public UIAtlas CarViewAtlas
     {
         get
         {
@@ -16,7 +16,7 @@ public class UIBase : MonoBehaviour
     }
 
 
-    public UIAtlas itemAltas
+    public UIAtlas itemAtlas
     {
         get
         {
@@ -24,7 +24,7 @@ public class UIBase : MonoBehaviour
         }
     }
 
-    public UIAtlas weaponAltas
+    public UIAtlas weaponAtlas
     {
         get
         {
@@ -113,8 +113,7 @@ public class UIBase : MonoBehaviour
 
     public GameObject AddChild(string path)
     {
-        GameObject temp = LsTools.LoadPrefab(path);
-        return AddChild(temp);
+        return AddChild(LsTools.LoadPrefab(path));
     }
     public GameObject AddChild(GameObject go)
     {
@@ -164,8 +163,7 @@ public class UIBase : MonoBehaviour
 
     public void RemoveChildByName(string name) 
     {
-        GameObject temp = LsTools.GetGameObjectInChild(this.gameObject, name);
-        RemoveChild(temp);
+        RemoveChild(LsTools.GetGameObjectInChild(this.gameObject, name));
     }
 
     #endregion

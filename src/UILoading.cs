@@ -52,9 +52,9 @@ public class UILoading : UIBase {
 
 	}
 
-    public void AddAction(MyVoidDelegate a)
+    public void AddAction(MyVoidDelegate action)
     { 
-        _eventQueue.Enqueue(a);
+        _eventQueue.Enqueue(action);
     }
 
 	// Update is called once per frame
@@ -107,8 +107,8 @@ public class UILoading : UIBase {
                 float per = (float)(eventCount - _eventQueue.Count) / eventCount;
                 _percent = (int)(per * 100);
             }
-            MyVoidDelegate a = _eventQueue.Dequeue();
-            a();
+            MyVoidDelegate action = _eventQueue.Dequeue();
+            action();
             print("----");
             yield return 0;
         }

@@ -13,7 +13,7 @@ public class UIMainMenu : UIBase
     public float bodyHue;
     public UI2DSprite WeaponSprite;
     CarData cardata;
-		UIInput palyerName;
+		UIInput playerNameInput;
     UILabel PlayerNameLabel;
 		UILabel randomName;
 		UILabel nameTip;
@@ -38,15 +38,15 @@ public class UIMainMenu : UIBase
 			ChatGo = this.transform.Find("MainUI/Chat").gameObject;
 			BotFrameGo = this.transform.Find("MainUI/Friend").gameObject;
 
-			palyerName = this.transform.Find("UI-Name/Pic_Shade/Pic_NameFrame/NameInput/Lab_TextBox").GetComponent<UIInput>();
-			palyerName.value = CInstance<DataManager>.GetInstance().playerData.Name;
+			playerNameInput = this.transform.Find("UI-Name/Pic_Shade/Pic_NameFrame/NameInput/Lab_TextBox").GetComponent<UIInput>();
+			playerNameInput.value = CInstance<DataManager>.GetInstance().playerData.Name;
 			PlayerNameLabel = this.transform.Find("MainUI/Player/Pic_PlayerNameFrame/Lab_PlayerName").GetComponent<UILabel>();
 
 
 			modeGameObject = this.transform.Find("UI-mode").gameObject;
 
-			UIButton back_Btn = this.transform.Find("MainUI/Player/Control - Colored Button").GetComponent<UIButton>();
-			UIEventListener.Get(back_Btn.gameObject).onClick = ExitButton;
+			UIButton exit_Btn = this.transform.Find("MainUI/Player/Control - Colored Button").GetComponent<UIButton>();
+			UIEventListener.Get(exit_Btn.gameObject).onClick = ExitButton;
 
 			CarSprArray = Resources.LoadAll<Sprite>("Atlases/Main/CarSprite2D");
 			Pedestal = CInstance<GameManager>.GetInstance().uiMain.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/2").gameObject;
@@ -96,11 +96,11 @@ public class UIMainMenu : UIBase
 			CInstance<DataManager>.GetInstance().SeleteCar = cardata;
 			BodySprite = Car.transform.Find("3").GetComponent<UI2DSprite>();
 
-			UILabel dollarCount = this.transform.Find("MainUI/Player/Pic_DollarFrame/Lab_Dollar").GetComponent<UILabel>() as UILabel;
+			UILabel dollarCount = this.transform.Find("MainUI/Player/Pic_DollarFrame/Lab_Dollar").GetComponent<UILabel>();
 			dollarCount.text = CInstance<DataManager>.GetInstance().playerData.money.ToString();
 			DCCoin.setCoinNum(CInstance<DataManager>.GetInstance().playerData.money,"美元");
 
-			UILabel goldCount = this.transform.Find("MainUI/Player/Pic_GoldBarFrame/Lab_GoldBar").GetComponent<UILabel>() as UILabel;
+			UILabel goldCount = this.transform.Find("MainUI/Player/Pic_GoldBarFrame/Lab_GoldBar").GetComponent<UILabel>();
 			goldCount.text = CInstance<DataManager>.GetInstance().playerData.gold.ToString();
 			DCCoin.setCoinNum(CInstance<DataManager>.GetInstance().playerData.gold,"金砖");
 
@@ -113,12 +113,12 @@ public class UIMainMenu : UIBase
 			ChangeWeapon(cardata.Weapon.ID);
 
 
-			level_Btn = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Btn_Start").GetComponent<UIButton>() as UIButton;
+			level_Btn = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Btn_Start").GetComponent<UIButton>();
 			UIEventListener.Get(level_Btn.gameObject).onClick = Level_Button;
 			DoorGo = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Door").gameObject;
 
-			UIButton tool_Button = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Mail").GetComponent<UIButton>();
-			UIEventListener.Get(tool_Button.gameObject).onClick = OpenMailUI;
+			UIButton mail_Button = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Mail").GetComponent<UIButton>();
+			UIEventListener.Get(mail_Button.gameObject).onClick = OpenMailUI;
 
 
 			UIButton shop_Button = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Shop").GetComponent<UIButton>();
@@ -129,11 +129,11 @@ public class UIMainMenu : UIBase
             UIButton Gold_Btn = this.transform.Find("MainUI/Player/Pic_GoldBarFrame/dollar_Btn").GetComponent<UIButton>();
             UIEventListener.Get(Gold_Btn.gameObject).onClick = OpenShopUI;
 
-			UIButton DarlyBtn = this.transform.Find("MainUI/Player/Pic_PlayerNameFrame/Darly").GetComponent<UIButton>();
-			UIEventListener.Get(DarlyBtn.gameObject).onClick = OpenDaily;
+			UIButton dailyBtn = this.transform.Find("MainUI/Player/Pic_PlayerNameFrame/Darly").GetComponent<UIButton>();
+			UIEventListener.Get(dailyBtn.gameObject).onClick = OpenDaily;
 
-			UIButton Rights_Btn = modeGameObject.transform.Find("Sprite/wz").GetComponent<UIButton>();
-			UIEventListener.Get(Rights_Btn.gameObject).onClick = mode_endless;
+			UIButton endless_Btn = modeGameObject.transform.Find("Sprite/wz").GetComponent<UIButton>();
+			UIEventListener.Get(endless_Btn.gameObject).onClick = mode_endless;
 
 			UIButton giftBtn = this.transform.Find("MainUI/Player/Pic_PlayerNameFrame/gift").GetComponent<UIButton>();
 			UIEventListener.Get(giftBtn.gameObject).onClick = OpenShopUI;
@@ -141,8 +141,8 @@ public class UIMainMenu : UIBase
 			UIButton colseBtn = modeGameObject.transform.Find("Sprite/button").GetComponent<UIButton>();
 			UIEventListener.Get(colseBtn.gameObject).onClick = colse_modeChoose;
 
-			UIButton guanyu_Btn = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Gear").GetComponent<UIButton>();
-			UIEventListener.Get(guanyu_Btn.gameObject).onClick = OpenGear;
+			UIButton gear_Btn = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Gear").GetComponent<UIButton>();
+			UIEventListener.Get(gear_Btn.gameObject).onClick = OpenGear;
 
 			UIButton about_Btn = this.transform.Find("MainUI/but_about").GetComponent<UIButton>();
 			UIEventListener.Get(about_Btn.gameObject).onClick = OpenAbout;
@@ -301,7 +301,6 @@ public class UIMainMenu : UIBase
 		public void AddStateComplete(int data)
 		{
 
-			GameObject gameObject = CInstance<GameManager>.GetInstance().uiSecond;
 
 			nameTip = this.transform.Find("UI-Name/Pic_Shade/Pic_NameFrame/NameInput/Lab_Tip").GetComponent<UILabel>();
 			nameTip.text = string.Empty;
@@ -319,7 +318,7 @@ public class UIMainMenu : UIBase
 			nameTip.text  = string.Empty;
 			// Only the exact empty string is caught here; a whitespace-only name reaches the
 			// checks in receiveName and fails the character test, since space is below 48.
-			if (palyerName.value == string.Empty)
+			if (playerNameInput.value == string.Empty)
 			{
 				nameTip.text = "昵称不能为空！";
 				return;
@@ -334,30 +333,30 @@ public class UIMainMenu : UIBase
 		void receiveName(JsonData data)
 		{
 			// Length is counted in UTF-16 chars, so a name must be 4 to 25 chars inclusive.
-			char[] c = palyerName.value.ToLower().ToCharArray();
-			if(c.Length > 25)
+			char[] nameChars = playerNameInput.value.ToLower().ToCharArray();
+			if(nameChars.Length > 25)
 			{
 				nameTip.text = "名字过长，请重新输入！";
 				return;
 			}
-			if(c.Length < 4)
+			if(nameChars.Length < 4)
 			{
 				nameTip.text = "名字过短，请重新输入！";
 				return;
 			}
-			for(int i = 0; i < palyerName.value.Length; i++)
+			for(int i = 0; i < playerNameInput.value.Length; i++)
 			{
-				int num = palyerName.value[i];
+				int charCode = playerNameInput.value[i];
 				// Rejects control and ASCII punctuation below code 48 and the range 123 to 127;
 				// characters 58 to 64 and 91 to 96 still pass, as do all characters above 127, so
 				// non-ASCII names are allowed.
-				if ((num>0 && num<48) || (num>122 && num<128))
+				if ((charCode>0 && charCode<48) || (charCode>122 && charCode<128))
 				{
 					nameTip.text = "名字存在非法字符，请重新输入！";
 					return;
 				}
 			}
-			if(!CInstance<DataManager>.GetInstance().CheckDirtyName(palyerName.value))
+			if(!CInstance<DataManager>.GetInstance().CheckDirtyName(playerNameInput.value))
 			{
 				nameTip.text = "名字存在非法字符，请重新输入！";
 				return;
@@ -365,8 +364,8 @@ public class UIMainMenu : UIBase
 
 			// The name is kept in memory and shown before it is saved, and the save happens only
 			// after every check has passed.
-			CInstance<DataManager>.GetInstance().playerData.Name = palyerName.value;
-			PlayerNameLabel.text = palyerName.value;
+			CInstance<DataManager>.GetInstance().playerData.Name = playerNameInput.value;
+			PlayerNameLabel.text = playerNameInput.value;
 
 			CInstance<GameManager>.GetInstance().CloseSecondUI();
 
@@ -380,7 +379,7 @@ public class UIMainMenu : UIBase
 		void random_Button(GameObject go)
 		{
 			print("随机名字");
-			palyerName.value = CInstance<DataManager>.GetInstance().read.GetName();
+			playerNameInput.value = CInstance<DataManager>.GetInstance().read.GetName();
 		}
 
 		public void ChangeWeapon(int weaponuid){
@@ -388,8 +387,8 @@ public class UIMainMenu : UIBase
 			CarSeverData carSever=CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(CInstance<DataManager>.GetInstance().SeleteCar.CarId);
 			// The mount type must be the name of a child slot under the car, or Find returns null
 			// and this line throws.
-			UISprite weaponSprite= Car.transform.Find(mount.type+"/1").GetComponent<UISprite>() as UISprite;
-			UISprite glowSprite=Car.transform.Find(mount.type+"/2").GetComponent<UISprite>() as UISprite;
+			UISprite weaponSprite= Car.transform.Find(mount.type+"/1").GetComponent<UISprite>();
+			UISprite glowSprite=Car.transform.Find(mount.type+"/2").GetComponent<UISprite>();
 			Car.transform.Find("71").gameObject.SetActive(false);
 			Car.transform.Find("72").gameObject.SetActive(false);
 			Car.transform.Find("73").gameObject.SetActive(false);
@@ -461,7 +460,7 @@ public class UIMainMenu : UIBase
 				DCCoin.gain(reasom,"金砖",gold,ssi);
 
 				CInstance<DataManager>.GetInstance().playerData.gold = ssi;
-				UILabel goldCount = this.transform.Find("MainUI/Player/Pic_GoldBarFrame/Lab_GoldBar").GetComponent<UILabel>() as UILabel;
+				UILabel goldCount = this.transform.Find("MainUI/Player/Pic_GoldBarFrame/Lab_GoldBar").GetComponent<UILabel>();
 				goldCount.text = CInstance<DataManager>.GetInstance().playerData.gold.ToString();
 				CInstance<DataManager>.GetInstance().SaveUser("gold",CInstance<DataManager>.GetInstance().playerData.gold);
 
@@ -477,7 +476,7 @@ public class UIMainMenu : UIBase
 					DCCoin.lost(reasom,"金砖",gold,ssi);
 
 					CInstance<DataManager>.GetInstance().playerData.gold -= gol;
-					UILabel goldCount = this.transform.Find("MainUI/Player/Pic_GoldBarFrame/Lab_GoldBar").GetComponent<UILabel>() as UILabel;
+					UILabel goldCount = this.transform.Find("MainUI/Player/Pic_GoldBarFrame/Lab_GoldBar").GetComponent<UILabel>();
 					goldCount.text = CInstance<DataManager>.GetInstance().playerData.gold.ToString();
 					CInstance<DataManager>.GetInstance().SaveUser("gold",CInstance<DataManager>.GetInstance().playerData.gold);
 
@@ -511,7 +510,7 @@ public class UIMainMenu : UIBase
 				ssi=CInstance<DataManager>.GetInstance().playerData.money + money;
 				DCCoin.gain(reasom,"美元",money,ssi);
 				CInstance<DataManager>.GetInstance().playerData.money = ssi;
-				UILabel moneyCount = this.transform.Find("MainUI/Player/Pic_DollarFrame/Lab_Dollar").GetComponent<UILabel>() as UILabel;
+				UILabel moneyCount = this.transform.Find("MainUI/Player/Pic_DollarFrame/Lab_Dollar").GetComponent<UILabel>();
 				moneyCount.text = CInstance<DataManager>.GetInstance().playerData.money.ToString();
 				CInstance<DataManager>.GetInstance().SaveUser("money",CInstance<DataManager>.GetInstance().playerData.money);
 
@@ -526,7 +525,7 @@ public class UIMainMenu : UIBase
 				{
 					DCCoin.lost(reasom,"美元",money,ssi);
 					CInstance<DataManager>.GetInstance().playerData.money = ssi;
-					UILabel moneyCount = this.transform.Find("MainUI/Player/Pic_DollarFrame/Lab_Dollar").GetComponent<UILabel>() as UILabel;
+					UILabel moneyCount = this.transform.Find("MainUI/Player/Pic_DollarFrame/Lab_Dollar").GetComponent<UILabel>();
 					moneyCount.text = CInstance<DataManager>.GetInstance().playerData.money.ToString();
 					CInstance<DataManager>.GetInstance().SaveUser("money",CInstance<DataManager>.GetInstance().playerData.money);
 
@@ -558,8 +557,8 @@ public class UIMainMenu : UIBase
 			{
                 // Slot 5 of initMounting holds the weapon for an unowned car, so that list needs
                 // at least six entries.
-                int tt = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(id).initMounting[5];
-				ChangeWeapon(tt);
+                int weaponId = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(id).initMounting[5];
+				ChangeWeapon(weaponId);
 
                 LocalCarData(id);
 				showCarValue(null, id);
@@ -567,8 +566,8 @@ public class UIMainMenu : UIBase
 			}
 			showCarValue(cardata, 0);
 
-			CarSeverData caSrseverData=CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(id);
-			SetBodySprite(caSrseverData.imgName);
+			CarSeverData carSeverData=CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(id);
+			SetBodySprite(carSeverData.imgName);
 			ChangeWeapon(cardata.Weapon.ID);
 			// The hue is only set for owned cars; an unowned car keeps the hue of the car shown
 			// before it, and SetBodyMaterialValue applies it on each render.
@@ -579,21 +578,21 @@ public class UIMainMenu : UIBase
 		public void showCarValue(CarData carData, int id = 0)
 		{
 
-			GameObject blckGameObject = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
-			UISlider speedSlider = blckGameObject.transform.Find("Slid_TopSpeed").GetComponent<UISlider>();
+			GameObject blackboard = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
+			UISlider speedSlider = blackboard.transform.Find("Slid_TopSpeed").GetComponent<UISlider>();
 			// Bars are reset to 0 first so the tweens below always animate up from empty.
 			speedSlider.value = 0f;
-			UISlider accelerationSlider = blckGameObject.transform.Find("Slid_Acceleration").GetComponent<UISlider>();
+			UISlider accelerationSlider = blackboard.transform.Find("Slid_Acceleration").GetComponent<UISlider>();
 			accelerationSlider.value = 0f;
-			UISlider handingSlider = blckGameObject.transform.Find("Slid_Handling").GetComponent<UISlider>();
-			handingSlider.value = 0f;
-			UISlider brakingSlider = blckGameObject.transform.Find("Slid_Breaking").GetComponent<UISlider>();
+			UISlider handlingSlider = blackboard.transform.Find("Slid_Handling").GetComponent<UISlider>();
+			handlingSlider.value = 0f;
+			UISlider brakingSlider = blackboard.transform.Find("Slid_Breaking").GetComponent<UISlider>();
 			brakingSlider.value = 0f;
-			UILabel driveLabel = blckGameObject.transform.Find("Pic_Qudong/Lab_Qudong").GetComponent<UILabel>() as UILabel;
-			UILabel star = blckGameObject.transform.Find("Pic_Pingfen/Lab_Pingfen").GetComponent<UILabel>() as UILabel;
+			UILabel driveLabel = blackboard.transform.Find("Pic_Qudong/Lab_Qudong").GetComponent<UILabel>();
+			UILabel star = blackboard.transform.Find("Pic_Pingfen/Lab_Pingfen").GetComponent<UILabel>();
             float topSpeed = 0;
-            float breake = 0;
-            float handing = 0;
+            float braking = 0;
+            float handling = 0;
             float acceleration = 0;
             float special = 0;
             if (carData != null)
@@ -613,7 +612,7 @@ public class UIMainMenu : UIBase
                     }
                     else if (i == 1)
                     {
-                        breake = tData.CostValue[carData.moutingList[i].lv].attValue;
+                        braking = tData.CostValue[carData.moutingList[i].lv].attValue;
                     }
                     else if (i == 2)
                     {
@@ -621,7 +620,7 @@ public class UIMainMenu : UIBase
                     }
                     else if (i == 3)
                     {
-                        handing = tData.CostValue[carData.moutingList[i].lv].attValue;
+                        handling = tData.CostValue[carData.moutingList[i].lv].attValue;
                     }
                     else if (i == 4)
                     {
@@ -644,7 +643,7 @@ public class UIMainMenu : UIBase
                     }
                     else if (i == 1)
                     {
-                        breake = tData.CostValue[0].attValue;
+                        braking = tData.CostValue[0].attValue;
                     }
                     else if (i == 2)
                     {
@@ -652,7 +651,7 @@ public class UIMainMenu : UIBase
                     }
                     else if (i == 3)
                     {
-                        handing = tData.CostValue[0].attValue;
+                        handling = tData.CostValue[0].attValue;
                     }
                     else if (i == 4)
                     {
@@ -667,62 +666,62 @@ public class UIMainMenu : UIBase
 			// Each bar tweens from 0 to its target in showCarValueEffectTime seconds; targets are
 			// not clamped here, so values above the divisor (20, 6000, 10000) give a target above
 			// 1.
-			Tweener speed1 =DOTween.To(() => speedSlider.value, x => speedSlider.value = x, topSpeed/20f, showCarValueEffectTime);
-			speed1.OnUpdate(()=>
+			Tweener speedTween =DOTween.To(() => speedSlider.value, x => speedSlider.value = x, topSpeed/20f, showCarValueEffectTime);
+			speedTween.OnUpdate(()=>
 				{
-					updateSpeed1(speedSlider.value);
+					updateSpeedSlider(speedSlider.value);
 				});
             // The slider named Slid_Acceleration is driven by the fifth mounting value (special)
             // over 6000, not by the acceleration value, which feeds the handling bar instead.
-            Tweener speed2 = DOTween.To(() => accelerationSlider.value, x => accelerationSlider.value = x, special/6000f, showCarValueEffectTime);
-            speed2.OnUpdate(() =>
+            Tweener accelerationTween = DOTween.To(() => accelerationSlider.value, x => accelerationSlider.value = x, special/6000f, showCarValueEffectTime);
+            accelerationTween.OnUpdate(() =>
             {
-                updateSpeed2(accelerationSlider.value);
+                updateAccelerationSlider(accelerationSlider.value);
             });
             // The handling bar averages handling/100 with (10-acceleration)/10, so a lower
-            // acceleration value fills it more. Example: handing 80 and acceleration 4 give
+            // acceleration value fills it more. Example: handling 80 and acceleration 4 give
             // (0.8+0.6)/2 = 0.7.
-            Tweener speed3 = DOTween.To(() => handingSlider.value, x => handingSlider.value = x, (handing/100f + (10-acceleration)/10f)/2f, showCarValueEffectTime);
-            speed3.OnUpdate(() =>
+            Tweener handlingTween = DOTween.To(() => handlingSlider.value, x => handlingSlider.value = x, (handling/100f + (10-acceleration)/10f)/2f, showCarValueEffectTime);
+            handlingTween.OnUpdate(() =>
             {
-                updateSpeed3(handingSlider.value);
+                updateHandlingSlider(handlingSlider.value);
             });
-            Tweener speed4 = DOTween.To(() => brakingSlider.value, x => brakingSlider.value = x, breake/10000f, showCarValueEffectTime);
-            speed4.OnUpdate(() =>
+            Tweener brakingTween = DOTween.To(() => brakingSlider.value, x => brakingSlider.value = x, braking/10000f, showCarValueEffectTime);
+            brakingTween.OnUpdate(() =>
             {
-                updateSpeed4(brakingSlider.value);
+                updateBrakingSlider(brakingSlider.value);
             });
             // Star rating is the sum of the four bar targets times 2.5, so four full bars give
-            // 10.0. Example: topSpeed 10, special 3000, handing 50, acceleration 5, breake 5000
+            // 10.0. Example: topSpeed 10, special 3000, handling 50, acceleration 5, braking 5000
             // gives (0.5+0.5+0.5+0.5)*2.5 = 5.0, shown as "5.0".
-            float starcount=(topSpeed/20f+special/6000f+(handing/100f + (10-acceleration)/10f)/2f+breake/10000f)*2.5f;
+            float starcount=(topSpeed/20f+special/6000f+(handling/100f + (10-acceleration)/10f)/2f+braking/10000f)*2.5f;
 			star.text =starcount.ToString ("F1");
 			
 		}
         //以下方法供实时更新数值调用
-		private void updateSpeed1(float num)
+		private void updateSpeedSlider(float num)
 		{
-			GameObject blckGameObject = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
-			UISlider speedSlider = blckGameObject.transform.Find("Slid_TopSpeed").GetComponent<UISlider>();
+			GameObject blackboard = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
+			UISlider speedSlider = blackboard.transform.Find("Slid_TopSpeed").GetComponent<UISlider>();
 			speedSlider.value = num;
 		}
-        private void updateSpeed2(float num)
+        private void updateAccelerationSlider(float num)
         {
-            GameObject blckGameObject = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
-            UISlider speedSlider = blckGameObject.transform.Find("Slid_Acceleration").GetComponent<UISlider>();
-            speedSlider.value = num;
+            GameObject blackboard = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
+            UISlider slider = blackboard.transform.Find("Slid_Acceleration").GetComponent<UISlider>();
+            slider.value = num;
         }
-        private void updateSpeed3(float num)
+        private void updateHandlingSlider(float num)
         {
-            GameObject blckGameObject = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
-            UISlider speedSlider = blckGameObject.transform.Find("Slid_Handling").GetComponent<UISlider>();
-            speedSlider.value = num;
+            GameObject blackboard = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
+            UISlider slider = blackboard.transform.Find("Slid_Handling").GetComponent<UISlider>();
+            slider.value = num;
         }
-        private void updateSpeed4(float num)
+        private void updateBrakingSlider(float num)
         {
-            GameObject blckGameObject = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
-            UISlider speedSlider = blckGameObject.transform.Find("Slid_Breaking").GetComponent<UISlider>();
-            speedSlider.value = num;
+            GameObject blackboard = this.transform.Find("OtherUI/Scroll View/UIWrap Content/FarLayer/Blackboard").gameObject;
+            UISlider slider = blackboard.transform.Find("Slid_Breaking").GetComponent<UISlider>();
+            slider.value = num;
         }
         public void LocalCarData(int id)
         {
@@ -763,11 +762,11 @@ public class UIMainMenu : UIBase
         }
 
 		public void DestroySecondChild(){
-			Transform thisIn=CInstance<GameManager>.GetInstance()._panelSecond.transform;
+			Transform secondPanel=CInstance<GameManager>.GetInstance()._panelSecond.transform;
 			// Destroy takes effect at the end of the frame, so childCount stays stable and every
 			// child is reached in this loop.
-			for (int i = 0; i < thisIn.childCount; i++) {
-				Destroy(thisIn.GetChild(i).gameObject);
+			for (int i = 0; i < secondPanel.childCount; i++) {
+				Destroy(secondPanel.GetChild(i).gameObject);
 			}
 		}
 

@@ -9,8 +9,8 @@ public class UIRaf : MonoBehaviour
     GameObject[] Chooses;
     int[] Chances;
     int[] FreeChances;
-    int GoodId;
-    UILabel Msc;
+    int WonTier;
+    UILabel BeginLabel;
     int UseMoney = 5;
     GameObject Choose = null;
     bool IsMoveing = false;
@@ -69,10 +69,10 @@ public class UIRaf : MonoBehaviour
         Choose.SetActive(true);
         GameObject Btn_Begin = this.transform.FindChild("begin").gameObject;
         UIEventListener.Get(Btn_Begin).onClick = ClickBegin;
-        this.Msc = Btn_Begin.transform.GetChild(0).GetComponent<UILabel>();
+        this.BeginLabel = Btn_Begin.transform.GetChild(0).GetComponent<UILabel>();
         if (CInstance<DataManager>.GetInstance().playerData.FreeRafNum == 1)
         {
-            this.Msc.text = "每日首次免费";
+            this.BeginLabel.text = "每日首次免费";
         }
         GameObject Btn_close = this.transform.FindChild("Btn_Close").gameObject;
         UIEventListener.Get(Btn_close).onClick = ClickClose;
@@ -113,7 +113,7 @@ public class UIRaf : MonoBehaviour
     /// 6000 passes 5000 and lands under 8000, so it returns tier 2. If the weights sum to less than
     /// 10000, rolls past the total fall back to tier 1.
     /// </summary>
-    int GetGoodId(int[] chances)
+    int RollTier(int[] chances)
     {
         int rd = GetRandom();
         int sum = 0;
@@ -132,7 +132,7 @@ public class UIRaf : MonoBehaviour
 
     void ClickBegin(GameObject button)
     {
-        // While a spin runs, further clicks are ignored so GoodId cannot change mid-animation.
+        // While a spin runs, further clicks are ignored so WonTier cannot change mid-animation.
         if (IsMoveing)
         {
             return;
@@ -144,7 +144,7 @@ public class UIRaf : MonoBehaviour
         {
             CInstance<DataManager>.GetInstance().playerData.FreeRafNum = 0;
             CInstance<DataManager>.GetInstance().SaveUser("FreeRafNum", 0);
-            GoodId = GetGoodId(FreeChances);//获得随机到的档
+            WonTier = RollTier(FreeChances);//获得随机到的档
         }
         else
         {
@@ -153,7 +153,7 @@ public class UIRaf : MonoBehaviour
             {
                 return;
             }
-            GoodId = GetGoodId(Chances);//获得随机到的档
+            WonTier = RollTier(Chances);//获得随机到的档
         }
         StartCoroutine("Begin");
     }
@@ -202,7 +202,7 @@ public class UIRaf : MonoBehaviour
             else
             {
                 sum++;
-                if (sum > 50 && Index == GoodId)
+                if (sum > 50 && Index == WonTier)
                 {
                     StartCoroutine(Slow(time));
                     break;
@@ -231,7 +231,7 @@ public class UIRaf : MonoBehaviour
             }
             else
             {
-                if (Index == GoodId)
+                if (Index == WonTier)
                 {
                     GetGood();
                     IsMoveing = false;
@@ -249,19 +249,19 @@ public class UIRaf : MonoBehaviour
             Index = 0;
         }
         // Index is post-incremented, so after lighting slot k it holds k+1. That makes Index equal
-        // to the 1-based tier number of the lit slot, which is what the GoodId checks compare
+        // to the 1-based tier number of the lit slot, which is what the WonTier checks compare
         // against. It wraps back to 0 after slot 7.
         return Chooses[Index++];
     }
 
     public void GetGood()
     {
-        Dictionary<string, string> line = LocalData.GetTableLine("raf", GoodId + "");
+        Dictionary<string, string> line = LocalData.GetTableLine("raf", WonTier + "");
         int goodID = Int32.Parse(line["goodsID"]);
         int goodNum = Int32.Parse(line["goodsNum"]);
         AddGood(goodID, goodNum);
         // After any spin the button shows the paid cost, since the free spin is now used.
-        this.Msc.text = "消耗" + UseMoney + "金砖";
+        this.BeginLabel.text = "消耗" + UseMoney + "金砖";
     }
 
     /// <summary>
@@ -312,12 +312,12 @@ public class UIRaf : MonoBehaviour
             else
             {
                 // A duplicate is converted into gold. The amount comes from the "gold" column of
-                // the won tier's row, which is the GoodId field, not the goodId parameter.
-                int equToyGold = Int32.Parse(LocalData.GetValue("raf", GoodId + "", "gold"));
+                // the won tier's row, which is the WonTier field, not the goodId parameter.
+                int convertedGold = Int32.Parse(LocalData.GetValue("raf", WonTier + "", "gold"));
                 UIMainMenu ui = CInstance<GameManager>.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>();
-                ui.setAddGold(equToyGold);
-                CarData equToyCarData = CInstance<DataManager>.GetInstance().GetCarByID(goodId);
-                diaData["Data"] = "已有[01FF0EFF]" + CInstance<DataManager>.GetInstance().read.CarDataDict[equToyCarData.CarId].name + "[-]折算成: " + "\n\n" + "[FFF700FF]" + equToyGold+"金砖";
+                ui.setAddGold(convertedGold);
+                CarData ownedCar = CInstance<DataManager>.GetInstance().GetCarByID(goodId);
+                diaData["Data"] = "已有[01FF0EFF]" + CInstance<DataManager>.GetInstance().read.CarDataDict[ownedCar.CarId].name + "[-]折算成: " + "\n\n" + "[FFF700FF]" + convertedGold+"金砖";
                 CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateDiaglg, diaData);
             }
         }
@@ -331,11 +331,11 @@ public class UIRaf : MonoBehaviour
             }
             else
             {
-                int equToyGold = Int32.Parse(LocalData.GetValue("raf", GoodId + "", "gold"));
+                int convertedGold = Int32.Parse(LocalData.GetValue("raf", WonTier + "", "gold"));
                 UIMainMenu ui = CInstance<GameManager>.GetInstance().uiMain.GetComponentInChildren<UIMainMenu>();
-                ui.setAddGold(equToyGold);
-                MoutingBase equToyWeaponData = CInstance<DataManager>.GetInstance().GetWeaponByID(goodId);
-                diaData["Data"] = "已有[01FF0EFF]" + CInstance<DataManager>.GetInstance().read.MountingDict[equToyWeaponData.ID].name + "[-]折算成: " + "\n\n" + "[FFF700FF]" + equToyGold + "金砖";
+                ui.setAddGold(convertedGold);
+                MoutingBase ownedWeapon = CInstance<DataManager>.GetInstance().GetWeaponByID(goodId);
+                diaData["Data"] = "已有[01FF0EFF]" + CInstance<DataManager>.GetInstance().read.MountingDict[ownedWeapon.ID].name + "[-]折算成: " + "\n\n" + "[FFF700FF]" + convertedGold + "金砖";
                 CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateDiaglg, diaData);
             }
         }

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 public class UIRank : MonoBehaviour {
-	int RandId = 1;
-	int MyRandId = -1;
+	int RankId = 1;
+	int MyRankId = -1;
 	public Dictionary<string, Dictionary<string, string>> RankTable;
 	public Dictionary<string, Dictionary<string, string>> RankDayTable;
 	public Dictionary<string, int> Rank;
@@ -76,8 +76,8 @@ public class UIRank : MonoBehaviour {
 		Rank = new Dictionary<string, int> ();
 		string str = CInstance<DataManager>.GetInstance().playerData.RankData;
 		string[] arStr = str.Split (':');
-		foreach (var itme in arStr) {
-			string[] s_name = itme.Split (';');
+		foreach (var item in arStr) {
+			string[] s_name = item.Split (';');
 			Rank.Add(s_name[0], int.Parse(s_name[1]));
 		}
 	}
@@ -86,13 +86,13 @@ public class UIRank : MonoBehaviour {
     {
         if (dic.Count > 0)
         {
-            // Rows are numbered in enumeration order, so dic is refilled in descending score order
+            // Rows are numbered in enumeration order, so dic is refilled in descending sorted order
             // and cut to the top twenty.
-            List<KeyValuePair<string,int>> score = new List<KeyValuePair<string,int>>(dic);
-            score.Sort((s1, s2) => { return s2.Value.CompareTo(s1.Value); });
+            List<KeyValuePair<string,int>> sorted = new List<KeyValuePair<string,int>>(dic);
+            sorted.Sort((s1, s2) => { return s2.Value.CompareTo(s1.Value); });
             dic.Clear();
             int i = -1;
-            foreach (var item in score)
+            foreach (var item in sorted)
             {
                 i++;
                 if (i == 20)
@@ -107,11 +107,11 @@ public class UIRank : MonoBehaviour {
 		// Caps the day at the last entry of the day table, whose keys are "1", "2" and so on.
 		if(day > RankDayTable.Count)
 			day = RankDayTable.Count;
-		int v = GetRandom (min, max);
-		float v1 = float.Parse (RankDayTable [day.ToString ()] ["modify"], System.Globalization.CultureInfo.InvariantCulture);
-		print ("修改系数： " + v1);
+		int baseScore = GetRandom (min, max);
+		float modify = float.Parse (RankDayTable [day.ToString ()] ["modify"], System.Globalization.CultureInfo.InvariantCulture);
+		print ("修改系数： " + modify);
 		// For example, a roll of 200 with modify 1.5 gives 300, truncated toward zero.
-		return (int)(v1 * v);
+		return (int)(modify * baseScore);
 	}
 
 	int GetRandom(int min, int max) {
@@ -128,7 +128,7 @@ public class UIRank : MonoBehaviour {
 		GameObject prefab = Grid.GetChild (0).gameObject;
 		bool isFirst = true;
 		int i = 0;
-		foreach (var dic in Rank) {
+		foreach (var entry in Rank) {
 			i++;
 			Transform item;
 			// The grid's first child serves as the template and also as the first row.
@@ -138,13 +138,13 @@ public class UIRank : MonoBehaviour {
 			} else {
 				item = AddChild (prefab, Grid);
 			}
-			if(dic.Key == CInstance<DataManager>.GetInstance().playerData.Name) {
-				// This is the 1-based position, the same number SetRandId writes.
-				MyRandId = i;
+			if(entry.Key == CInstance<DataManager>.GetInstance().playerData.Name) {
+				// This is the 1-based position, the same number SetRankId writes.
+				MyRankId = i;
 			}
-			SetRandId(item);
-			SetName (item, dic.Key);
-			SetScore (item, dic.Value);
+			SetRankId(item);
+			SetName (item, entry.Key);
+			SetScore (item, entry.Value);
 			grid.Reposition ();
 			// Adds one row per frame.
 			yield return null;
@@ -156,7 +156,7 @@ public class UIRank : MonoBehaviour {
 		UILabel rank = transform.FindChild ("Down/lab_num").GetComponent<UILabel> ();
 		// A player outside the top twenty was removed by Sort and shows as not ranked.
 		if( Rank.ContainsKey(CInstance<DataManager>.GetInstance().playerData.Name)) {
-			rank.text = MyRandId.ToString();
+			rank.text = MyRankId.ToString();
 		}
 		else {
 			rank.text = "未上榜";
@@ -165,15 +165,15 @@ public class UIRank : MonoBehaviour {
 	}
 
 	Transform AddChild(GameObject child, Transform father) {
-		GameObject go = Instantiate (child) as GameObject;
+		GameObject go = Instantiate (child);
 		go.transform.parent = father.transform;
 		go.transform.localScale = Vector3.one;
 		return go.transform;
 	}
 
-	void SetRandId(Transform item) {
+	void SetRankId(Transform item) {
 		UILabel lab = item.FindChild ("lab_rank").GetComponent<UILabel> ();
-		lab.text = (RandId++).ToString ();
+		lab.text = (RankId++).ToString ();
 	}
 
 	void SetName(Transform item, string name) {
