@@ -21,7 +21,7 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
     GameObject BossPrefab;
     GameObject BackGroundPrefab;
     GameObject WeatherPrefab; //天气特效预设
-    AudioClip BackGroundMusicPrefab;
+    AudioClip BackGroundMusicClip;
 
 
     public PlayerControl PlayerCtr;
@@ -42,7 +42,7 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
 
     [HideInInspector] public bool GunsightIsLock = false;
     public CarBase GunsightTarget;
-    [HideInInspector] public DrawBulletPath DBP;
+    [HideInInspector] public DrawBulletPath BulletPathDrawer;
 
     public List<MapBossData> MapBossList = null;
     public int MapBossIndex = 0;
@@ -107,8 +107,8 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
                 bool resultLev = true;
                 List<GameObject> TerrainPrefabs = new List<GameObject>();
                 while (resultLev) {
-                    string TerrainPath2 = TerrainPathLev + "MapGroup_" + TerrainPrefabsNameIndex.ToString("00");
-                    GameObject TerrainPrefab = Resources.Load(TerrainPath2) as GameObject;
+                    string TerrainGroupPath = TerrainPathLev + "MapGroup_" + TerrainPrefabsNameIndex.ToString("00");
+                    GameObject TerrainPrefab = Resources.Load(TerrainGroupPath) as GameObject;
 
                     if (TerrainPrefab != null) {
                         TerrainPrefabs.Add(TerrainPrefab);
@@ -143,8 +143,8 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
             bool result = true;
             List<GameObject> TerrainPrefabs = new List<GameObject>();
             while (result) {
-                string TerrainPath2 = battleConfig.TerrainPath + "Level01/MapGroup_" + TerrainPrefabsNameIndex.ToString("00");
-                GameObject TerrainPrefab = Resources.Load(TerrainPath2) as GameObject;
+                string TerrainGroupPath = battleConfig.TerrainPath + "Level01/MapGroup_" + TerrainPrefabsNameIndex.ToString("00");
+                GameObject TerrainPrefab = Resources.Load(TerrainGroupPath) as GameObject;
 
                 if (TerrainPrefab != null) {
                     TerrainPrefabs.Add(TerrainPrefab);
@@ -235,10 +235,8 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
 
 
     void _LoadBackGroundPrefabs() {
-        string BackgroundPath = battleConfig.BackGroundPath;
-
-        BackGroundPrefab = Resources.Load(BackgroundPath) as GameObject;
-        BackGroundMusicPrefab = Resources.Load(battleConfig.BackgroundMusicPath) as AudioClip;
+        BackGroundPrefab = Resources.Load(battleConfig.BackGroundPath) as GameObject;
+        BackGroundMusicClip = Resources.Load(battleConfig.BackgroundMusicPath) as AudioClip;
         //for weather
         WeatherPrefab = Resources.Load(battleConfig.WeatherEffectPath) as GameObject;
     }
@@ -250,21 +248,21 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
     /// </summary>
     public void CreateBackGround(Transform ParentTransform) {
         if (BackGroundPrefab != null) {
-            GameObject bg = GameObject.Instantiate(BackGroundPrefab) as GameObject;
+            GameObject bg = GameObject.Instantiate(BackGroundPrefab);
             bg.transform.parent = ParentTransform;
         }
 
         if (WeatherPrefab != null) {
-            GameObject WeatherLayer = GameObject.Instantiate(WeatherPrefab) as GameObject;
-            WeatherLayer.transform.parent = GetWeatherLayer();
-            WeatherLayer.transform.localPosition = WeatherPrefab.transform.localPosition;
+            GameObject weather = GameObject.Instantiate(WeatherPrefab);
+            weather.transform.parent = GetWeatherLayer();
+            weather.transform.localPosition = WeatherPrefab.transform.localPosition;
         }
     }
 
 
     public void PlayBackGroundMusic(AudioClip music = null) {
         if (music == null) {
-            CInstance<MusicManager>.GetInstance().PlayMusic(BackGroundMusicPrefab);
+            CInstance<MusicManager>.GetInstance().PlayMusic(BackGroundMusicClip);
         }
         else {
             CInstance<MusicManager>.GetInstance().PlayMusic(music);
@@ -318,7 +316,7 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
     /// The player targets the nearest robot, or null if none; any other layer always targets the
     /// player car.
     /// </summary>
-    public CarBase GetClosetTarget(int selfLayer) {
+    public CarBase GetClosestTarget(int selfLayer) {
         CarBase target = null;
 
         if (selfLayer == LayerMask.NameToLayer(DefineLayerName.PlayerLayerName)) {
@@ -514,7 +512,7 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
         return gameModeConfig;
     }
 
-    public GameOverConditions GetGOC() {
+    public GameOverConditions GetGameOverConditions() {
         return GetGameModeConfig().gameOverConditions;
     }
 
@@ -581,9 +579,7 @@ public class BattleFieldManager : CInstance<BattleFieldManager> {
                 EffectLayer = layer.transform;
             }
             else {
-                GameObject effectLayer = new GameObject();
-
-                EffectLayer = effectLayer.transform;
+                EffectLayer = new GameObject().transform;
             }
         }
 

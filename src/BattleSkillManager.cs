@@ -185,7 +185,7 @@ public class BattleSkillManager : CInstance<BattleSkillManager> {
         BulletBase follow = obj.GetComponent<BulletBase>();
         // The target is chosen per bullet at spawn time, so each missile can lock a different
         // nearest robot.
-        CarBase target = CInstance<BattleFieldManager>.GetInstance().GetClosetTarget(SelfCar.gameObject.layer);
+        CarBase target = CInstance<BattleFieldManager>.GetInstance().GetClosestTarget(SelfCar.gameObject.layer);
 
         follow.ResetData(new Vector3(0.5f, 0.5f, 0), CurrentSkill.InfluenceValue, 1.0f, target);
     }

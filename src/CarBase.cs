@@ -21,7 +21,7 @@ public class CarBase : MonoBehaviour {
     private float CurrentAccelerator;
     [HideInInspector]
     private float CurrentNitrogen;
-    private int IsInvincible;
+    private int InvincibleCount;
     #endregion
 
     #region Getter
@@ -144,7 +144,7 @@ public class CarBase : MonoBehaviour {
                 // When the mode limits energy, an empty tank starts a death check. Each call that
                 // finds the tank empty starts another coroutine. ToDie returns early once IsAlive
                 // is false, so only the first death counts.
-                if(CInstance<BattleFieldManager>.GetInstance().GetGOC().LimitEnergy)
+                if(CInstance<BattleFieldManager>.GetInstance().GetGameOverConditions().LimitEnergy)
                 {
                     StartCoroutine(coCheckEnergyToDie());
                 }
@@ -234,7 +234,7 @@ public class CarBase : MonoBehaviour {
         // always goes through.
         if (Value < 0)
         {
-            if (!IsAlive || IsInvincible > 0)
+            if (!IsAlive || InvincibleCount > 0)
             {
                 return;
             }
@@ -483,7 +483,7 @@ public class CarBase : MonoBehaviour {
     /// <summary>
     /// 变为玩家
     /// </summary>
-    public void SetToPayer()
+    public void SetToPlayer()
     {
         CInstance<BattleFieldManager>.GetInstance().PlayerCar = this;
         _CarControlType = DefineEnum.CarControlType.Player;
@@ -492,7 +492,7 @@ public class CarBase : MonoBehaviour {
     /// <summary>
     /// 变成参与者
     /// </summary>
-    public void SetToParticipan()
+    public void SetToParticipant()
     {
         _CarControlType = DefineEnum.CarControlType.Participant;
     }
@@ -575,8 +575,7 @@ public class CarBase : MonoBehaviour {
         GetStateControl().Init();
 
         // 移动ControlInit
-        MoveControl mc = GetMoveControl();
-        mc.Init();
+        GetMoveControl().Init();
 
         // 转向初始化
         RotateControl rc = GetRotateControl();
@@ -586,7 +585,7 @@ public class CarBase : MonoBehaviour {
 
         // 中心点的初始化
         SelfRigidBody.centerOfMass = CenterMassPoint;
-        CenterMass.localPosition = new Vector3(SelfRigidBody.centerOfMass.x, SelfRigidBody.centerOfMass.y, SelfRigidBody.centerOfMass.z);
+        CenterMass.localPosition = SelfRigidBody.centerOfMass;
         CenterMass.gameObject.SetActive(false);
 
         // 另一个中心点的获取
@@ -604,7 +603,7 @@ public class CarBase : MonoBehaviour {
         CurrentAccelerator = _CarConfig.AcceleratorMax;
         CurrentNitrogen = _CarConfig.NitrogenMax;
         GoldCount = 0;
-        IsInvincible = 0;
+        InvincibleCount = 0;
 
         // 碰撞信息
         if(_CarControlType != DefineEnum.CarControlType.Boss)
@@ -694,7 +693,7 @@ public class CarBase : MonoBehaviour {
     {
         if (!IsAlive)
         {
-            CInstance<BattleFieldManager>.GetInstance().DBP.DrawEnabled = false;
+            CInstance<BattleFieldManager>.GetInstance().BulletPathDrawer.DrawEnabled = false;
             return;
         }
         List<WeaponBase> sWeaponList = GetWeapons();
@@ -967,16 +966,16 @@ public class CarBase : MonoBehaviour {
     {
         if(state)
         {
-            IsInvincible++;
+            InvincibleCount++;
         }
         else
         {
-            IsInvincible--;
+            InvincibleCount--;
         }
         
-        if(IsInvincible < 0)
+        if(InvincibleCount < 0)
         {
-            Debug.LogError("IsInvincible is error:  " + IsInvincible);
+            Debug.LogError("IsInvincible is error:  " + InvincibleCount);
         }
     }
     #endregion
@@ -1021,12 +1020,12 @@ public class CarBodyCollider : MonoBehaviour
         if(collision.gameObject.layer == LayerMask.NameToLayer(DefineLayerName.TerrainLayerName))
         {
             CollisionCountTime += Time.deltaTime;
-            float timeCount = 1.5f;
+            float timeLimit = 1.5f;
             if (SelfCar.GetCarControlType() == DefineEnum.CarControlType.Participant)
             {
-                timeCount = 1.5f;
+                timeLimit = 1.5f;
             }
-            if (CollisionCountTime > timeCount)
+            if (CollisionCountTime > timeLimit)
             {
                 // Above 10% Hp the car loses 10% of HpMax and is reset upright. At or below that
                 // it dies, unless the player mode's OverTurned rule ends it first.
@@ -1034,7 +1033,7 @@ public class CarBodyCollider : MonoBehaviour
                 {
                     if(SelfCar.GetCarControlType() == DefineEnum.CarControlType.Player)
                     {
-                        if(CInstance<BattleFieldManager>.GetInstance().GetGOC().OverTurned)
+                        if(CInstance<BattleFieldManager>.GetInstance().GetGameOverConditions().OverTurned)
                         {
                             SelfCar.ToDie(0, DeathReason.OVER_TURNED);
                         }
@@ -1073,9 +1072,9 @@ public class CarBodyCollider : MonoBehaviour
     /// </summary>
     /// <param name="Selfobj"></param>
     /// <returns></returns>
-    bool ColliderWithTerrain(GameObject Selfobj)
+    bool ColliderWithTerrain(GameObject other)
     {
-        return Selfobj.layer == LayerMask.NameToLayer(DefineLayerName.TerrainLayerName);
+        return other.layer == LayerMask.NameToLayer(DefineLayerName.TerrainLayerName);
     }
 }
 

@@ -322,17 +322,17 @@ public class CarBoss : CarBase {
     /// </summary>
     void _MoveUpdate()
     {
-        Rigidbody rigibody = PlayerCar.GetRigidBody();
+        Rigidbody playerBody = PlayerCar.GetRigidBody();
         CacheVelocity.y = -5;
         //加速
         float MinPos = PlayerCar.transform.position.x + DistanceWithPlayerRandom.x;
         // Midpoint of the band; with (16, 20) it sits 18 units ahead.
-        float Adv = PlayerCar.transform.position.x + (DistanceWithPlayerRandom.x + DistanceWithPlayerRandom.y) / 2;
+        float MidPos = PlayerCar.transform.position.x + (DistanceWithPlayerRandom.x + DistanceWithPlayerRandom.y) / 2;
         float MaxPos = PlayerCar.transform.position.x + DistanceWithPlayerRandom.y;
         
         if (!PlayerCar.GetMoveControl().IsNitrogenOpen())
         {
-            CacheVelocity.x =rigibody.velocity.x;
+            CacheVelocity.x =playerBody.velocity.x;
             SpeedCDTime = 1f;
             if (transform.position.x < MinPos)
             {
@@ -358,7 +358,7 @@ public class CarBoss : CarBase {
             }
 
             transform.Translate(new Vector3(AdjustSpeed * Time.deltaTime, 0, 0));
-            if (transform.position.x > Adv)
+            if (transform.position.x > MidPos)
             {
                 SpeedCDTime = 1.5f;
             }
@@ -391,8 +391,8 @@ public class CarBoss : CarBase {
                 AttackPublicCDCount = AttackPublicCD;
                 if (WeaponAttackList[i].AttackEffect != null)
                 {
-                    GameObject ex = LsTools.AddChild(gameObject, WeaponAttackList[i].AttackEffect);
-                    ex.transform.localPosition= WeaponAttackList[i].AttackEffectPos;
+                    GameObject effect = LsTools.AddChild(gameObject, WeaponAttackList[i].AttackEffect);
+                    effect.transform.localPosition= WeaponAttackList[i].AttackEffectPos;
                 }
                 break;
             }

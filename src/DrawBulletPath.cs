@@ -27,7 +27,7 @@ public class DrawBulletPath : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        CInstance<BattleFieldManager>.GetInstance().DBP = this;
+        CInstance<BattleFieldManager>.GetInstance().BulletPathDrawer = this;
     }
 
     void Update()

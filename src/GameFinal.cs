@@ -24,7 +24,7 @@ public class GameFinal : UIBase
         //当前车辆ID;
         int currCarid= CInstance<DataManager>.GetInstance().GetCarByState().CarId;
         //通过车辆ID获取车辆数据;
-        CarSeverData currtData = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(currCarid);
+        CarSeverData carData = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(currCarid);
         //获取车辆的图片;
         Sprite[] CarSprite = Resources.LoadAll<Sprite>("Atlases/Main/CarSprite2D");
 
@@ -34,7 +34,7 @@ public class GameFinal : UIBase
         // current sprite.
         foreach (Sprite item in CarSprite)
         {
-            if (item.name == currtData.imgName)
+            if (item.name == carData.imgName)
             {
                 CarImg.sprite2D = item;
                 break;

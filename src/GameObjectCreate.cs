@@ -23,7 +23,7 @@ public class GameObjectCreate : MonoBehaviour {
     public void Init()
     {
         // Spawns with identity rotation, so this object's rotation is not copied.
-        GameObject Temp = Instantiate(PrefabObject,this.transform.position,Quaternion.identity) as GameObject;
+        GameObject Temp = Instantiate(PrefabObject,this.transform.position,Quaternion.identity);
         Temp.transform.parent = transform;
     
     }

@@ -41,7 +41,7 @@ public class GameSceneStart : MonoBehaviour
         CarBase PlayerCarBase = tGO.GetComponentInChildren<CarBase>();
 
         PlayerCarBase.Init(bConfig.TempPlayerConfig, CarControlType.Player);
-        PlayerCarBase.SetToPayer();
+        PlayerCarBase.SetToPlayer();
         PlayerCarBase.GetBodyControl().SetColor(curData.CarColor);
         PlayerCarBase.AddDamperToAllWhells(bConfig.TempPlayerConfig.SpringDamper);
         // The car starts 4.5 units above the layer origin and at z -1, with rotation reset

@@ -16,7 +16,7 @@ public class ItemBase : MonoBehaviour {
     private float FloatDirection = 1;//浮动方向 1 --> -1
     private Vector3 ChangePosTemp;
 
-    Vector3 localPosition;
+    Vector3 StartLocalPosition;
 
     Vector3 SprPosition;
     Transform itemFly;
@@ -44,7 +44,7 @@ public class ItemBase : MonoBehaviour {
             SprPosition = SelfSpr.transform.localPosition;
         }
 
-        localPosition = this.transform.localPosition;
+        StartLocalPosition = this.transform.localPosition;
 
         itemAnimator = null;
 
@@ -120,7 +120,7 @@ public class ItemBase : MonoBehaviour {
         if (DestroyEffect) {
             GameObject destroyEffect = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(DestroyEffect.name);
             if (destroyEffect == null) {
-                destroyEffect = GameObject.Instantiate(DestroyEffect) as GameObject;
+                destroyEffect = GameObject.Instantiate(DestroyEffect);
                 destroyEffect.transform.parent = CInstance<BattleFieldManager>.GetInstance().GetEffectLayer();
             }
             destroyEffect.transform.position = transform.position;
@@ -179,7 +179,7 @@ public class ItemBase : MonoBehaviour {
         if (TargetEffect) {
             GameObject targetEffect = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(TargetEffect.name);
             if (targetEffect == null) {
-                targetEffect = GameObject.Instantiate(TargetEffect) as GameObject;
+                targetEffect = GameObject.Instantiate(TargetEffect);
             }
             targetEffect.transform.parent = car.GetEffectControl().transform;
             targetEffect.transform.localPosition = Vector3.zero;

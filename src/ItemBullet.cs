@@ -20,7 +20,7 @@ public class ItemBullet : ItemBase {
         SpriteRenderer bulletImg = bulletSpr.AddComponent<SpriteRenderer>();
         bulletImg.sortingOrder = 120;
         bulletImg.sprite = transform.GetComponentInChildren<SpriteRenderer>().sprite;
-        bulletSpr.layer = LayerMask.NameToLayer("UI");
+        bulletSpr.layer = LayerMask.NameToLayer(DefineLayerName.UILayerName);
         // Scaled by 35 to match the UI's unit size.
         bulletSpr.transform.localScale = Vector3.one * 35;
 

@@ -23,7 +23,7 @@ public class MoveControl : MonoBehaviour {
     bool isSpeedUpByNitrogen;
     bool isSpeedUpByAccelerator;
 
-    private int ForceSpeedCount = 0;
+    private int SpurtCacheCount = 0;
     Vector3 LastVelocity;
     bool LockMove;
     float BreakAwayTerrainCountdown_Count;
@@ -128,15 +128,15 @@ public class MoveControl : MonoBehaviour {
 
     public void AddSpurtCache(int Times = 1)
     {
-        ForceSpeedCount += Times;
+        SpurtCacheCount += Times;
     }
 
     public void CheackIsChangeSpeed()
     {
-        if (ForceSpeedCount > 0)
+        if (SpurtCacheCount > 0)
         {
-            Spurt(ForceSpeedCount);
-            ForceSpeedCount = 0;
+            Spurt(SpurtCacheCount);
+            SpurtCacheCount = 0;
         }
     }
     void Spurt(float Level = 1)
@@ -146,8 +146,7 @@ public class MoveControl : MonoBehaviour {
         {
             return;
         }
-        Rigidbody rigibody = SelfCar.GetComponent<Rigidbody>();
-        rigibody.AddForce(SelfRigibody.transform.forward * SelfCar.GetConfig().ImpulseForce * Level, ForceMode.Impulse);
+        SelfCar.GetComponent<Rigidbody>().AddForce(SelfRigibody.transform.forward * SelfCar.GetConfig().ImpulseForce * Level, ForceMode.Impulse);
     }
 
 
@@ -156,7 +155,7 @@ public class MoveControl : MonoBehaviour {
     {
         if (!IsKeepSpurt||isUniforMotioin) return;
         // Converted to km/h; with ForceBySpeed 35 and level 1, impulses keep coming until 35 km/h.
-        if (_GetSpeedHour() < SelfCar.GetConfig().ForceBySpeed * SpeedLevel)
+        if (_GetSpeedKmh() < SelfCar.GetConfig().ForceBySpeed * SpeedLevel)
         {
             if (_GetCar().GetMoveControl().IsBreaking())
             {
@@ -215,7 +214,7 @@ public class MoveControl : MonoBehaviour {
             }
             float CacheX = SelfRigibody.velocity.x;
             // Easing step of 50 units per second toward the target; within 0.5 it snaps.
-            float Force = Time.deltaTime * 50;
+            float step = Time.deltaTime * 50;
             if (MaxSpeed != CacheX)
             {
                 if(isUniforMotioin)
@@ -225,13 +224,13 @@ public class MoveControl : MonoBehaviour {
                     {
                         CacheX = MaxSpeed;
                     }
-                    else if (CacheX - Force > MaxSpeed)
+                    else if (CacheX - step > MaxSpeed)
                     {
-                        CacheX -= Force;
+                        CacheX -= step;
                     }
-                    else if (CacheX + Force < MaxSpeed)
+                    else if (CacheX + step < MaxSpeed)
                     {
-                        CacheX += Force;
+                        CacheX += step;
                     }
                     SelfRigibody.velocity = new Vector3(CacheX, SelfRigibody.velocity.y, SelfRigibody.velocity.z);
                 }
@@ -426,7 +425,7 @@ public class MoveControl : MonoBehaviour {
         SelfRigibody.isKinematic = false;
     }
 
-    int _GetSpeedHour()
+    int _GetSpeedKmh()
     {
         // Converts m/s to km/h and truncates; the sign is dropped.
         return (int)Mathf.Abs(SelfRigibody.velocity.x * 3.6f);

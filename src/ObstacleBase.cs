@@ -11,7 +11,7 @@ public class ObstacleBase : MonoBehaviour {
 	/// The start position is stored so ResetData can put a reused obstacle back.
 	/// </summary>
 	void Awake () {
-        localPosition = transform.localPosition;
+        StartLocalPosition = transform.localPosition;
         _InitZorder();
     }
 
@@ -43,7 +43,7 @@ public class ObstacleBase : MonoBehaviour {
     /// </summary>
     public void ResetData() {
         gameObject.SetActive(true);
-        transform.localPosition = localPosition;
+        transform.localPosition = StartLocalPosition;
         _GetBody().velocity = Vector3.zero;
     }
 
@@ -57,5 +57,5 @@ public class ObstacleBase : MonoBehaviour {
             rendererArray[i].sortingOrder = 3500 + rendererArray[i].sortingOrder;
         }
     }
-    Vector3 localPosition;
+    Vector3 StartLocalPosition;
 }

@@ -13,7 +13,7 @@ public class ObstacleBox : ObstacleBase
     {
         // Any player or participant body, head, wheel or bullet breaks the box. The last operator
         // is a plain | but gives the same result for bools.
-        bool isDestory = collision.gameObject.layer == LayerMask.NameToLayer(DefineLayerName.PlayerLayerName) 
+        bool isDestroy = collision.gameObject.layer == LayerMask.NameToLayer(DefineLayerName.PlayerLayerName) 
             || collision.gameObject.layer == LayerMask.NameToLayer(DefineLayerName.PlayerHeadName)
             || collision.gameObject.layer == LayerMask.NameToLayer(DefineLayerName.PlayerWheelName)
             || collision.gameObject.layer == LayerMask.NameToLayer(DefineLayerName.PlayerBulletName) 
@@ -22,13 +22,13 @@ public class ObstacleBox : ObstacleBase
             || collision.gameObject.layer == LayerMask.NameToLayer(DefineLayerName.ParticipantHeadName) 
             | collision.gameObject.layer == LayerMask.NameToLayer(DefineLayerName.ParticipantBulletName);
 
-        if (isDestory)
+        if (isDestroy)
         {
             ToDestroy();
             // collision.rigidbody is null when the other collider has no Rigidbody, and then this
             // line throws.
             float ForcePower = collision.rigidbody.velocity.magnitude;
-            _PlayerDestroyEffect(true, ForcePower);
+            _PlayDestroyEffect(true, ForcePower);
 
             //攻击碰撞物体
             collision.gameObject.GetComponentInParent<CarBase>().AddHp(-AttackValue, false);
@@ -39,11 +39,11 @@ public class ObstacleBox : ObstacleBase
     /// isLimit and ForcePower are not read. A pooled effect keeps whatever DestroyByTime it already
     /// had and is not replayed here.
     /// </summary>
-    void _PlayerDestroyEffect(bool isLimit, float ForcePower) {
+    void _PlayDestroyEffect(bool isLimit, float ForcePower) {
         if (BombEffect) {
             GameObject boomEffect = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(BombEffect.name);
             if (boomEffect == null) {
-                boomEffect = GameObject.Instantiate(BombEffect.gameObject) as GameObject;
+                boomEffect = GameObject.Instantiate(BombEffect);
                 boomEffect.transform.parent = CInstance<BattleFieldManager>.GetInstance().GetEffectLayer();
                 if (boomEffect.GetComponent<DestroyByTime>() == null) {
                     boomEffect.AddComponent<DestroyByTime>();
@@ -59,6 +59,6 @@ public class ObstacleBox : ObstacleBase
     /// </summary>
     public void PlayDestroy(float ForcePower = 1) {
         ToDestroy();
-        _PlayerDestroyEffect(false, ForcePower);
+        _PlayDestroyEffect(false, ForcePower);
     }
 }

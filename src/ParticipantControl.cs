@@ -134,7 +134,7 @@ public class ParticipantControl : MonoBehaviour {
         Attacking = false;
         SelfCar = GetComponentInChildren<CarBase>();
         SelfBody = SelfCar.GetComponent<Rigidbody>();
-        SelfCar.SetToParticipan();
+        SelfCar.SetToParticipant();
         // The cached flag is synced with the body so the first _SetRigibodyState call is not
         // skipped or repeated wrongly.
         UseRigibody = !SelfBody.isKinematic;

@@ -112,8 +112,6 @@ public class PlayerControl : MonoBehaviour
         }
         _GetCar().GetMoveControl().Nitrogen();
         
-        int direction;
-        direction = isUniforMotioin ? -1 : 1;
         CInstance<BattleFieldManager>.GetInstance().MainCamera.ToOffsetX(-1);
     }
 
@@ -199,10 +197,9 @@ public class PlayerControl : MonoBehaviour
             }
             if (touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Stationary || touch.phase == TouchPhase.Moved)
             {
-                Camera cam = CInstance<BattleFieldManager>.GetInstance().MainCamera.GetCamera();
-                Camera cam1 = CInstance<GameManager>.GetInstance()._uiCamera;
+                Camera uiCamera = CInstance<GameManager>.GetInstance()._uiCamera;
 
-                Ray ray = cam1.ScreenPointToRay(touch.position);
+                Ray ray = uiCamera.ScreenPointToRay(touch.position);
                 RaycastHit hit;
                 bool isRayCast = Physics.Raycast(ray, out hit, 1000f, LayerMask.GetMask(DefineLayerName.UILayerName));
                 if (isRayCast)

@@ -77,7 +77,6 @@ public class PrefabRetrieveManager : CInstance<PrefabRetrieveManager>
     public T GetGameObjectComp<T>(string objName) where T : Component
     {
         Component tSrc = null;
-        string key = objName + "(Clone)";
         return tSrc as T;
     }
 
@@ -88,10 +87,10 @@ public class PrefabRetrieveManager : CInstance<PrefabRetrieveManager>
 
     private void _CheackSound(GameObject obj)
     {
-        SoundPlayer SP = obj.GetComponent<SoundPlayer>();
-        if (SP != null)
+        SoundPlayer soundPlayer = obj.GetComponent<SoundPlayer>();
+        if (soundPlayer != null)
         {
-            SP.ResetData();
+            soundPlayer.ResetData();
         }
     }
 

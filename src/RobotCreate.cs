@@ -58,7 +58,7 @@ public class RobotCreate : MonoBehaviour
             // example, with entries (3000,a),(7000,b),(x,c), a roll of 5000 spawns b.
             List<Vector2> RobotList = MapConfig.RobotList[RangeIndex];
             float probability = 0;
-            int RadomRobot = UnityEngine.Random.Range(0, 10000);
+            int randomRoll = UnityEngine.Random.Range(0, 10000);
             for (int n = 0; n < RobotList.Count; n++)
             {
                 
@@ -69,9 +69,9 @@ public class RobotCreate : MonoBehaviour
                 }
                 else
                 {
-                    if (RadomRobot >= probability)
+                    if (randomRoll >= probability)
                     {
-                        if (RadomRobot < RobotList[n].x)
+                        if (randomRoll < RobotList[n].x)
                         {
                             _CreateRobot((int)RobotList[n].y);
                             break;
@@ -212,11 +212,11 @@ public class RobotCreate : MonoBehaviour
     {
         Vector3 createpos = CInstance<BattleFieldManager>.GetInstance().TerrainCreateCtrl.GetBossPos();
         GameObject CarBossPrefab = CInstance<BattleFieldManager>.GetInstance().GetBossPrefab();
-        GameObject bossCache = Instantiate(CarBossPrefab) as GameObject;
+        GameObject bossCache = Instantiate(CarBossPrefab);
         bossCache.transform.parent = gameObject.transform;
         CarConfig config = new CarConfig();
 
-        CarBoss boss = bossCache.GetComponent<CarBoss>() as CarBoss;
+        CarBoss boss = bossCache.GetComponent<CarBoss>();
         // The boss prefab must carry CarBoss, because its max HP is read before the null check.
         config.HpMax = boss.GetBossMaxHp();
         if (boss!= null)

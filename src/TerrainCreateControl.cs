@@ -71,7 +71,7 @@ public class TerrainCreateControl : MonoBehaviour {
         GameObject GO = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(NewTerrain.name);
         if (GO == null)
         {
-            GO = GameObject.Instantiate(NewTerrain) as GameObject;
+            GO = GameObject.Instantiate(NewTerrain);
         }
         GO.transform.parent = this.transform;
 
@@ -96,7 +96,7 @@ public class TerrainCreateControl : MonoBehaviour {
         GameObject GO = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(TerrainObj.name);
         if (GO == null)
         {
-            GO = GameObject.Instantiate(TerrainObj) as GameObject;
+            GO = GameObject.Instantiate(TerrainObj);
         }
         GO.transform.parent = this.transform;
 
@@ -141,7 +141,7 @@ public class TerrainCreateControl : MonoBehaviour {
         GameObject GO = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(NewTerrain.name);
         if (GO == null)
         {
-            GO = GameObject.Instantiate(NewTerrain) as GameObject;
+            GO = GameObject.Instantiate(NewTerrain);
         }
         GO.transform.parent = this.transform;
 

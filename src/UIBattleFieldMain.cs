@@ -744,7 +744,7 @@ public class UIBattleFieldMain : UIBattleBase {
         timeInterval += Time.deltaTime;
         if ((CInstance<BattleFieldManager>.GetInstance().GetGameMode() == GameMode.CHALLENGE_MODE 
             || CInstance<BattleFieldManager>.GetInstance().GetGameMode() == GameMode.DISTANCE_MODE)
-            && CInstance<BattleFieldManager>.GetInstance().GetGOC().LimitTime) {
+            && CInstance<BattleFieldManager>.GetInstance().GetGameOverConditions().LimitTime) {
             // A positive md.unlock set in _GetUI is the time limit in seconds and counts down
             // here; every other mode counts up from zero.
             GameTimeCount -= Time.deltaTime;

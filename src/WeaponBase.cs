@@ -191,9 +191,9 @@ public class WeaponBase : MonoBehaviour
         // Preview force matches a real shot: aim direction times bullet force times the current
         // force factor, plus the car's velocity.
         drawForces = forcedirect * TempBase.Froce * CurrentForceAddition + SelfCar.GetRigidBody().velocity;
-        BattleFieldManager.GetInstance().DBP.Mass = mass;
-        BattleFieldManager.GetInstance().DBP.transform.position = LaunchTransform.position;
-        BattleFieldManager.GetInstance().DBP.Forces = drawForces;
+        BattleFieldManager.GetInstance().BulletPathDrawer.Mass = mass;
+        BattleFieldManager.GetInstance().BulletPathDrawer.transform.position = LaunchTransform.position;
+        BattleFieldManager.GetInstance().BulletPathDrawer.Forces = drawForces;
 
     }
 
@@ -313,7 +313,7 @@ public class WeaponBase : MonoBehaviour
         GameObject TempBullet = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(AimPrefab.name);
         if (TempBullet == null)
         {
-            TempBullet = GameObject.Instantiate(AimPrefab) as GameObject;
+            TempBullet = GameObject.Instantiate(AimPrefab);
             TempBullet.transform.parent = BattleFieldManager.GetInstance().GetEffectLayer();
         }
         if (SelfCar == null)
@@ -364,7 +364,7 @@ public class WeaponBase : MonoBehaviour
         GameObject TempBullet = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(BulletObj.name);
         if (TempBullet == null)
         {
-            TempBullet = GameObject.Instantiate(BulletObj) as GameObject;
+            TempBullet = GameObject.Instantiate(BulletObj);
             TempBullet.transform.parent = BattleFieldManager.GetInstance().GetEffectLayer();
         }
         TempBullet.transform.position = LaunchTransform.position;
@@ -410,7 +410,7 @@ public class WeaponBase : MonoBehaviour
         //跟随子弹
         if (TempBase.GetBulletType() == BulletType.Follow)
         {
-            CarBase TempTaget = BattleFieldManager.GetInstance().GetClosetTarget(this.gameObject.layer);
+            CarBase TempTaget = BattleFieldManager.GetInstance().GetClosestTarget(this.gameObject.layer);
             TempBase.ResetData(FireDir, Config.Attack, CurrentForceAddition, TempTaget);
         }
         //一般子弹

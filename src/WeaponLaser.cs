@@ -67,7 +67,7 @@ public class WeaponLaser : WeaponBase
             OnlyLaser = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(BulletObj.name);
             if (OnlyLaser == null)
             {
-                OnlyLaser = GameObject.Instantiate(BulletObj) as GameObject;
+                OnlyLaser = GameObject.Instantiate(BulletObj);
                 OnlyLaser.transform.parent = BattleFieldManager.GetInstance().GetEffectLayer();
 
             }

@@ -20,7 +20,7 @@ public class WeaponOfScreen : WeaponBase
         GameObject TempBullet = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(BulletObj.name);
         if (TempBullet == null)
         {
-            TempBullet = GameObject.Instantiate(BulletObj) as GameObject;
+            TempBullet = GameObject.Instantiate(BulletObj);
             // Parented to the camera-follow layer, so it moves with the view rather than with the
             // world.
             TempBullet.transform.parent = BattleFieldManager.GetInstance().GetFollowCameraLayer();
