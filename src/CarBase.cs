@@ -921,7 +921,7 @@ public class CarBase : MonoBehaviour {
             CInstance<BattleFieldManager>.GetInstance().PlayerCtr.NitrogenStop();
         }
         GetEffectControl().SetAcceleratorEffect(true);
-        GetWeaponControl().RestWeaponBullets();
+        GetWeaponControl().ResetWeaponBullets();
     }
 
     /// <summary>

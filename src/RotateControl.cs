@@ -51,16 +51,16 @@ public class RotateControl : MonoBehaviour
         // the accumulated angle.
         if (_GetCar().GetMoveControl().IsBreakAwayFromTerrain())
         {
-            float cacheDir = CurrentRotateSpeed * Time.deltaTime;
+            float rotateStep = CurrentRotateSpeed * Time.deltaTime;
             switch (dir)
             {
                 case DefineEnum.RotateDirection.Front:
-                    _GetCar().transform.Rotate(cacheDir, 0, 0);
-                    RotateCache += cacheDir;
+                    _GetCar().transform.Rotate(rotateStep, 0, 0);
+                    RotateCache += rotateStep;
                     break;
                 case DefineEnum.RotateDirection.Back:
-                    _GetCar().transform.Rotate(-cacheDir, 0, 0);
-                    RotateCache -= cacheDir;
+                    _GetCar().transform.Rotate(-rotateStep, 0, 0);
+                    RotateCache -= rotateStep;
                     break;
             }
             // RotateCache sums the signed degrees turned, so one full turn in either direction
@@ -134,36 +134,36 @@ public class RotateControl : MonoBehaviour
         }
         if (!_GetCar().IsResting)
         {
-            float realPos = _GetCar().transform.localEulerAngles.x;
+            float angleX = _GetCar().transform.localEulerAngles.x;
             // localEulerAngles.x is reported in the range 0 to 360, so values between 180 and 345
             // are tilts past vertical on the negative side, and they step up toward 360.
-            if (realPos < 345 && realPos > 180)
+            if (angleX < 345 && angleX > 180)
             {
-                realPos += 1;
+                angleX += 1;
             }
-            else if (realPos < 75 && realPos > 15)
+            else if (angleX < 75 && angleX > 15)
             {
-                realPos -= 1;
+                angleX -= 1;
             }
-            else if (realPos >= 75 && realPos <=90)
+            else if (angleX >= 75 && angleX <=90)
             {
-                realPos = 70;
+                angleX = 70;
             }
             // Only negative readings step up here; 0 to 15 counts as upright and is left as it is.
-            else if (realPos >= -75 && realPos < -15)
+            else if (angleX >= -75 && angleX < -15)
             {
-                realPos += 1;
+                angleX += 1;
             }
-            else if (realPos <= -75)
+            else if (angleX <= -75)
             {
-                realPos = -70;
+                angleX = -70;
             }
             else
             {
                 return;
             }
             // Y and Z are written as zero, which discards any yaw or roll on this transform.
-            _GetCar().transform.localEulerAngles = new Vector3(realPos, 0, 0);
+            _GetCar().transform.localEulerAngles = new Vector3(angleX, 0, 0);
         }
     }
 }

@@ -55,23 +55,23 @@ public class TerrainCreateControl : MonoBehaviour {
 		// terrain continuous.
 		TerrainGroup TempTerrain = TerrainObjList[TerrainObjList.Count - 1].GetComponent<TerrainGroup>();
 		Vector3 Pos = TempTerrain.EndPos;
-		GameObject NewTerrain =  BattleFieldManager.GetInstance().GetRandomTerrainPrefab(-1);
+		GameObject terrainPrefab =  BattleFieldManager.GetInstance().GetRandomTerrainPrefab(-1);
 
 
         //最后一个地形  Boss战斗地图
         if (IsBossTerrain)
         {
             // The random prefab is still picked first, and the boss terrain then replaces it.
-            NewTerrain = BattleFieldManager.GetInstance().GetBossTerrain();
+            terrainPrefab = BattleFieldManager.GetInstance().GetBossTerrain();
         }
 
 
 
 
-        GameObject GO = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(NewTerrain.name);
+        GameObject GO = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(terrainPrefab.name);
         if (GO == null)
         {
-            GO = GameObject.Instantiate(NewTerrain);
+            GO = GameObject.Instantiate(terrainPrefab);
         }
         GO.transform.parent = this.transform;
 
@@ -137,11 +137,11 @@ public class TerrainCreateControl : MonoBehaviour {
     /// </summary>
     private void CreateFirstTerrain()
 	{
-		GameObject NewTerrain =  BattleFieldManager.GetInstance().GetRandomTerrainPrefab(0);
-        GameObject GO = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(NewTerrain.name);
+		GameObject terrainPrefab =  BattleFieldManager.GetInstance().GetRandomTerrainPrefab(0);
+        GameObject GO = CInstance<PrefabRetrieveManager>.GetInstance().GetGameObject(terrainPrefab.name);
         if (GO == null)
         {
-            GO = GameObject.Instantiate(NewTerrain);
+            GO = GameObject.Instantiate(terrainPrefab);
         }
         GO.transform.parent = this.transform;
 
@@ -153,32 +153,32 @@ public class TerrainCreateControl : MonoBehaviour {
 		LastTerrain.ReSet(GO.transform.localPosition);
 		TerrainObjList.Add(GO);
 		//  作为地图初始   有几个子地形块 在子物体中  重新设置 ID
-		TerrainGroup[] TempAG = this.gameObject.GetComponentsInChildren<TerrainGroup>();
-		foreach(TerrainGroup TG in TempAG)
+		TerrainGroup[] childGroups = this.gameObject.GetComponentsInChildren<TerrainGroup>();
+		foreach(TerrainGroup childGroup in childGroups)
 		{
-			TG.CreateCtrl = this;
-			if (!TerrainObjList.Contains(TG.gameObject)) TerrainObjList.Add(TG.gameObject);
+			childGroup.CreateCtrl = this;
+			if (!TerrainObjList.Contains(childGroup.gameObject)) TerrainObjList.Add(childGroup.gameObject);
 		}
 
 		// Throws if there are no child TerrainGroups, and depends on hierarchy order to pick the
 		// last one.
-		LastTerrain = TempAG[TempAG.Length-1]; 
+		LastTerrain = childGroups[childGroups.Length-1]; 
 	}
 
     private void CheackIsAllTerrain()
     {
         if (BattleFieldManager.GetInstance().battleConfig.IsEndLessType()) return;
-        List<GameObject> DistanceGameType = BattleFieldManager.GetInstance().GetDISTANCEGAMETYPETerrains();
+        List<GameObject> distanceTerrains = BattleFieldManager.GetInstance().GetDISTANCEGAMETYPETerrains();
         // Starts at 1 because index 0 is treated as the starting terrain.
-        for (int i = 1; i < DistanceGameType.Count; i++){
-            GameObject GO = AddTerrain(DistanceGameType[i]);
-            if (i == DistanceGameType.Count - 1)
+        for (int i = 1; i < distanceTerrains.Count; i++){
+            GameObject GO = AddTerrain(distanceTerrains[i]);
+            if (i == distanceTerrains.Count - 1)
             {
                 // Only the final chunk's ItemFinal sets the finish distance for distance mode.
-                ItemFinal Ft = GO.GetComponentInChildren<ItemFinal>();
-                if (Ft != null)
+                ItemFinal finalItem = GO.GetComponentInChildren<ItemFinal>();
+                if (finalItem != null)
                 {
-                    BattleFieldManager.GetInstance().FinalDistance = Ft.transform.position.x;
+                    BattleFieldManager.GetInstance().FinalDistance = finalItem.transform.position.x;
                 }
             }
         }

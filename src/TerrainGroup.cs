@@ -36,9 +36,9 @@ public class TerrainGroup : MonoBehaviour {
             sprenderer.sortingOrder = ZOrder + sprenderer.sortingOrder;
         }
         //FillGroup,地块渲染层级
-        Transform boundgroup = transform.Find("FillGroup");
-        SpriteRenderer[] boundrenderers = boundgroup.GetComponentsInChildren<SpriteRenderer>();
-        foreach (SpriteRenderer sprenderer in boundrenderers)
+        Transform fillGroup = transform.Find("FillGroup");
+        SpriteRenderer[] fillRenderers = fillGroup.GetComponentsInChildren<SpriteRenderer>();
+        foreach (SpriteRenderer sprenderer in fillRenderers)
         {
             // FillGroup sprites were already shifted by ZOrder above; they go one below the rest.
             sprenderer.sortingOrder = sprenderer.sortingOrder - 1;

@@ -27,7 +27,7 @@ public class WeaponBase : MonoBehaviour
     /// </summary>
     private float ForcePercentAddition = 0f;
 
-    private float CurrentForceAddition = 0f;
+    private float CurrentForcePercent = 0f;
 
 
 
@@ -148,7 +148,7 @@ public class WeaponBase : MonoBehaviour
         _AnimationControl(state);
         IsFire = state;
         // Each new burst restarts at full force (ForcePercentLimit.y) and decays from there.
-        CurrentForceAddition = ForcePercentLimit.y;
+        CurrentForcePercent = ForcePercentLimit.y;
     }
 
     public bool enableDrawPath = false;
@@ -159,7 +159,7 @@ public class WeaponBase : MonoBehaviour
         _ChangeDirection(direction);
         if (enableDrawPath == state) return;
         CacheBulletCount = Config.OnceCount;
-        CurrentForceAddition = ForcePercentLimit.y;
+        CurrentForcePercent = ForcePercentLimit.y;
         enableDrawPath = state;
     }
 
@@ -190,7 +190,7 @@ public class WeaponBase : MonoBehaviour
         Vector3 forcedirect = _AngleToVector(TempBase.FireRadian) * FireDirection;
         // Preview force matches a real shot: aim direction times bullet force times the current
         // force factor, plus the car's velocity.
-        drawForces = forcedirect * TempBase.Froce * CurrentForceAddition + SelfCar.GetRigidBody().velocity;
+        drawForces = forcedirect * TempBase.Froce * CurrentForcePercent + SelfCar.GetRigidBody().velocity;
         BattleFieldManager.GetInstance().BulletPathDrawer.Mass = mass;
         BattleFieldManager.GetInstance().BulletPathDrawer.transform.position = LaunchTransform.position;
         BattleFieldManager.GetInstance().BulletPathDrawer.Forces = drawForces;
@@ -301,10 +301,10 @@ public class WeaponBase : MonoBehaviour
 
         // Force decays per shot and is clamped at ForcePercentLimit.x; with limits (0.5, 1) and
         // OnceCount 5 it steps 1, 0.9, ... down to 0.5.
-        CurrentForceAddition -= ForcePercentAddition;
-        if (CurrentForceAddition < ForcePercentLimit.x)
+        CurrentForcePercent -= ForcePercentAddition;
+        if (CurrentForcePercent < ForcePercentLimit.x)
         {
-            CurrentForceAddition = ForcePercentLimit.x;
+            CurrentForcePercent = ForcePercentLimit.x;
         }
 
         BulletStorageCount--;
@@ -354,10 +354,10 @@ public class WeaponBase : MonoBehaviour
         //没有武器预设体 进行处理
         if (BulletObj == null) return;
 
-        CurrentForceAddition -= ForcePercentAddition;
-        if (CurrentForceAddition < ForcePercentLimit.x)
+        CurrentForcePercent -= ForcePercentAddition;
+        if (CurrentForcePercent < ForcePercentLimit.x)
         {
-            CurrentForceAddition = ForcePercentLimit.x;
+            CurrentForcePercent = ForcePercentLimit.x;
         }
 
         BulletStorageCount--;
@@ -410,8 +410,8 @@ public class WeaponBase : MonoBehaviour
         //跟随子弹
         if (TempBase.GetBulletType() == BulletType.Follow)
         {
-            CarBase TempTaget = BattleFieldManager.GetInstance().GetClosestTarget(this.gameObject.layer);
-            TempBase.ResetData(FireDir, Config.Attack, CurrentForceAddition, TempTaget);
+            CarBase TempTarget = BattleFieldManager.GetInstance().GetClosestTarget(this.gameObject.layer);
+            TempBase.ResetData(FireDir, Config.Attack, CurrentForcePercent, TempTarget);
         }
         //一般子弹
         else
@@ -426,7 +426,7 @@ public class WeaponBase : MonoBehaviour
                 }
             }
 
-            TempBase.ResetData(FireDir, Config.Attack, CurrentForceAddition);
+            TempBase.ResetData(FireDir, Config.Attack, CurrentForcePercent);
         }
 
         //发射完成 修改武器显示类型
@@ -572,19 +572,19 @@ public class WeaponBase : MonoBehaviour
                 return;
             }
             Camera TempCurrentCamera = BattleFieldManager.GetInstance().MainCamera.GetCamera();
-            Vector3 ScreenPos = TempCurrentCamera.WorldToScreenPoint(LaunchTransform.transform.position);
+            Vector3 ScreenPos = TempCurrentCamera.WorldToScreenPoint(LaunchTransform.position);
             // Both points are in screen pixels, so the difference is a screen-space aim vector.
-            Vector3 Sub = TargetScenePos - ScreenPos;
+            Vector3 AimVector = TargetScenePos - ScreenPos;
 
-            CreateBullet(Sub);
+            CreateBullet(AimVector);
             // Vector3.Angle is unsigned (0 to 180), so the sign of y picks the upward or downward
             // tilt.
-            float TempAngle = Vector3.Angle(Vector3.right, Sub);
-            int Dirction = 1;
-            if(Sub.y < 0)
-                Dirction = -1;
+            float TempAngle = Vector3.Angle(Vector3.right, AimVector);
+            int Direction = 1;
+            if(AimVector.y < 0)
+                Direction = -1;
 
-            GetModel().localRotation = Quaternion.Euler(new Vector3(0, 0, TempAngle * Dirction));
+            GetModel().localRotation = Quaternion.Euler(new Vector3(0, 0, TempAngle * Direction));
             FrequencyCount = Config.Frequency;
             // Recoil tilt stays for two fire intervals before the update loop resets it.
             ModelResetCount = Config.Frequency * 2;

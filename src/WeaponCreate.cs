@@ -23,7 +23,7 @@ public class WeaponCreate : MonoBehaviour
     /// <summary>
     /// 是否已经初始化 武器槽点
     /// </summary>
-    private bool IsExit = false;
+    private bool IsInited = false;
 
 
     /// <summary>
@@ -33,7 +33,7 @@ public class WeaponCreate : MonoBehaviour
     private void Start()
     {
 
-        if (!IsExit)
+        if (!IsInited)
         {
             _Init();
         }
@@ -95,7 +95,7 @@ public class WeaponCreate : MonoBehaviour
     {
         _GetAllWeaponSlot();
         WeaponList = new List<WeaponBase>();
-        IsExit = true;
+        IsInited = true;
     }
 
 
@@ -107,18 +107,18 @@ public class WeaponCreate : MonoBehaviour
 
     public void AddWeapon(int weaponId,bool endlessBullet = false)
     {
-        if (!IsExit)
+        if (!IsInited)
         {
             _Init();
         }
 
         WeaponDataConfig TempWeaponConfig = NativeDataOfBattle.GetInstance().Weapondata.GetWeaponById(weaponId);
-        UnityEngine.Object go = Resources.Load(TempWeaponConfig.PrefabPath);
-        if (go == null)
+        UnityEngine.Object weaponPrefab = Resources.Load(TempWeaponConfig.PrefabPath);
+        if (weaponPrefab == null)
         {
             return;
         }
-        GameObject TempWeapon = GameObject.Instantiate(go) as GameObject;
+        GameObject TempWeapon = GameObject.Instantiate(weaponPrefab) as GameObject;
         // SlotIndex values in the data table are offset by 71 from list indices.
         TempWeapon.transform.parent = _GetSlotByIndex(TempWeaponConfig.SlotIndex - 71);
         TempWeapon.transform.localPosition = Vector3.zero;
@@ -163,7 +163,7 @@ public class WeaponCreate : MonoBehaviour
     {
 
         GameManager.GetInstance().GamePause(false);
-        RestWeaponBullets();
+        ResetWeaponBullets();
     }
 
     void OnCancelBullets()
@@ -172,7 +172,7 @@ public class WeaponCreate : MonoBehaviour
     }
 
 
-    public void RestWeaponBullets() {
+    public void ResetWeaponBullets() {
         WeaponList[0].ResetBulletCount();
     }
 

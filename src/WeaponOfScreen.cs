@@ -29,8 +29,8 @@ public class WeaponOfScreen : WeaponBase
         Transform PlayerTransform = BattleFieldManager.GetInstance().PlayerCar.transform;
         // The offset is added to the player's world position: a player at (100, 2) with offset (6,
         // 15) spawns at (106, 17).
-        Vector2 ReallyOffset = new Vector2(PlayerTransform.position.x, PlayerTransform.position.y) + OffsetWithPlayer;
-        TempSpecBullet.Init(ReallyOffset.x, ReallyOffset.y);
+        Vector2 SpawnPos = new Vector2(PlayerTransform.position.x, PlayerTransform.position.y) + OffsetWithPlayer;
+        TempSpecBullet.Init(SpawnPos.x, SpawnPos.y);
 
         TempSpecBullet.Attack = Config.Attack;
         // The HUD's ammo count follows this weapon too (WeaponBase refreshes it in _ResetValue).

@@ -82,9 +82,9 @@ public class WheelMoveControl : MonoBehaviour
         TempRPM = SelfWheel.rpm;
     }
 
-    public void ChangeDirection(int state)
+    public void ChangeDirection(int direction)
     {
-        CurrentDirection = state;
+        CurrentDirection = direction;
     }
 
     public void Break(bool b)

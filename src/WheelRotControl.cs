@@ -6,7 +6,7 @@ public class WheelRotControl : MonoBehaviour
     public WheelCollider SelfWheel;
     public GameObject DisplayNode;
     private Vector3 WheelPos;
-    private Quaternion WheelRoation;
+    private Quaternion WheelRotation;
     public GameObject SlipEffect;
     private ParticleSystem slipPS;
     private CarBase SelfCar;
@@ -83,8 +83,8 @@ public class WheelRotControl : MonoBehaviour
     /// </summary>
     void _CheakSelfRotation()
     {
-        SelfWheel.GetWorldPose(out WheelPos, out WheelRoation);
-        DisplayNode.transform.rotation = WheelRoation;
+        SelfWheel.GetWorldPose(out WheelPos, out WheelRotation);
+        DisplayNode.transform.rotation = WheelRotation;
         TempPos.x = WheelPos.x;
         TempPos.y = WheelPos.y;
         TempPos.z = WheelPos.z;
