@@ -17,7 +17,7 @@ public class BossHpUIControl : MonoBehaviour
 	#region  public API
 
 	/// <summary>
-	/// Must run before ResetName, ResetHp or RefeshHp, since it looks up the widgets they use; it
+	/// Must run before ResetName, ResetHp or RefreshHp, since it looks up the widgets they use; it
 	/// leaves the bar hidden.
 	/// </summary>
 	public void Init()
@@ -52,7 +52,7 @@ public class BossHpUIControl : MonoBehaviour
 	/// <summary>
 	/// percent is the slider value, from 0 for empty to 1 for full.
 	/// </summary>
-	public void RefeshHp (float percent)
+	public void RefreshHp (float percent)
 	{
 		HpBar.value = percent;
 	}

@@ -281,7 +281,7 @@ public class CarBase : MonoBehaviour {
             }
             else
             {
-                CInstance<BattleFieldManager>.GetInstance().MainUI.GetWarningCtrl().StopRepeatWaring();
+                CInstance<BattleFieldManager>.GetInstance().MainUI.GetWarningCtrl().StopRepeatWarning();
             }
 
             if(Value < 0)
@@ -354,7 +354,7 @@ public class CarBase : MonoBehaviour {
             CInstance<BattleFieldManager>.GetInstance().MainUI.RefreshHp(CurrentHp / _CarConfig.HpMax);
         }
         // The warning is stopped for every car type, not only the player.
-        CInstance<BattleFieldManager>.GetInstance().MainUI.GetWarningCtrl().StopRepeatWaring();
+        CInstance<BattleFieldManager>.GetInstance().MainUI.GetWarningCtrl().StopRepeatWarning();
     }
 
     /// <summary>
@@ -803,7 +803,7 @@ public class CarBase : MonoBehaviour {
                 SmoothFollowWithCameraBumper.Get(CInstance<BattleFieldManager>.GetInstance().PlayerCtr.gameObject).ZoomIn(()=>{ coGameOver(); });
                 CInstance<BattleFieldManager>.GetInstance().MainCamera.SetUpdateField(false); 
             }
-            CInstance<BattleFieldManager>.GetInstance().MainUI.GetWarningCtrl().StopRepeatWaring();
+            CInstance<BattleFieldManager>.GetInstance().MainUI.GetWarningCtrl().StopRepeatWarning();
         }
         else
         {
@@ -899,7 +899,7 @@ public class CarBase : MonoBehaviour {
         transform.localEulerAngles = Vector3.zero;
 
         // 机身模型可见
-        transform.gameObject.AddComponent<DisplayControl>().PlayerTwinkle(0.2f,4, Renascence_CallBack, DisplayModels);
+        transform.gameObject.AddComponent<DisplayControl>().PlayTwinkle(0.2f,4, Renascence_CallBack, DisplayModels);
 
         // 武器可见
         List<WeaponBase> mWeapons = GetWeapons();
@@ -913,7 +913,7 @@ public class CarBase : MonoBehaviour {
                 sModelList.Add(sModel);
                 // Every weapon blink also calls Renascence_CallBack. The IsAlive guard there makes
                 // sure only the first callback restores physics.
-                mWeapons[i].gameObject.AddComponent<DisplayControl>().PlayerTwinkle(0.2f,4,Renascence_CallBack, sModelList);
+                mWeapons[i].gameObject.AddComponent<DisplayControl>().PlayTwinkle(0.2f,4,Renascence_CallBack, sModelList);
             }
         }
         if(_CarControlType == DefineEnum.CarControlType.Player)

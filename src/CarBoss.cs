@@ -214,7 +214,7 @@ public class CarBoss : CarBase {
 
     protected override void RefreshHpUI()
     {
-        if (BossUI)BossUI.RefeshHp(GetHPPercent());
+        if (BossUI)BossUI.RefreshHp(GetHPPercent());
     }
 
     public override void ToDie(float TimeLater = 0, DeathReason reason = DeathReason.HP)

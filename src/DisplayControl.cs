@@ -21,7 +21,7 @@ public class DisplayControl : MonoBehaviour
     /// example, a frequency of 0.4 with 3 times gives 6 toggles, 0.2s apart. All models start
     /// active.
     /// </summary>
-    public void PlayerTwinkle(float frequency, int times, System.Action callback, List<GameObject> Models)
+    public void PlayTwinkle(float frequency, int times, System.Action callback, List<GameObject> Models)
     {
         Frequency = frequency / 2f;
         FrequencyCount = 0;
@@ -59,7 +59,7 @@ public class DisplayControl : MonoBehaviour
         else
         {
             // This component removes itself after finishing and then runs the callback once. Since
-            // it begins with isPlaying false, a PlayerTwinkle call must come first.
+            // it begins with isPlaying false, a PlayTwinkle call must come first.
             Destroy(this);
             if (CallBack != null)
             {

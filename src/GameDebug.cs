@@ -5,10 +5,10 @@ class LogData{
 	private string output = string.Empty;
 	private string stack = string.Empty;
 
-	public static LogData Init(string o,string s) {
+	public static LogData Init(string output,string stack) {
 		LogData l = new LogData ();
-		l.output = o;
-		l.stack = s;
+		l.output = output;
+		l.stack = stack;
 		return l;
 	}
 
@@ -26,25 +26,25 @@ public class GameDebug : MonoBehaviour {
 	public bool ShowButton = false;//是否显示右上角现实按钮
 
 	public Rect windowRect = new Rect (20, 20, 120, 50);//UI窗口位置大小
-	private Vector2 uishow;//UI滑动区域
+	private Vector2 scrollPosition;//UI滑动区域
 
 	private List<LogData> logdatas = new List<LogData>();//日记
 
 	private bool showstack = false;//是否显示详细
 	private bool ShowDebug = false;//是否显示日记
-	private bool ReadToClear = false;//准备清理日记
+	private bool ReadyToClear = false;//准备清理日记
 	private bool Showing = false;//显示UI
 
-	private static GameDebug instace = null;
+	private static GameDebug instance = null;
 	/// <summary>
 	/// 获取GameDebug实例（自动生成GameObject）
 	/// </summary>
-	public static GameDebug getInstace () {
-		if (instace == null) {
-			instace = new GameObject ("GameDebug").AddComponent<GameDebug> ();
-			DontDestroyOnLoad (instace);
+	public static GameDebug getInstance () {
+		if (instance == null) {
+			instance = new GameObject ("GameDebug").AddComponent<GameDebug> ();
+			DontDestroyOnLoad (instance);
 		}
-		return instace;
+		return instance;
 	}
 	private float btnw {
 		get{ return Screen.width*0.08f; }
@@ -60,9 +60,9 @@ public class GameDebug : MonoBehaviour {
 
 	}
 	void OnEnable(){
-		// AddComponent runs OnEnable before instace is set, so getInstace's object survives; other
+		// AddComponent runs OnEnable before instance is set, so getInstance's object survives; other
 		// enabled copies are destroyed.
-		if (instace != null) {
+		if (instance != null) {
 			Destroy (gameObject);
 			return;
 		}
@@ -72,7 +72,7 @@ public class GameDebug : MonoBehaviour {
 		DontDestroyOnLoad(gameObject);
 	}
 	void OnDisable(){
-		if (instace == null || instace == this) {
+		if (instance == null || instance == this) {
 			Application.RegisterLogCallback (null);
 		}
 	}
@@ -119,12 +119,12 @@ public class GameDebug : MonoBehaviour {
 				// Clearing takes two clicks: this button arms or disarms, 清理 then drops every
 				// message.
 				if (GUILayout.Button ("Clear!!!", GUILayout.Height(btnh), GUILayout.Width(btnw))) {
-					ReadToClear = !ReadToClear;
+					ReadyToClear = !ReadyToClear;
 				}
-				if (ReadToClear) {
+				if (ReadyToClear) {
 					if (GUILayout.Button ("清理" , GUILayout.Height(btnh), GUILayout.Width(btnw))) {
 						logdatas = new List<LogData> ();
-						ReadToClear = false;
+						ReadyToClear = false;
 					}
 				}
 				if (GUILayout.Button ("显示详细:"+showstack , GUILayout.Height(btnh), GUILayout.Width(btnw))) {
@@ -138,7 +138,7 @@ public class GameDebug : MonoBehaviour {
 
 
 			if (ShowDebug) {
-				uishow = GUILayout.BeginScrollView (uishow);
+				scrollPosition = GUILayout.BeginScrollView (scrollPosition);
 				for (int i = 0; i < logdatas.Count; i ++) {
 					logdatas [i].Show (showstack);
 				}

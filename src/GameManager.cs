@@ -310,7 +310,7 @@ public class GameManager : CInstance<GameManager>
         if (showLog == 1)
         {
 
-            GameDebug.getInstace();
+            GameDebug.getInstance();
 
         }
     }

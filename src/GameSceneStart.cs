@@ -23,7 +23,7 @@ public class GameSceneStart : MonoBehaviour
 
         //创建jianche Car
         CarData curData = CInstance<DataManager>.GetInstance().GetCarByState();
-        CarSeverData carBse = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(curData.CarId);
+        CarSeverData carSeverData = CInstance<DataManager>.GetInstance().read.GetCarSeverDataByID(curData.CarId);
 
         // These child names must match the scene hierarchy exactly; a missing child leaves the
         // layer null and later calls throw.
@@ -31,7 +31,7 @@ public class GameSceneStart : MonoBehaviour
         TerrainLayer = transform.FindChild("TerrainLayer");
         BackGroundLayer = transform.FindChild("BackGroundLayer");
 
-        string SidePrefab = carBse.sideImg;
+        string SidePrefab = carSeverData.sideImg;
         // sideImg is a Resources path; if nothing loads there, Instantiate fails before the car is
         // set up.
         GameObject tGO = Instantiate(Resources.Load(SidePrefab)) as GameObject;

@@ -42,7 +42,7 @@ public class MyFrameAnimation : MonoBehaviour
         }
     }
 
-    public void Play(MyVoidDelegate Tempdelegate)
+    public void Play(MyVoidDelegate onComplete)
     {
         // The frame list is built lazily on the first Play, so later edits to the inspector fields
         // have no effect after that.
@@ -56,7 +56,7 @@ public class MyFrameAnimation : MonoBehaviour
         {
             return;
         }
-        OnCompleteFunc = Tempdelegate;
+        OnCompleteFunc = onComplete;
         this.isPlaying = true;
 
         this.gameObject.SetActive(true);

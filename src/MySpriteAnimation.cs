@@ -40,7 +40,7 @@ public class MySpriteAnimation : MonoBehaviour {
 
 
     //播放
-    public void Play(MyVoidDelegate Tempdelegate = null)
+    public void Play(MyVoidDelegate onComplete = null)
     {
 
         //播放列表为空，停止播放;正在播放中
@@ -50,7 +50,7 @@ public class MySpriteAnimation : MonoBehaviour {
         }
        
         // Any earlier callback is replaced.
-        OnCompleteFunc = Tempdelegate;
+        OnCompleteFunc = onComplete;
         isPlaying = true;
 
         gameObject.SetActive(true);

@@ -15,10 +15,10 @@ public class SpriteLinkControl : MonoBehaviour {
 	}
 
 
-	public void SetSprite(Texture2D spr)
+	public void SetSprite(Texture2D texture)
 	{
 		// Only takes effect before Awake, since the sprite is built there.
-		SelfTexture = spr;
+		SelfTexture = texture;
 	}
 	
 

@@ -33,7 +33,7 @@ public class TalkMsg : UIBase {
     public System.Action onCompleteTalk;
 
     //判断存储临时gameObject状态
-    private bool isActivite;
+    private bool wasActive;
     //存储layer层级
     private List<int> SprorderList = new List<int>();
     private List<int> LaborderList = new List<int>(); 
@@ -177,7 +177,7 @@ public class TalkMsg : UIBase {
 		print(talk.UIimg);
 		print(t);
 		t.parent = transform;
-        isActivite = t.gameObject.activeSelf;
+        wasActive = t.gameObject.activeSelf;
 		t.gameObject.SetActive (true);
 		UISprite[] arrSprite = t.GetComponentsInChildren<UISprite>();
 
@@ -215,7 +215,7 @@ public class TalkMsg : UIBase {
 				EventDelegate.Add(t.GetComponent<UIButton>().onClick, CompleteButton);
 			}
 			else {
-				UIEventListener.Get(t.gameObject).onClick = UItoggleChange;
+				UIEventListener.Get(t.gameObject).onClick = OnTargetClick;
 			}
 		}
 		else {
@@ -231,7 +231,7 @@ public class TalkMsg : UIBase {
 		}
 	}
 
-    private void UItoggleChange(GameObject go)
+    private void OnTargetClick(GameObject go)
     {
         CompleteButton();
     }
@@ -239,7 +239,7 @@ public class TalkMsg : UIBase {
 		if(isTalkEnd) {
 			EventDelegate.Remove(ShadeButton.onClick, CompleteButton);
 			if(tempGo) {
-                string str = string.Empty;
+                string parentPath = string.Empty;
                 Talk talk = CInstance<DataManager>.GetInstance().read.GetTalkByID(playId);
 
                 int index = talk.UIimg.LastIndexOf('/');
@@ -250,8 +250,8 @@ public class TalkMsg : UIBase {
                 }
                 else
                 {
-                    str = talk.UIimg.Substring(0, index);
-                    tempGo.transform.parent = StateGo.transform.Find(str);
+                    parentPath = talk.UIimg.Substring(0, index);
+                    tempGo.transform.parent = StateGo.transform.Find(parentPath);
                 }
 
 				UISprite[] arrSprite = tempGo.GetComponentsInChildren<UISprite>();
@@ -276,12 +276,12 @@ public class TalkMsg : UIBase {
                         btnArr[j].GetComponent<BoxCollider>().enabled = true;
                     }
                 }
-                tempGo.gameObject.SetActive(isActivite);
+                tempGo.gameObject.SetActive(wasActive);
 				if(tempGo.GetComponent<UIButton>()) {
 					EventDelegate.Remove(tempGo.GetComponent<UIButton>().onClick, CompleteButton);
 				}
 				else if(tempGo.GetComponent<UIEventListener>()) {
-					UIEventListener.Get(tempGo).onClick -= UItoggleChange;
+					UIEventListener.Get(tempGo).onClick -= OnTargetClick;
 				}
 			}
 

@@ -53,9 +53,9 @@ public class UIBattleBase : UIBase
 
     public virtual void Update()
     {
-        for (int t_i = 0; t_i < longTouchList.Count; t_i++)
+        for (int i = 0; i < longTouchList.Count; i++)
         {
-            _LongTouch(longTouchList[t_i]);
+            _LongTouch(longTouchList[i]);
         }
     }
 

@@ -70,7 +70,7 @@ public class UIBattleClearing : UIBase
 
         // Stays empty unless a known button is chosen; it is then passed on as the exit state's
         // parameters.
-        LitJson.JsonData t_pKeys = new LitJson.JsonData();
+        LitJson.JsonData exitParams = new LitJson.JsonData();
 
         if (go.name == "Btn_Back")
         {
@@ -84,8 +84,8 @@ public class UIBattleClearing : UIBase
                 // a second tap is needed to leave.
                 if (_ToComplete())
                 {
-                    t_pKeys["name"] = "None";
-                    CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateExitFight, t_pKeys);
+                    exitParams["name"] = "None";
+                    CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateExitFight, exitParams);
                 }
             }
         }
@@ -95,14 +95,14 @@ public class UIBattleClearing : UIBase
             {
                 if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == GameMode.ENDLESS_MODE)
                 {
-                    t_pKeys["name"] = "ENDLESS_MODE";
+                    exitParams["name"] = "ENDLESS_MODE";
                 }
                 else
                 {
-                    t_pKeys["name"] = "CHALLENGE_MODE";
+                    exitParams["name"] = "CHALLENGE_MODE";
                 }
 
-                CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateExitFight, t_pKeys);
+                CInstance<GameManager>.GetInstance().AddGameState(GameState.EGameStateExitFight, exitParams);
             }
         }
 
@@ -186,12 +186,12 @@ public class UIBattleClearing : UIBase
     {
         if (!RefreshComplete)
         {
-            int Level = CInstance<BattleFieldManager>.GetInstance().battleConfig.SceneId;
-            MapData t_mMapData = CInstance<DataManager>.GetInstance().read.MapDict[Level];
+            int sceneID = CInstance<BattleFieldManager>.GetInstance().battleConfig.SceneId;
+            MapData mapData = CInstance<DataManager>.GetInstance().read.MapDict[sceneID];
             // The bonus is a whole-number percentage, rounded down: a score of 1234 with addScore
             // 15 gives 1234 * 115 / 100 = 1419.
-            MyData.Score = MyData.Score * (100 + t_mMapData.addScore) / 100;
-            MyData.RewardGold = MyData.RewardGold * (100 + t_mMapData.AddDollar) / 100;
+            MyData.Score = MyData.Score * (100 + mapData.addScore) / 100;
+            MyData.RewardGold = MyData.RewardGold * (100 + mapData.AddDollar) / 100;
 
             CancelInvoke();
             RefreshComplete = true;
@@ -225,14 +225,14 @@ public class UIBattleClearing : UIBase
 
     void _NumUpdate()
     {
-        int t_iSceneID = CInstance<BattleFieldManager>.GetInstance().battleConfig.SceneId;
-        MapData t_mMapData = CInstance<DataManager>.GetInstance().read.MapDict[t_iSceneID];
+        int sceneID = CInstance<BattleFieldManager>.GetInstance().battleConfig.SceneId;
+        MapData mapData = CInstance<DataManager>.GetInstance().read.MapDict[sceneID];
 
         HistoryMaxScore.text = HistoryMaxScore_Num.ToString();
         // Only cloud mode shows the bonus percentage next to the number.
         if (CInstance<DataManager>.GetInstance().mode == GameMode.ENDLESS_MODE)
         {
-            Score.text = Score_Num + "(+" + t_mMapData.addScore + "%)";
+            Score.text = Score_Num + "(+" + mapData.addScore + "%)";
         }
         else
         {
@@ -241,7 +241,7 @@ public class UIBattleClearing : UIBase
         Distance.text = Distance_Num.ToString() + " 米";
         if (CInstance<DataManager>.GetInstance().mode == GameMode.ENDLESS_MODE)
         {
-            RewardGold.text = RewardGold_Num.ToString() + "(+" + t_mMapData.AddDollar + "%)";
+            RewardGold.text = RewardGold_Num.ToString() + "(+" + mapData.AddDollar + "%)";
         }
         else
         {

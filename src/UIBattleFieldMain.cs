@@ -90,20 +90,20 @@ public class UIBattleFieldMain : UIBattleBase {
     }
 
     public bool isPressRight() {
-        bool isPressRignt = false;
+        bool pressed = false;
         UIButton btn = GetButtonByName("Bnt_Nitrogen");//按右键
         if (btn.state == UIButtonColor.State.Pressed) {
-            isPressRignt = true;
+            pressed = true;
         }
-        return isPressRignt;
+        return pressed;
     }
     public bool isPressLeft() {
-        bool isPressLeft = false;
+        bool pressed = false;
         UIButton btn = GetButtonByName("Bnt_Left");//按左键
         if (btn.state == UIButtonColor.State.Pressed) {
-            isPressLeft = true;
+            pressed = true;
         }
-        return isPressLeft;
+        return pressed;
     }
     //按右键时 加速还是氮气
     private void DoPlayerRight() {
@@ -181,7 +181,6 @@ public class UIBattleFieldMain : UIBattleBase {
         if (!CanOperation)
             return;
         Debug.Log("TouchDown:" + go.name);
-        UIButton btn = go.GetComponent<UIButton>();
         if (go.name.CompareTo("Bnt_Rotate") == 0) {
         }
         else if (go.name.CompareTo("Bnt_Left") == 0) {    //按左键
@@ -195,13 +194,13 @@ public class UIBattleFieldMain : UIBattleBase {
         }else if (go.name.CompareTo("Bnt_Item") == 0) {
             bool useSkill = CInstance<BattleSkillManager>.GetInstance().UseSkill();
             if (useSkill) {
-                GameObject look = NGUITools.AddChild(SkillIcon.parent.gameObject, ItemEffect) as GameObject;
+                GameObject effect = NGUITools.AddChild(SkillIcon.parent.gameObject, ItemEffect);
                 //屏蔽镜头拉动效果
-                Transform[] ts = look.GetComponentsInChildren<Transform>();
+                Transform[] ts = effect.GetComponentsInChildren<Transform>();
                 for(int i = 0; i < ts.Length; i++) {
                     ts[i].gameObject.layer = LayerMask.NameToLayer(DefineLayerName.UIEffectLayerName);
                 }
-                Destroy(look, 2f);
+                Destroy(effect, 2f);
             }
         }
         else if (go.name.CompareTo("Btn_Fire") == 0) {//开炮
@@ -254,7 +253,6 @@ public class UIBattleFieldMain : UIBattleBase {
         if (!CanOperation)
             return;
         Debug.Log("TouchUp:" + go.name);
-        UIButton btn = go.GetComponent<UIButton>();
         if (go.name.CompareTo("Bnt_Rotate") == 0) {
             CInstance<BattleFieldManager>.GetInstance().PlayerCtr.StopRoll();
         }
@@ -331,9 +329,9 @@ public class UIBattleFieldMain : UIBattleBase {
             GameTimeLabel.gameObject.SetActive(false);
             GameTimeCount = 0.0f;
 
-            // Mode 0 shows the boss name as the goal; TaskTip shows it again once the countdown
+            // Endless mode shows the boss name as the goal; TaskTip shows it again once the countdown
             // ends.
-            if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == 0) {
+            if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == GameMode.ENDLESS_MODE) {
                 string killBoss = "消灭" +CInstance<BattleFieldManager>.GetInstance().GetBossData().Name;
                 taskText.text = killBoss;
             }
@@ -538,9 +536,9 @@ public class UIBattleFieldMain : UIBattleBase {
         } else {
             // The slider is only moved while the ratio is at most 1, so going past FinalDistance
             // leaves it where it last stood instead of overfilling it.
-            float d = distance / CInstance<BattleFieldManager>.GetInstance().FinalDistance;
-            if(d <= 1){ 
-                DistanceSild.value = d;
+            float progress = distance / CInstance<BattleFieldManager>.GetInstance().FinalDistance;
+            if(progress <= 1){ 
+                DistanceSild.value = progress;
             }
         }
     }
@@ -664,7 +662,7 @@ public class UIBattleFieldMain : UIBattleBase {
             return;
         }
         _MainUIState(true);
-        if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == 0) {
+        if (CInstance<BattleFieldManager>.GetInstance().GetGameMode() == GameMode.ENDLESS_MODE) {
             TaskTip();
         }
         CInstance<BattleFieldManager>.GetInstance().PlayerCar.GetMoveControl().StartMove();
@@ -684,13 +682,13 @@ public class UIBattleFieldMain : UIBattleBase {
         if (isDisplay) {
             TopUI.transform.localPosition = new Vector3(0, 140, 0);
             BottomUI.transform.localPosition = new Vector3(0, -260, 0);
-            Tweener TweenerTop = TopUI.transform.DOBlendableLocalMoveBy(new Vector3(0, -140, 0), 0.5f, true).SetUpdate(true);
-            Tweener TweenerBottom = BottomUI.transform.DOLocalMoveY(0, 0.5f).SetUpdate(true);
+            TopUI.transform.DOBlendableLocalMoveBy(new Vector3(0, -140, 0), 0.5f, true).SetUpdate(true);
+            BottomUI.transform.DOLocalMoveY(0, 0.5f).SetUpdate(true);
         } else {
             TopUI.transform.localPosition = Vector3.zero;
             BottomUI.transform.localPosition = Vector3.zero;
-            Tweener TweenerTop = TopUI.transform.DOBlendableLocalMoveBy(new Vector3(0, 140, 0), 0.5f, true).SetUpdate(true);
-            Tweener TweenerBottom = BottomUI.transform.DOLocalMoveY(-260, 0.5f).SetUpdate(true);
+            TopUI.transform.DOBlendableLocalMoveBy(new Vector3(0, 140, 0), 0.5f, true).SetUpdate(true);
+            BottomUI.transform.DOLocalMoveY(-260, 0.5f).SetUpdate(true);
         }
 
         IsMainDidsplay = isDisplay;
@@ -784,7 +782,7 @@ public class UIBattleFieldMain : UIBattleBase {
 
     public void GameOver() {
         if (WarningCtr) {
-            WarningCtr.StopRepeatWaring();
+            WarningCtr.StopRepeatWarning();
             WarningCtr.CancelInvoke();
         }
         // The component removes itself after stopping coroutines and invokes, so Update and input

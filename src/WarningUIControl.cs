@@ -134,7 +134,7 @@ public class WarningUIControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Same as the timed warning, but with no stop timer; it blinks until StopRepeatWaring is
+    /// Same as the timed warning, but with no stop timer; it blinks until StopRepeatWarning is
     /// called.
     /// </summary>
     public void RepeatWarning()
@@ -154,7 +154,7 @@ public class WarningUIControl : MonoBehaviour
     /// <summary>
     /// Has no effect on a timed warning; only a warning started by RepeatWarning is stopped here.
     /// </summary>
-    public void StopRepeatWaring()
+    public void StopRepeatWarning()
     {
         if (!isRepeatWaring)
         {
