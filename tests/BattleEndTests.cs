@@ -4,7 +4,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the end of a battle: clearing, fail screen, pause, death and revive, battle keys.
+// The end of a battle: clearing, fail screen, pause, death and revive, battle keys.
 public class BattleEndTests
 {
     static string Run(params string[] lines) { return BootTests.Run(lines); }
@@ -31,7 +31,7 @@ public class BattleEndTests
         CInstance<GameManager>.GetInstance().AddGameState(state);
     }
 
-    static JsonData Save(string dir, string file) { return JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, file))); }
+    static JsonData Saved(string dir, string file) { return JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, file))); }
 
     [Fact]
     public void ClearingCountsUpAddsTheMapBonusAndSavesScoreMoneyLevelAndCar()
@@ -43,15 +43,15 @@ public class BattleEndTests
         Assert.Contains("Lab_NumThisScore \"33000(+10%)\"", shown);
         Assert.Contains("Lab_NumDistance \"1000 米\"", shown);
         Assert.Contains("Lab_NumJiangli \"715(+10%)\"", shown);
-        Assert.Equal(33000, (int)Save(dir, "level.json")["levelDict"][1]["score"]);
-        Assert.Equal(33000, (int)Save(dir, "userData.json")["MaxEndlessScore"]);
-        Assert.Equal(5715, (int)Save(dir, "userData.json")["money"]);
+        Assert.Equal(33000, (int)Saved(dir, "level.json")["levelDict"][1]["score"]);
+        Assert.Equal(33000, (int)Saved(dir, "userData.json")["MaxEndlessScore"]);
+        Assert.Equal(5715, (int)Saved(dir, "userData.json")["money"]);
         Assert.Contains("UI-Main(Clone)", Run("tap Btn_Back", "wait 6", "show"));
         Assert.NotNull(Data.GetCarByID(1004));
         Data.OnState = LevelState.easy;
         EndRun(210, GameMode.CHALLENGE_MODE, 500, 200, GameState.EGameStateBattleClearing);
         Assert.Contains("UI-map(Clone)", Run("wait 1", "tap Btn_Next", "tap Btn_Next", "wait 6", "show"));
-        Assert.Equal(10, (int)Save(dir, "userData.json")["EasyOkIndex"]);
+        Assert.Equal(10, (int)Saved(dir, "userData.json")["EasyOkIndex"]);
         Assert.Contains("{\"id\":211,\"state\":1", File.ReadAllText(Path.Combine(dir, "level.json")));
         Assert.NotNull(Data.GetCarByID(1005));
     }
@@ -62,7 +62,7 @@ public class BattleEndTests
         string dir = BootTests.BootToMenu();
         EndRun(102, GameMode.ENDLESS_MODE, 30000, 1000, GameState.EGameStateBattleClearing);
         Assert.Contains("Lab_NumThisScore \"33000(+10%)\"", Run("wait 0.5", "tap Btn_Back", "wait 2", "show"));
-        Assert.Equal(33000, (int)Save(dir, "level.json")["levelDict"][1]["score"]);
+        Assert.Equal(33000, (int)Saved(dir, "level.json")["levelDict"][1]["score"]);
     }
 
     [Fact]
@@ -76,7 +76,7 @@ public class BattleEndTests
             Run("wait 1", "tap Btn_Next", "tap Btn_Next", "wait 6");
         }
         // The first hard clear opened the first super hard level; the replays opened nothing.
-        JsonData user = Save(dir, "userData.json");
+        JsonData user = Saved(dir, "userData.json");
         Assert.Equal(1, (int)user["EasyOkIndex"]);
         Assert.Equal(1, (int)user["HardOkIndex"]);
         Assert.Equal(0, (int)user["SuperHardOkIndex"]);
@@ -110,7 +110,7 @@ public class BattleEndTests
         Assert.Contains("BattleFieldFinishUI(Clone)", shown);
         int reward = Battle.GetClearingData().RewardGold;
         Assert.True(reward > 0);
-        Assert.Equal(5000 + reward, (int)Save(dir, "userData.json")["money"]);
+        Assert.Equal(5000 + reward, (int)Saved(dir, "userData.json")["money"]);
     }
 
     [Fact]

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the fight: weapons, skills, items, obstacles, robots and the boss.
+// The fight: weapons, skills, items, obstacles, robots and the boss.
 public class BattleFightTests
 {
     static BattleFieldManager Battle { get { return CInstance<BattleFieldManager>.GetInstance(); } }

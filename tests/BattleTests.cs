@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the battle scene start, the HUD, driving, the terrain and the finish of a map.
+// The battle scene start, the HUD, driving, the terrain and the finish of a map.
 public class BattleTests
 {
     static BattleFieldManager Battle { get { return CInstance<BattleFieldManager>.GetInstance(); } }

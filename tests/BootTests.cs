@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The build and the start: boot, login, loading screen, main menu (issues 2 and 3).
+// The build and the start: boot, login, loading screen, main menu.
 public class BootTests
 {
     public static string NewSaveFolder()

@@ -4,7 +4,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the garage, opened from the main menu's Tool button as a player does.
+// The garage, opened from the main menu's Tool button as a player does.
 public class GarageTests
 {
     static string save;

@@ -3,7 +3,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// The new player's guidance: the talk screen, the tutorial battle and the menu steps (issue 11).
+// The new player's guidance: the talk screen, the tutorial battle and the menu steps.
 public class GuidanceTests
 {
     static string Run(params string[] lines) { return BootTests.Run(lines); }

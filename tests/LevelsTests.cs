@@ -3,7 +3,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the mode chooser, the endless and challenge map screens, and loading into a battle.
+// The mode chooser, the endless and challenge map screens, and loading into a battle.
 public class LevelsTests
 {
     static string Run(params string[] lines) { return BootTests.Run(lines); }

@@ -4,7 +4,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// The main menu's side screens (issue 4): name, daily sign-in, activity, mail, settings, about, raffle,
+// The main menu's side screens: name, daily sign-in, activity, mail, settings, about, raffle,
 // rank, lottery, achievements, exit.
 public class MenuScreensTests
 {

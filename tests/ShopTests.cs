@@ -7,7 +7,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the shop, the paid offers, the game's dialogs and GameDebug. The U8 stand-in answers unpaid;
+// The shop, the paid offers, the game's dialogs and GameDebug. The U8 stand-in answers unpaid;
 // a paid answer is the test's own call of the game's success handler.
 public class ShopTests : IDisposable
 {

@@ -67,21 +67,21 @@ public class DCConfigParams
 {
     public const string DATAEYE_CONFIG_PARAMS_UPDATE_COMPLETE = "DATAEYE_CONFIG_PARAMS_UPDATE_COMPLETE";
 
-    private static string callbackObject, callbackMethod;
+    private static string callbackObjectName, callbackMethod;
 
     public static void setUpdateCallBack(string gameObjectName, string methodName)
     {
-        callbackObject = gameObjectName;
+        callbackObjectName = gameObjectName;
         callbackMethod = methodName;
     }
 
     // The parameters are read at each lookup; the callback set before is told once that they are up to date.
     public static void update()
     {
-        if (callbackObject == null) return;
-        GameObject go = GameObject.Find(callbackObject);
+        if (callbackObjectName == null) return;
+        GameObject go = GameObject.Find(callbackObjectName);
         string method = callbackMethod;
-        callbackObject = callbackMethod = null;
+        callbackObjectName = callbackMethod = null;
         if (go != null) EngineLoop.Send(go, method, DATAEYE_CONFIG_PARAMS_UPDATE_COMPLETE);
     }
 
